@@ -98,8 +98,8 @@ public class Main : MonoBehaviour {
 	public void JumpToHelpPage() {
 		string path = "";
 		path = System.AppDomain.CurrentDomain.BaseDirectory;
-		if (System.IO.File.Exists(path + "\\help.html")) {
-			Application.OpenURL(path + "\\help.html");
+		if (System.IO.File.Exists(path + "/help.html")) {
+			Application.OpenURL(path + "/help.html");
 		} else {
 			Application.OpenURL("http://baseball-help.example/game/baseball/help/training.html");
 		}

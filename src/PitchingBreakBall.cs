@@ -147,11 +147,11 @@ public class PitchingBreakBall : TrainingStrategy
 		string text = (player.EnterYear > player3.EnterYear) ? "さん" : "";
 		if ((float)Mathf.Abs(player.Height - player3.Height) + (float)Mathf.Abs(player.Width - player3.Width) * 10f + this.NewBallRev((float)num) > (float)UnityEngine.Random.Range(0, 60))
 		{
-			DictionaryUtil.Add<Player, string>(log.Log, player, "「" + player3.NameFirst + text + "から" + type.Name + "を教わろうと思ったけど、自分には合わない投げ方みたい…」\n");
+			log.AddLog(player, "「" + player3.NameFirst + text + "から" + type.Name + "を教わろうと思ったけど、自分には合わない投げ方みたい…」\n");
 			return;
 		}
 		player.SpecialBallList.Add(type, 1);
-		DictionaryUtil.Add<Player, string>(log.Log, player, "「" + player3.NameFirst + text + "から教わった" + type.Name + "…使えそうだ…！」\n");
+		log.AddLog(player, "「" + player3.NameFirst + text + "から教わった" + type.Name + "…使えそうだ…！」\n");
 		log.IsGetNewBall = true;
 	}
 

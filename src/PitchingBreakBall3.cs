@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 public class PitchingBreakBall3 : PitchingBreakBall {
-	public override TrainingPlan TrainingPlanEnum { get { return TrainingPlan.PitchingBreakingBall; } }
+	public override TrainingPlan TrainingPlanEnum { get { return TrainingPlan.PitchingBreakingBall3; } }
 
 	public PitchingBreakBall3()
 		: base() {

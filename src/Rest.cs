@@ -12,7 +12,7 @@ public class Rest : TrainingStrategy {
 		if ((player.ConditionVelocity < 0 && player.Condition < 25) ||
 			(player.ConditionVelocity > 0 && player.Condition > 75) ) {
 			if (UnityEngine.Random.Range(0, 3) == 0) {
-				player.ConditionVelocity = 0.0f;
+				player.ConditionVelocity = 0;
 			}
 		}
 

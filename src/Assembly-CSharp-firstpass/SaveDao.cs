@@ -7,7 +7,7 @@ public class SaveDao
 {
 	public void RemovePlayerFiles(string savePath)
 	{
-		var dir = Application.streamingAssetsPath + @"\Save\" + savePath;
+		var dir = Application.streamingAssetsPath + @"/Save/" + savePath;
 		if (!Directory.Exists(dir))
 		{
 			//存在してない場合は戻る
@@ -20,9 +20,9 @@ public class SaveDao
 	public int ImportSaveFiles(string gamePath)
 	{
 		var gameRootPath = gamePath;
-		var saveFolderPath = Application.streamingAssetsPath + @"\Save";
+		var saveFolderPath = Application.streamingAssetsPath + @"/Save";
 
-		var fileNamesPath = gameRootPath + @"\files.csv";
+		var fileNamesPath = gameRootPath + @"/files.csv";
 		if (!File.Exists(fileNamesPath)) {
 			//何もしない
 			return 0;
@@ -36,20 +36,20 @@ public class SaveDao
 
 	public int ImportSaveFile(string filePath)
 	{
-		if (filePath.Length == 0 || filePath.LastIndexOf(@"\") < 0) {
+		if (filePath.Length == 0 || filePath.LastIndexOf(@"/") < 0) {
 			return 0;
 		}
-		var checkFilePath = filePath + @"\Manager.csv";
+		var checkFilePath = filePath + @"/Manager.csv";
 		if (!File.Exists(checkFilePath)) {
 			return 0;
 		}
 
 
-		var saveFolderPath = Application.streamingAssetsPath + @"\Save";
-		var dirName = filePath.Substring(filePath.LastIndexOf(@"\")+1);
+		var saveFolderPath = Application.streamingAssetsPath + @"/Save";
+		var dirName = filePath.Substring(filePath.LastIndexOf(@"/")+1);
 
 		var list = new List<string[]>();
-		var fileNamesPath = filePath.Substring(0, filePath.LastIndexOf(@"\")) + @"\files.csv";
+		var fileNamesPath = filePath.Substring(0, filePath.LastIndexOf(@"/")) + @"/files.csv";
 		if (!File.Exists(fileNamesPath)) {
 			//idファイルがない場合のためにセーブファイル作る
 			var fileInfo = new string[2];
@@ -178,7 +178,7 @@ public class SaveDao
 
 	public void SaveSaveFileNames(List<string[]> fileNames)
 	{
-		var filePath = Application.streamingAssetsPath + @"\Save\files.csv";
+		var filePath = Application.streamingAssetsPath + @"/Save/files.csv";
 		File.WriteAllLines(filePath, ToStringList(fileNames));
 	}
 
@@ -195,7 +195,7 @@ public class SaveDao
 
 	public List<string[]> LoadSaveFileNames()
 	{
-		string filePath = Application.streamingAssetsPath + @"\Save\files.csv";
+		string filePath = Application.streamingAssetsPath + @"/Save/files.csv";
 		return LoadSaveFileNames(filePath);
 	}
 

@@ -8,24 +8,24 @@ public class SchoolDao
 {
 	public void SaveSchool(string savePath, School school)
 	{
-		if (!Directory.Exists(Application.streamingAssetsPath + @"\Save\" + savePath))
+		if (!Directory.Exists(Application.streamingAssetsPath + @"/Save/" + savePath))
 		{
-			Directory.CreateDirectory(Application.streamingAssetsPath + @"\Save\" + savePath);
+			Directory.CreateDirectory(Application.streamingAssetsPath + @"/Save/" + savePath);
 		}
-		File.WriteAllText(Application.streamingAssetsPath + @"\Save\" + savePath + @"\School.csv", CreateSaveData(school));
+		File.WriteAllText(Application.streamingAssetsPath + @"/Save/" + savePath + @"/School.csv", CreateSaveData(school));
 	}
 
 	public void SaveOtherSchools(string savePath)
 	{
-		var tmpPath = Application.streamingAssetsPath + @"\Tmp\School.csv";
-		var savePlayerPath = Application.streamingAssetsPath + @"\Save\" + savePath + @"\OtherSchool.csv";
+		var tmpPath = Application.streamingAssetsPath + @"/Tmp/School.csv";
+		var savePlayerPath = Application.streamingAssetsPath + @"/Save/" + savePath + @"/OtherSchool.csv";
 		File.Copy(tmpPath, savePlayerPath, true);
 	}
 
 	public void LoadOtherSchools(string savePath)
 	{
-		var savePlayerPath = Application.streamingAssetsPath + @"\Save\" + savePath + @"\OtherSchool.csv";
-		var tmpPath = Application.streamingAssetsPath + @"\Tmp\School.csv";
+		var savePlayerPath = Application.streamingAssetsPath + @"/Save/" + savePath + @"/OtherSchool.csv";
+		var tmpPath = Application.streamingAssetsPath + @"/Tmp/School.csv";
 		File.Copy(savePlayerPath, tmpPath, true);
 	}
 
@@ -44,11 +44,11 @@ public class SchoolDao
 
 	public void SaveTmpSchools(List<School> schools)
 	{
-		if (!Directory.Exists(Application.streamingAssetsPath + @"\Tmp"))
+		if (!Directory.Exists(Application.streamingAssetsPath + @"/Tmp"))
 		{
-			Directory.CreateDirectory(Application.streamingAssetsPath + @"\Tmp");
+			Directory.CreateDirectory(Application.streamingAssetsPath + @"/Tmp");
 		}
-		string filePass = Application.streamingAssetsPath + @"\Tmp\School.csv";
+		string filePass = Application.streamingAssetsPath + @"/Tmp/School.csv";
 		File.WriteAllText(filePass, "");
 
 		Encoding myEncoding = Encoding.GetEncoding("UTF-8");  //改行
@@ -203,7 +203,7 @@ public class SchoolDao
 	{
 		School school = new School();
 
-		var filePath = Application.streamingAssetsPath + @"\Save\" + savePath +  @"\School.csv";
+		var filePath = Application.streamingAssetsPath + @"/Save/" + savePath +  @"/School.csv";
 		if (!File.Exists(filePath)) {
 			return null;
 		}
@@ -221,7 +221,7 @@ public class SchoolDao
 		List<School> list = new List<School>();
 
 		//Tmp/Schoolから作る
-		var filePath = Application.streamingAssetsPath + @"\Tmp\School.csv";
+		var filePath = Application.streamingAssetsPath + @"/Tmp/School.csv";
 		foreach (var item in File.ReadAllLines(filePath))
 		{
 			string[] values = item.Split(',');
@@ -237,7 +237,7 @@ public class SchoolDao
 	{
 		List<School> list = new List<School>();
 		//Tmp/Schoolから作る
-		var filePath = Application.streamingAssetsPath + @"\Tmp\School.csv";
+		var filePath = Application.streamingAssetsPath + @"/Tmp/School.csv";
 		foreach (var item in File.ReadAllLines(filePath))
 		{
 			string[] values = item.Split(',');
@@ -252,7 +252,7 @@ public class SchoolDao
 	{
 		var school = new School();
 		//Tmp/Schoolから作る
-		var filePath = Application.streamingAssetsPath + @"\Tmp\School.csv";
+		var filePath = Application.streamingAssetsPath + @"/Tmp/School.csv";
 		foreach (var item in File.ReadAllLines(filePath))
 		{
 			string[] values = item.Split(',');
@@ -409,7 +409,7 @@ public class SchoolDao
 	{
 		var list = new List<School>();
 
-		var filePath = Application.streamingAssetsPath + @"\Init\schoolseed.csv";
+		var filePath = Application.streamingAssetsPath + @"/Init/schoolseed.csv";
 		var lines = File.ReadAllLines(filePath);
 		int count = 1;
 		foreach (var item in lines) {

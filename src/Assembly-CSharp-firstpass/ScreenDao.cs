@@ -7,7 +7,7 @@ public class ScreenDao
 {
 	public void SaveScreen()
 	{
-		string filePass = Application.streamingAssetsPath + @"\Tmp\Screen.csv";
+		string filePass = Application.streamingAssetsPath + @"/Tmp/Screen.csv";
 		File.WriteAllText(filePass, "");
 
 		Encoding myEncoding = Encoding.GetEncoding("UTF-8");  //改行
@@ -40,7 +40,7 @@ public class ScreenDao
 
 	public void LoadScreen()
 	{
-		var filePath = Application.streamingAssetsPath + @"\Tmp\Screen.csv";
+		var filePath = Application.streamingAssetsPath + @"/Tmp/Screen.csv";
 		if (!File.Exists(filePath))
 		{
 			return;

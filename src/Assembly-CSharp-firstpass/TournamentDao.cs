@@ -7,11 +7,11 @@ public class TournamentDao
 {
 	public void SaveTournament(string savePath, Dictionary<int, List<TournamentGame>> tournamentTable)
 	{
-		if (!Directory.Exists(Application.streamingAssetsPath + @"\Save\" + savePath))
+		if (!Directory.Exists(Application.streamingAssetsPath + @"/Save/" + savePath))
 		{
-			Directory.CreateDirectory(Application.streamingAssetsPath + @"\Save\" + savePath);
+			Directory.CreateDirectory(Application.streamingAssetsPath + @"/Save/" + savePath);
 		}
-		File.WriteAllText(Application.streamingAssetsPath + @"\Save\" + savePath + @"\Tournament.csv", CreateSaveData(tournamentTable));
+		File.WriteAllText(Application.streamingAssetsPath + @"/Save/" + savePath + @"/Tournament.csv", CreateSaveData(tournamentTable));
 	}
 
 	public string CreateSaveData(Dictionary<int, List<TournamentGame>> tournamentTable)
@@ -50,7 +50,7 @@ public class TournamentDao
 		var table = new Dictionary<int, List<TournamentGame>>();
 
 		//Saveから作る
-		var filePath = Application.streamingAssetsPath + @"\Save\" + savePath + @"\Tournament.csv";
+		var filePath = Application.streamingAssetsPath + @"/Save/" + savePath + @"/Tournament.csv";
 		var lines = File.ReadAllLines(filePath);
 
 		var keyList = new List<TournamentGame>();

@@ -6,7 +6,7 @@ public class TrainGameEntryDao
 {
 	public void SaveSchools(string savePath)
 	{
-		File.WriteAllText(Application.streamingAssetsPath + @"\Save\" + savePath + @"\RequestedSchools.csv", CreateSaveData(GameData.RequestedSchools));
+		File.WriteAllText(Application.streamingAssetsPath + @"/Save/" + savePath + @"/RequestedSchools.csv", CreateSaveData(GameData.RequestedSchools));
 	}
 
 	public string CreateSaveData(List<School> schools)
@@ -28,7 +28,7 @@ public class TrainGameEntryDao
 
 		//Tmp/Schoolから選択した学校のみ作る
 		var schools = new List<School>();
-		var filePath = Application.streamingAssetsPath + @"\Save\" + savePath + @"\RequestedSchools.csv";
+		var filePath = Application.streamingAssetsPath + @"/Save/" + savePath + @"/RequestedSchools.csv";
 		if (!File.Exists(filePath))
 		{
 			return schools;//リクエスト無しの場合：空

@@ -4,10 +4,10 @@ using UnityEngine;
 
 public class TrainScheduleDao {
 	public void SaveTrainSchedule(string savePath, List<Dictionary<string, int>> tmpTrainSchedule) {
-		if (!Directory.Exists(Application.streamingAssetsPath + @"\Save\" + savePath)) {
-			Directory.CreateDirectory(Application.streamingAssetsPath + @"\Save\" + savePath);
+		if (!Directory.Exists(Application.streamingAssetsPath + @"/Save/" + savePath)) {
+			Directory.CreateDirectory(Application.streamingAssetsPath + @"/Save/" + savePath);
 		}
-		File.WriteAllText(Application.streamingAssetsPath + @"\Save\" + savePath + @"\TrainSchedule.csv", CreateSaveData(tmpTrainSchedule));
+		File.WriteAllText(Application.streamingAssetsPath + @"/Save/" + savePath + @"/TrainSchedule.csv", CreateSaveData(tmpTrainSchedule));
 	}
 
 	public string CreateSaveData(List<Dictionary<string, int>> tmpTrainSchedule)
@@ -28,7 +28,7 @@ public class TrainScheduleDao {
 		var schedule = new List<Dictionary<string, int>>();
 
 		//Saveから作る
-		var filePath = Application.streamingAssetsPath + @"\Save\" + savePath + @"\TrainSchedule.csv";
+		var filePath = Application.streamingAssetsPath + @"/Save/" + savePath + @"/TrainSchedule.csv";
 		var lines = File.ReadAllLines(filePath);
 
 		foreach (var item in lines) {

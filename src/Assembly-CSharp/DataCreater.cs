@@ -960,7 +960,7 @@ public class DataCreater
 			pitcher.ThrowPow = Math.Min(pitcher.ThrowPowLimit, pitcher.ThrowPow * 6 / 5);
 			pitcher.LegPow = Math.Min(pitcher.StrengthLimit, pitcher.LegPow * 6 / 5);
 			pitcher.Toughness = Math.Min(pitcher.ToughnessLimit, pitcher.Toughness * 5 / 4);
-			pitcher.GrowArmAngle(num7 * num3, isTraining: true);
+			pitcher.GrowArmAngle(num7 * num3, limited: true);
 			break;
 		case 2:
 			pitcher.Lead = CalcGrowSkill(num7, num3, num5, pitcher.Lead, school.Money + 30);

@@ -254,7 +254,7 @@ public class PaneEventMessageScript : MonoBehaviour
 		this.faceTypes = list3.ToArray();
 	}
 
-	public void SetFaceType(PaneEventMessageScript.FaceType faceType, int index)
+	public void SetFaceType(PaneEventMessageScript.FaceType faceType, int index = 0)
 	{
 		if (this.faceTypes.Length > index)
 		{

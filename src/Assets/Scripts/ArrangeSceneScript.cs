@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine.Events;
 using System;
 using DG.Tweening;
+using FieldCategory = DragObjectScript.FieldCategory;
 
 namespace Arrange
 {

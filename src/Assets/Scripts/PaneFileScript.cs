@@ -322,7 +322,7 @@ public class PaneFileScript : MonoBehaviour
 
     private void LoadTrainingDatas(string fileName)
     {
-        var path = Application.streamingAssetsPath + "\\Save\\" + fileName;
+        var path = Application.streamingAssetsPath + "/Save/" + fileName;
         // 選手練習データ
         var pDao = new PlayerDao();
         Dictionary<int, Dictionary<int, int>> trainDic = pDao.LoadTrainingDic(path);
@@ -500,7 +500,7 @@ public class PaneFileScript : MonoBehaviour
         // 選手
         var playerDao = new PlayerDao();
 
-        var dirPath = Application.streamingAssetsPath + "\\Tmp\\"; ;
+        var dirPath = Application.streamingAssetsPath + "/Tmp/"; ;
         List<Player> saveAllPlayers = playerDao.LoadPlayersCommon(
             dirPath, GameData.GetMySchool(), true, GameData.NowYear, true, "AllMyPlayer.csv");
         var appendPlayers = new List<Player>();
@@ -631,7 +631,7 @@ public class PaneFileScript : MonoBehaviour
 
     private void GotDir(FileSelector.Status status, string path)
     {
-        if (status == FileSelector.Status.Succeeded)
+        if (status == FileSelector.Status.Success)
         {
             directoryInputField.text = path;
         }

@@ -464,7 +464,7 @@ public partial class TrainingSceneScript : MonoBehaviour
         transform.Find("PaneEventMessage").GetComponent<PaneEventMessageScript>().ShowMessage(true);
 
         TournamentManager.IsCreatingTournament = true;
-        StartCoroutine("SetTournamentSchedule");
+        SetTournamentSchedule();
 
     }
     private void CheckLotteryComplete()

@@ -6,7 +6,7 @@ using Training;
 
 public partial class TrainingSceneScript : MonoBehaviour
 {
-    public void StartCommon(bool isRefresh)
+    public void StartCommon(bool isRefresh = false)
     {
         GameData.IsSelectSpecialTrainingMode = false;
         GameData.IsTutorialWaiting = false;
@@ -597,7 +597,7 @@ public partial class TrainingSceneScript : MonoBehaviour
             if (LeftItem[new1] == 1 || LeftItem[new1] == 2 || LeftItem[new1] == 3 || LeftItem[new1] == 7)
             {
                 // 施設は残った中から1つ。ジムは学校種別に限らず入手可能
-                if (LeftItem[new1] != 7 && GameData.GetMySchool().SchoolTypeEnum == School.SchoolType.HighSchool && UnityEngine.Random.Range(0, 2) == 0)
+                if (LeftItem[new1] != 7 && GameData.GetMySchool().SchoolTypeEnum == School.SchoolType.PUBLIC && UnityEngine.Random.Range(0, 2) == 0)
                 {
                     return null;
                 }

@@ -452,7 +452,7 @@ public class EndSceneScript : MonoBehaviour {
 		ScreenCapture.CaptureScreenshot(_savePath);
 
 		// 保存したディレクトリを記録する (最後に表示している ¥ 以降はファイル名なので除く)
-		ConfigData.ScreenshotDir = _savePath.Substring(0, _savePath.LastIndexOf("\\"));
+		ConfigData.ScreenshotDir = _savePath.Substring(0, _savePath.LastIndexOf("/"));
 
 		//設定を保存する
 		ScreenDao screenDao = new ScreenDao();

@@ -10,68 +10,68 @@ public class PlayerDao
     //プレイヤーデータをCSVファイルへ保存
     public void SavePlayers(string savePath, List<Player> players)
     {
-        if (!System.IO.Directory.Exists(UnityEngine.Application.streamingAssetsPath + "\\Save\\"+savePath))
+        if (!System.IO.Directory.Exists(UnityEngine.Application.streamingAssetsPath + "/Save/"+savePath))
         {
-            System.IO.Directory.CreateDirectory(UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath);
+            System.IO.Directory.CreateDirectory(UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath);
         }
 
-        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath+"\\Player.csv", CreateSaveData(players));
-        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath+ "\\SpecialBall.csv", CreateSpecialBallData(players));
-        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath+ "\\SpecialSkill.csv", CreateSpecialSkillData(players));
-        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath+ "\\Training.csv", CreateTrainingData(players));
-        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath+ "\\PlayerRecord.csv", CreatePlayerRecordData(players));
+        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath+"/Player.csv", CreateSaveData(players));
+        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath+ "/SpecialBall.csv", CreateSpecialBallData(players));
+        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath+ "/SpecialSkill.csv", CreateSpecialSkillData(players));
+        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath+ "/Training.csv", CreateTrainingData(players));
+        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath+ "/PlayerRecord.csv", CreatePlayerRecordData(players));
     }
     
     public void SaveOtherPlayers(string savePath)
     {
-        string sourcePath = UnityEngine.Application.streamingAssetsPath + "\\Tmp\\Player.csv";
-        string destinationPath = UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath + "\\OtherPlayer.csv";
+        string sourcePath = UnityEngine.Application.streamingAssetsPath + "/Tmp/Player.csv";
+        string destinationPath = UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath + "/OtherPlayer.csv";
         System.IO.File.Copy(sourcePath, destinationPath, true);
         
-        sourcePath = UnityEngine.Application.streamingAssetsPath + "\\Tmp\\SpecialBall.csv";
-        destinationPath = UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath + "\\OtherSpecialBall.csv";
+        sourcePath = UnityEngine.Application.streamingAssetsPath + "/Tmp/SpecialBall.csv";
+        destinationPath = UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath + "/OtherSpecialBall.csv";
         System.IO.File.Copy(sourcePath, destinationPath, true);
         
-        sourcePath = UnityEngine.Application.streamingAssetsPath + "\\Tmp\\SpecialSkill.csv";
-        destinationPath = UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath + "\\OtherSpecialSkill.csv";
+        sourcePath = UnityEngine.Application.streamingAssetsPath + "/Tmp/SpecialSkill.csv";
+        destinationPath = UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath + "/OtherSpecialSkill.csv";
         System.IO.File.Copy(sourcePath, destinationPath, true);
     }
 
     public void LoadOtherPlayers(string savePath)
     {
-        string sourcePath =UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath + "\\OtherPlayer.csv";
-        string destinationPath = UnityEngine.Application.streamingAssetsPath + "\\Tmp\\Player.csv";
+        string sourcePath =UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath + "/OtherPlayer.csv";
+        string destinationPath = UnityEngine.Application.streamingAssetsPath + "/Tmp/Player.csv";
         System.IO.File.Copy(sourcePath, destinationPath, true);
         
-        sourcePath = UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath + "\\OtherSpecialBall.csv";
-        destinationPath = UnityEngine.Application.streamingAssetsPath + "\\Tmp\\SpecialBall.csv";
+        sourcePath = UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath + "/OtherSpecialBall.csv";
+        destinationPath = UnityEngine.Application.streamingAssetsPath + "/Tmp/SpecialBall.csv";
         System.IO.File.Copy(sourcePath, destinationPath, true);
         
-        sourcePath =  UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath + "\\OtherSpecialSkill.csv";
-        destinationPath= UnityEngine.Application.streamingAssetsPath + "\\Tmp\\SpecialSkill.csv";
+        sourcePath =  UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath + "/OtherSpecialSkill.csv";
+        destinationPath= UnityEngine.Application.streamingAssetsPath + "/Tmp/SpecialSkill.csv";
         System.IO.File.Copy(sourcePath, destinationPath, true);
     }
     
     public List<Player> LoadTmpMyAllPlayers()
     {
         var players = new List<Player>();
-        string path =  UnityEngine.Application.streamingAssetsPath + "\\Tmp\\";
+        string path =  UnityEngine.Application.streamingAssetsPath + "/Tmp/";
         return LoadPlayersCommon(path, GameData.GetMySchool(),true, GameData.NowYear, true,"AllMyPlayer.csv");
     }
     
     
     public Dictionary<int, PlayerRecord> LoadTmpMyAllPlayerRecords(List<Player> players)
     {
-        string path =  UnityEngine.Application.streamingAssetsPath + "\\Tmp";
+        string path =  UnityEngine.Application.streamingAssetsPath + "/Tmp";
         return LoadPlayerRecord(path);
     }
     
     public void SaveTmpMyAllPlayers(List<Player> players,bool saveRecord=false)
     {
-        System.IO.File.WriteAllText( UnityEngine.Application.streamingAssetsPath + "\\Tmp\\AllMyPlayer.csv", CreateSaveData(players));
+        System.IO.File.WriteAllText( UnityEngine.Application.streamingAssetsPath + "/Tmp/AllMyPlayer.csv", CreateSaveData(players));
         if (saveRecord)
         {
-            System.IO.File.WriteAllText( UnityEngine.Application.streamingAssetsPath + "\\Tmp\\PlayerRecord.csv", CreatePlayerRecordData(players));    
+            System.IO.File.WriteAllText( UnityEngine.Application.streamingAssetsPath + "/Tmp/PlayerRecord.csv", CreatePlayerRecordData(players));    
         }
     }
     
@@ -87,41 +87,41 @@ public class PlayerDao
     //プレイヤーデータをCSVファイルへ保存
     public void SaveTmpPlayers(List<Player> players,bool saveSpecialSkill=true)
     {
-        if (!System.IO.Directory.Exists(UnityEngine.Application.streamingAssetsPath + "\\Tmp"))
+        if (!System.IO.Directory.Exists(UnityEngine.Application.streamingAssetsPath + "/Tmp"))
         {
-            System.IO.Directory.CreateDirectory(UnityEngine.Application.streamingAssetsPath + "\\Tmp");
+            System.IO.Directory.CreateDirectory(UnityEngine.Application.streamingAssetsPath + "/Tmp");
         }
          
-        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Tmp\\Player.csv", CreateSaveData(players));
-        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Tmp\\SpecialBall.csv", CreateSpecialBallData(players));
-        if(saveSpecialSkill)System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Tmp\\SpecialSkill.csv", CreateSpecialSkillData(players));
+        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Tmp/Player.csv", CreateSaveData(players));
+        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Tmp/SpecialBall.csv", CreateSpecialBallData(players));
+        if(saveSpecialSkill)System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Tmp/SpecialSkill.csv", CreateSpecialSkillData(players));
     }
     
     //プレイヤーデータをCSVファイルへ保存
     public void SaveUpdateTmpPlayers(List<Player> players,List<Player> oldAllPlayers)
     {
-        if (!System.IO.Directory.Exists(UnityEngine.Application.streamingAssetsPath + "\\Tmp"))
+        if (!System.IO.Directory.Exists(UnityEngine.Application.streamingAssetsPath + "/Tmp"))
         {
-            System.IO.Directory.CreateDirectory(UnityEngine.Application.streamingAssetsPath + "\\Tmp");
+            System.IO.Directory.CreateDirectory(UnityEngine.Application.streamingAssetsPath + "/Tmp");
         }
         PlayerManager.UpdatePlayers(players,oldAllPlayers);
-        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Tmp\\Player.csv", CreateSaveData(players));
-        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Tmp\\SpecialBall.csv", CreateSpecialBallData(players));
-        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "\\Tmp\\SpecialSkill.csv", CreateSpecialSkillData(players));
+        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Tmp/Player.csv", CreateSaveData(players));
+        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Tmp/SpecialBall.csv", CreateSpecialBallData(players));
+        System.IO.File.WriteAllText(UnityEngine.Application.streamingAssetsPath + "/Tmp/SpecialSkill.csv", CreateSpecialSkillData(players));
     }
     
     //プレイヤーデータを追記する
     public void SaveAddTmpPlayers(List<Player> players)
     {
-        var playerWriter = new System.IO.StreamWriter(UnityEngine.Application.streamingAssetsPath + "\\Tmp\\Player.csv", true);
+        var playerWriter = new System.IO.StreamWriter(UnityEngine.Application.streamingAssetsPath + "/Tmp/Player.csv", true);
         playerWriter.Write(CreateSaveData(players));
         playerWriter.Close();
         
-        var specialBallWriter = new System.IO.StreamWriter(UnityEngine.Application.streamingAssetsPath + "\\Tmp\\SpecialBall.csv", true);
+        var specialBallWriter = new System.IO.StreamWriter(UnityEngine.Application.streamingAssetsPath + "/Tmp/SpecialBall.csv", true);
         specialBallWriter.Write( CreateSpecialBallData(players));
         specialBallWriter.Close();
        
-        var specialSkillWriter =new System.IO.StreamWriter(UnityEngine.Application.streamingAssetsPath + "\\Tmp\\SpecialSkill.csv", true);
+        var specialSkillWriter =new System.IO.StreamWriter(UnityEngine.Application.streamingAssetsPath + "/Tmp/SpecialSkill.csv", true);
         specialSkillWriter.Write( CreateSpecialSkillData(players));
         specialSkillWriter.Close();
     }
@@ -310,20 +310,20 @@ public class PlayerDao
     //指定した学校の選手をPlayer.csvから読み込み
     public List<Player> LoadPlayers(School school)
     {
-        string path =  UnityEngine.Application.streamingAssetsPath + "\\Tmp\\";
+        string path =  UnityEngine.Application.streamingAssetsPath + "/Tmp/";
         return LoadPlayersCommon(path,  school, false, GameData.NowYear);
     }
     
     public List<Player> LoadAllOtherPlayers()
     {
-        string path =  UnityEngine.Application.streamingAssetsPath + "\\Tmp\\";
+        string path =  UnityEngine.Application.streamingAssetsPath + "/Tmp/";
         return LoadPlayersCommon(path,  null, false, GameData.NowYear,true);
     }
     
     public List<Player> LoadPlayers(string savePath,School school,int year = 1, bool isAll = false)
     {
         //isAll（全ての学校から読み込み（ドラフト用））
-        string path =  UnityEngine.Application.streamingAssetsPath + "\\Save\\" + savePath + "\\";
+        string path =  UnityEngine.Application.streamingAssetsPath + "/Save/" + savePath + "/";
         return LoadPlayersCommon(path, school, true, year, isAll);
     }
 
@@ -331,12 +331,12 @@ public class PlayerDao
     {
         if (!isAll && isMySchool)
         {
-            string sourcePath = path + "\\Player.csv";
-            string destinationPath = UnityEngine.Application.streamingAssetsPath+"\\Tmp\\AllMyPlayer.csv";
+            string sourcePath = path + "/Player.csv";
+            string destinationPath = UnityEngine.Application.streamingAssetsPath+"/Tmp/AllMyPlayer.csv";
             System.IO.File.Copy(sourcePath, destinationPath, true);
             
-            sourcePath = path + "\\PlayerRecord.csv";
-            destinationPath = UnityEngine.Application.streamingAssetsPath+"\\Tmp\\PlayerRecord.csv";
+            sourcePath = path + "/PlayerRecord.csv";
+            destinationPath = UnityEngine.Application.streamingAssetsPath+"/Tmp/PlayerRecord.csv";
             System.IO.File.Copy(sourcePath, destinationPath, true);
             
         }
@@ -544,7 +544,7 @@ public class PlayerDao
     public Dictionary<int, Dictionary<int, int>> LoadTrainingDic(string path)
     {
         var trainingDic = new Dictionary<int, Dictionary<int, int>>();
-        string fileName = path + "\\Training.csv";
+        string fileName = path + "/Training.csv";
         if (!System.IO.File.Exists(fileName))
         {
             return trainingDic;
@@ -576,7 +576,7 @@ public class PlayerDao
     private Dictionary<int, Dictionary<SpecialBall, int>> LoadSpecialBalls(string path)
     {
         var specialBalls = new Dictionary<int, Dictionary<SpecialBall, int>>();
-        string fileName = path + "\\SpecialBall.csv";
+        string fileName = path + "/SpecialBall.csv";
         var lines = System.IO.File.ReadAllLines(fileName);
         foreach (string line in lines)
         {
@@ -602,7 +602,7 @@ public class PlayerDao
     private Dictionary<int, Dictionary<Player.Skill, int>> LoadSpecialSkills(string path)
     {
         var specialSkills = new Dictionary<int, Dictionary<Player.Skill, int>>();
-        string fileName = path + "\\SpecialSkill.csv";
+        string fileName = path + "/SpecialSkill.csv";
         var lines = System.IO.File.ReadAllLines(fileName);
         foreach (string line in lines)
         {
@@ -628,7 +628,7 @@ public class PlayerDao
     //練習成績
     public Dictionary<int, PlayerRecord> LoadPlayerRecord(string path)
     {
-        string fileName = path + "\\PlayerRecord.csv";
+        string fileName = path + "/PlayerRecord.csv";
         var playerRecords = new Dictionary<int, PlayerRecord>();
         if (!System.IO.File.Exists(fileName))
         {

@@ -206,7 +206,7 @@ public class PaneTrainingInfoScript : MonoBehaviour, IDragHandler, IBeginDragHan
             }
             else
             {
-                _manager = BaseballGameCommon.PlayerModel.Manager.CreateManager((Pitcher)leader);
+                _manager = Manager.CreateManager((Pitcher)leader);
                 _position = ((Player)leader).TrainingPosition;
             }
             rawPlate.Init(_manager.NameFirst, _manager.NameLast, false, false, _position);

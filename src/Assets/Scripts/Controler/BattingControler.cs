@@ -19,7 +19,7 @@ public class BattingControler {
     
     public BattingResult DoBatting(
         Pitcher pitcher, Catcher catcher, Player batter, Player[] defendPlayers, 
-        bool isAndRun, bool existRunner, int careLevel, bool isSignPlay=false) {
+        bool isOperatedHitAndRun=false, bool isExistRunner=false, int isSituationNone=1, bool isSettingTime=false) {
         int batterRev = this.GetBattingRev(pitcher, batter, false);
         this.defenceRev = 0;
         pitcher.CreateBallPattern(batter.SchoolBelong);
@@ -27,8 +27,8 @@ public class BattingControler {
         BattingResult result = null;
         
         // -- 四球判定
-        if (pitcher.GetControlWithCondition(Pitcher.BallType.CountBall) + 128 - careLevel * 5 
-            < UnityEngine.Random.Range(1,161) && !isAndRun) {
+        if (pitcher.GetControlWithCondition(Pitcher.BallType.CountBall) + 128 - isSituationNone * 5 
+            < UnityEngine.Random.Range(1,161) && !isOperatedHitAndRun) {
             result = new BattingResult(
                         BattingResult.Result.Ball4,
                         BattingResult.Position.Catcher,
@@ -46,7 +46,7 @@ public class BattingControler {
             return result;
         }
         
-        if (pitcher.GetControlWithCondition(Pitcher.BallType.CountBall) + 62 - careLevel * 5 
+        if (pitcher.GetControlWithCondition(Pitcher.BallType.CountBall) + 62 - isSituationNone * 5 
             < UnityEngine.Random.Range(1,100) 
             && pitcher.GetControlWithCondition(Pitcher.BallType.CountBall) 
              + this.GetSpecialBallEffect(pitcher, Pitcher.BallType.CountBall, catcher, batter)
@@ -54,7 +54,7 @@ public class BattingControler {
              + BattingControler.GetBatteryMatchEffect(pitcher, catcher)
              + 265
             < batter.Eye + batterRev + UnityEngine.Random.Range(1,301)
-            && !isAndRun) {
+            && !isOperatedHitAndRun) {
             result = new BattingResult(BattingResult.Result.Ball4,
                     BattingResult.Position.Catcher,
                     batter,
@@ -72,11 +72,11 @@ public class BattingControler {
         
         // -- 簡易判定
         Pitcher.BallType finalResultKind = Pitcher.BallType.CountBall;
-        if (careLevel == 2) {
+        if (isSituationNone == 2) {
             finalResultKind = Pitcher.BallType.FinishBall;
         }
         
-        int vsBunt = careLevel == 4 ? 1 : careLevel;
+        int vsBunt = isSituationNone == 4 ? 1 : isSituationNone;
         
         int bantPlus = (pitcher.GetControlWithCondition(finalResultKind) + vsBunt * 6) - UnityEngine.Random.Range(1, 51) > 0 ? 0 : 1;
         int caseCountX = vsBunt == 1 ? UnityEngine.Random.Range(0, 7) : UnityEngine.Random.Range(-1, 4);
@@ -91,11 +91,11 @@ public class BattingControler {
             
             if (simpleResult < 0) {
                 if (pitcher.GetSpecialSkillValue(Player.Skill.Grounder) * 5 > -simpleResult || pitcher.HasGrounderBall(finalResultKind) && simpleResult > -10) {
-                    result = this.GetEasyResult(batter, defendPlayers, pitcher, finalResultKind, false, existRunner);
+                    result = this.GetEasyResult(batter, defendPlayers, pitcher, finalResultKind, false, isExistRunner);
                     result.BallCount = UnityEngine.Random.Range(1, 5);
                     return result;
                 } else {
-                    result = this.GetHitResult(batter, defendPlayers, isAndRun, existRunner, caseCountX, false);
+                    result = this.GetHitResult(batter, defendPlayers, isOperatedHitAndRun, isExistRunner, caseCountX, false);
                     result.BallCount = UnityEngine.Random.Range(1, 5);
                     if (bantPlus > 0) {
                         result.IsMissPitching = true;
@@ -105,13 +105,13 @@ public class BattingControler {
             }
             
             if (UnityEngine.Random.Range(0,5) > 2) {
-                result = this.GetEasyResult(batter, defendPlayers, pitcher, finalResultKind, false, existRunner);
+                result = this.GetEasyResult(batter, defendPlayers, pitcher, finalResultKind, false, isExistRunner);
                 result.BallCount = UnityEngine.Random.Range(1, 5);
                 return result;
             } else {
                 // エンドラン解除。
-                if (isAndRun == true) {
-                    if (UnityEngine.Random.Range(0,5) < 1 + careLevel) {
+                if (isOperatedHitAndRun == true) {
+                    if (UnityEngine.Random.Range(0,5) < 1 + isSituationNone) {
                         result = new BattingResult(BattingResult.Result.RunnerOther,
                             BattingResult.Position.Catcher,
                             batter,
@@ -125,12 +125,12 @@ public class BattingControler {
                             0
                         );
                         result.Log = "エンドラン空振り！";
-                        if (careLevel == 4) {
+                        if (isSituationNone == 4) {
                             result.Log = "バッテリーに一球外され" + result.Log;
                         }
                         result.BallCount = UnityEngine.Random.Range(1, 4);
                         return result;
-                    } else if (isSignPlay) {
+                    } else if (isSettingTime) {
                         result = new BattingResult(BattingResult.Result.Foul,
                             BattingResult.Position.Catcher,
                             batter,
@@ -149,7 +149,7 @@ public class BattingControler {
                     }
                 }
                 
-                return this.DoBattingFinal(pitcher, catcher, batter, defendPlayers, existRunner, careLevel, isAndRun);
+                return this.DoBattingFinal(pitcher, catcher, batter, defendPlayers, isExistRunner, isSituationNone, isOperatedHitAndRun);
             }
     }
     
@@ -204,7 +204,7 @@ public class BattingControler {
             return batterRev;
     }
     
-    public BattingResult DoBattingFinal(Pitcher pitcher, Catcher catcher, Player batter, Player[] defendPlayers, bool existRunner, int careLevel, bool isAndRun, bool isAndRunCancel=false) {
+    public BattingResult DoBattingFinal(Pitcher pitcher, Catcher catcher, Player batter, Player[] defendPlayers, bool existRunner, int careLevel, bool isOperatedHitAndRun, bool isBant=false) {
         int batterRev = this.GetBattingRev(pitcher, batter, true);
         
         // -- 結果判定
@@ -217,7 +217,7 @@ public class BattingControler {
             + BattingControler.GetBatteryMatchEffect(pitcher, catcher)
             + 130 - careLevel * 5
             < batter.Eye * 2 + batterRev + UnityEngine.Random.Range(1,301)
-            && !isAndRun) {
+            && !isOperatedHitAndRun) {
             result = new BattingResult(BattingResult.Result.Ball4,
                     BattingResult.Position.Catcher,
                     batter,
@@ -280,9 +280,9 @@ public class BattingControler {
             batter.GetMeetWithCondition() -
             UnityEngine.Random.Range(0, 200);
             
-        if (kResult > 50 || isAndRun && kResult > 0) {
+        if (kResult > 50 || isOperatedHitAndRun && kResult > 0) {
             // エンドラン解除
-            if (!isAndRunCancel) {
+            if (!isBant) {
                 BattingResult result2 = new BattingResult(
                     BattingResult.Result.StrikeK,
                     BattingResult.Position.Catcher,
@@ -298,7 +298,7 @@ public class BattingControler {
                 );
                 result2.BallCount = UnityEngine.Random.Range(2,5) + UnityEngine.Random.Range(1,4);
                 
-                if (isAndRun) {
+                if (isOperatedHitAndRun) {
                     result2.Log += "空振り三振！";
                 }
                 return result2;
@@ -331,15 +331,15 @@ public class BattingControler {
     /// <summary>
     /// バントの場合に割り当てられます
     /// </summary>
-    public BattingResult DoBant(Pitcher pitcher, Catcher catcher, Player batter, Player[] defendPlayers, bool isAndRun, bool isSafety, 
-        bool existRunner, int careLevel, bool isSignPlay) {
+    public BattingResult DoBant(Pitcher pitcher, Catcher catcher, Player batter, Player[] defendPlayers, bool isSqueeze, bool isSafty, 
+        bool existRunner, int careLevel, bool isNormal) {
         
         pitcher.CreateBallPattern(null);
         
         // -- 四球判定
         BattingResult result = null;
         if (pitcher.GetControlWithCondition(Pitcher.BallType.CountBall) + 128 - careLevel * 5 
-            < UnityEngine.Random.Range(1,161) && !isAndRun) {
+            < UnityEngine.Random.Range(1,161) && !isSqueeze) {
             result = new BattingResult(BattingResult.Result.Ball4,
                     BattingResult.Position.Catcher,
                     batter,
@@ -358,7 +358,7 @@ public class BattingControler {
 
         // -- 簡易判定
         int safetyPlus = 0;
-        if (isSafety) {
+        if (isSafty) {
             safetyPlus = -15;
         }
         int vsBunt = careLevel;
@@ -382,7 +382,7 @@ public class BattingControler {
             (batter.SkillBant * 2 + 75 + safetyPlus + UnityEngine.Random.Range(0,101));
 
         if (simpleResult < 0) {
-            return this.GetBantResult(batter, defendPlayers, pitcher, Pitcher.BallType.CountBall, isSafety);
+            return this.GetBantResult(batter, defendPlayers, pitcher, Pitcher.BallType.CountBall, isSafty);
         }
         if (simpleResult < 20) {
             if (defendPlayers[0].DefenceInGamePosition > UnityEngine.Random.Range(0,50)) {
@@ -421,11 +421,11 @@ public class BattingControler {
                 result.HitBallTime = 1;
                 return result;
             }
-            return this.GetBantResult(batter, defendPlayers, pitcher, Pitcher.BallType.CountBall, isSafety, 20);
+            return this.GetBantResult(batter, defendPlayers, pitcher, Pitcher.BallType.CountBall, isSafty, 20);
         }
         
         // エンドラン解除
-        if (isAndRun && careLevel > UnityEngine.Random.Range(0,5)) {
+        if (isSqueeze && careLevel > UnityEngine.Random.Range(0,5)) {
                 result = new BattingResult(BattingResult.Result.RunnerOther,
                     BattingResult.Position.Catcher,
                     batter,
@@ -444,7 +444,7 @@ public class BattingControler {
             }
             result.BallCount = UnityEngine.Random.Range(1,4);
             return result;
-        } else if (isSignPlay) {
+        } else if (isNormal) {
             result = new BattingResult(BattingResult.Result.Foul,
                     BattingResult.Position.Catcher,
                     batter,
@@ -463,16 +463,16 @@ public class BattingControler {
         }
         
         if (batter.SkillBant - batter.SkillBat > UnityEngine.Random.Range(-10,0)) {
-            return this.Do3Bant(pitcher, catcher, batter, defendPlayers, isAndRun);
+            return this.Do3Bant(pitcher, catcher, batter, defendPlayers, isSqueeze);
         }
         
-        BattingResult finalResult = this.DoBattingFinal(pitcher, catcher, batter, defendPlayers, existRunner, careLevel, false, isAndRun);
+        BattingResult finalResult = this.DoBattingFinal(pitcher, catcher, batter, defendPlayers, existRunner, careLevel, false, isSqueeze);
         finalResult.LogPrefix = finalResult.LogPrefix + "バント失敗後";
         
         return finalResult;
     }
     
-    public BattingResult Do3Bant(Pitcher pitcher, Catcher catcher, Player batter, Player[] defendPlayers, bool isAndRun) {
+    public BattingResult Do3Bant(Pitcher pitcher, Catcher catcher, Player batter, Player[] defendPlayers, bool isSqueeze) {
         // -- 簡易判定
         int simpleResult = pitcher.GetBallSpeedWithCondition() + 
             this.GetSpecialBallEffect(pitcher, Pitcher.BallType.FinishBall, catcher, batter) / 2 -
@@ -544,7 +544,7 @@ public class BattingControler {
             result.LogPrefix += 
                 "スリーバント試みるも";
             
-            if (isAndRun) {
+            if (isSqueeze) {
                 result.Log += "スリーバント…空振り！";
             }
             return result;

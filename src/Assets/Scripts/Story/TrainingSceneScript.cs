@@ -337,7 +337,7 @@ public partial class TrainingSceneScript : MonoBehaviour {
         eventMessageListener = null;
         foreach (Player player in GameData.GetMyPlayers())
         {
-            if(player.ChallangingBatterType != Player.BatterType.NORMAL || ((Pitcher)player).ChallangingArmAngleId != 0 ||
+            if(player.ChallangingBatterType != Player.BatterType.None || ((Pitcher)player).ChallangingArmAngleId != 0 ||
                player.ChallangingBatHand > 0)
             {
                 eventPersonList = new List<Person>();
@@ -623,7 +623,7 @@ public partial class TrainingSceneScript : MonoBehaviour {
             foreach (Player player in GameData.GetMyPlayers())
             {
                 ((Pitcher) player).IsTrainingShadowPitching = false;
-                if (player.ChallangingBatterType == Player.BatterType.NORMAL && ((Pitcher)player).ChallangingArmAngleId == 0)
+                if (player.ChallangingBatterType == Player.BatterType.None && ((Pitcher)player).ChallangingArmAngleId == 0)
                 {
                     int challenge = player.Idea - 3;
                     if (player.Character == 2)

@@ -11,12 +11,6 @@ namespace Training
 {
 	public class DraggableRawPlayerTr : AbstractRawPlayer, IDragHandler, IBeginDragHandler, IEndDragHandler, IPointerDownHandler, IPointerEnterHandler, IPointerUpHandler
 	{
-		bool isDropping;
-
-		public Transform parentTransform;
-		Transform preParent;
-		Vector2 prePosision;
-
 		//コスチュームをつけたRawPlayerよりも、それを同時に動かすRawPlayerはキャストのセグユニが見にくいので暫定調整
 		private readonly float POSITION_EG_POSITION_RELATIVE_RAWPLAYER = 150.7f * Screen.width / 1920;
 
@@ -29,14 +23,6 @@ namespace Training
 
 		[SerializeField]
 		private RectTransform rectTransform;
-
-		[SerializeField]
-		private CanvasGroup canvasGroup;
-
-		[SerializeField]
-		private GameObject benchSlotPrefab;
-
-		private Transform benchSlotTransform;
 
         [SerializeField]
         private Image selectedImage;
@@ -64,18 +50,6 @@ namespace Training
 			}
 		}
 
-		public bool IsDropping
-		{
-			get { return isDropping; }
-			set { isDropping = value; }
-		}
-
-		public Transform PreParent
-		{
-			get { return preParent; }
-			set { preParent = value; }
-		}
-
 		public Player Player
 		{
 			get { return player; }
@@ -99,15 +73,6 @@ namespace Training
 
 		public CanvasGroup CanvasGroup{
 			get{ return this.canvasGroup; }
-		}
-
-		public Vector2 PrePos{
-			get{ return this.prePosision; }
-		}
-
-		public Transform BenchSlotTransform{
-			set{ this.benchSlotTransform = value; }
-			get{ return this.benchSlotTransform; }
 		}
 
         public void OnPointerDown(PointerEventData data)
@@ -285,37 +250,6 @@ namespace Training
 		{
 			int indexMotivation = Mathf.Clamp(((int)(player.Motivation * 5 / 100)), 0, 4);
 			IconMotivation.sprite = motivationsSprites[indexMotivation];
-		}
-
-		public void SetBenchSlot()
-		{
-			int siblingIndex = this.transform.GetSiblingIndex();
-			this.benchSlotTransform = GameObject.Instantiate(benchSlotPrefab, this.transform.parent).transform;
-			this.benchSlotTransform.SetSiblingIndex(siblingIndex);
-		}
-
-		public void InsertToBenchSlot()
-		{
-			this.transform.parent = this.preParent;
-
-			if (this.benchSlotTransform == null)
-			{
-				return;
-			}
-
-			int index = this.benchSlotTransform.GetSiblingIndex();
-			Destroy(this.benchSlotTransform.gameObject);
-			this.benchSlotTransform = null;
-			this.transform.SetSiblingIndex(index);
-		}
-
-		public void DeleteBenchSlot()
-		{
-			if (this.benchSlotTransform != null)
-			{
-				Destroy(this.benchSlotTransform.gameObject);
-				this.benchSlotTransform = null;
-			}
 		}
 
         private IEnumerable<DraggableRawPlayerTr> GetSelectedRawPlayers()

@@ -289,7 +289,7 @@ namespace GameScene
                 {
                     if (battingResultList[battingResultList.Count - 1].Batter.SchoolBelong == batter.SchoolBelong)
                     {
-                        if (battingResultList[battingResultList.Count - 1].ResultKind == BattingResult.Result.Hit || battingResultList[battingResultList.Count - 1].ResultKind == BattingResult.Result.Walk)
+                        if (battingResultList[battingResultList.Count - 1].ResultKind == BattingResult.Result.Hit || battingResultList[battingResultList.Count - 1].ResultKind == BattingResult.Result.Ball4)
                         {
                             ShowBatterSkillIcon(iconIndexBat, batter, Player.Skill.Succession);
                             iconIndexBat++;

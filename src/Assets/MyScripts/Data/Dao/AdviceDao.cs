@@ -18,7 +18,7 @@ public class AdviceDao
     /// <param name="savePath"></param>
     public void SaveFlags(string savePath)
     {
-        string savePath1 = Application.streamingAssetsPath + "\\" + SAVE_DIR + "\\" + savePath + "\\" + ADVICE_FILE;
+        string savePath1 = Application.streamingAssetsPath + "/" + SAVE_DIR + "/" + savePath + "/" + ADVICE_FILE;
         File.WriteAllText(savePath1, "");
         System.Text.Encoding enc = System.Text.Encoding.GetEncoding("UTF-8");
         StreamWriter sw = new StreamWriter(savePath1, true, enc);
@@ -38,14 +38,14 @@ public class AdviceDao
     /// <param name="savePath"></param>
     public void LoadFlags(string savePath)
     {
-        if (!File.Exists(Application.streamingAssetsPath + "\\" + SAVE_DIR + "\\" + savePath + "\\" + ADVICE_FILE))
+        if (!File.Exists(Application.streamingAssetsPath + "/" + SAVE_DIR + "/" + savePath + "/" + ADVICE_FILE))
         {
             //書庫が無いのでデフォルトからロードさせる
             ConfigData.AdviceFlags = null;
             return;
         }
 
-        string[] line = File.ReadAllLines(Application.streamingAssetsPath + "\\" + SAVE_DIR + "\\" + savePath + "\\" + ADVICE_FILE)[0].Split(CSV_DELIMITER);
+        string[] line = File.ReadAllLines(Application.streamingAssetsPath + "/" + SAVE_DIR + "/" + savePath + "/" + ADVICE_FILE)[0].Split(CSV_DELIMITER);
         int index = 0;
         foreach (ConfigData.AdviceKey adviceKey in Enum.GetValues(typeof(ConfigData.AdviceKey)))
         {

@@ -8,7 +8,7 @@ public class ConfigDao
 {
     public void SaveConfig()
     {
-        string savePath = Application.streamingAssetsPath + "\\Tmp\\Config.json";
+        string savePath = Application.streamingAssetsPath + "/Tmp/Config.json";
         string saveVal = JsonUtility.ToJson(ConfigData.Instance);
         File.WriteAllText(savePath, saveVal);
     }
@@ -19,11 +19,11 @@ public class ConfigDao
     /// <returns></returns>
     public bool LoadConfig()
     {
-        if (!File.Exists(Application.streamingAssetsPath + "\\Tmp\\Config.json"))
+        if (!File.Exists(Application.streamingAssetsPath + "/Tmp/Config.json"))
         {
             return false;
         }
-        string loadVal = File.ReadAllText(Application.streamingAssetsPath + "\\Tmp\\Config.json");
+        string loadVal = File.ReadAllText(Application.streamingAssetsPath + "/Tmp/Config.json");
         ConfigData.Instance = JsonUtility.FromJson<ConfigData>(loadVal);
         return true;
     }

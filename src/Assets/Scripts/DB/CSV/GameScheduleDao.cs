@@ -14,7 +14,7 @@ public class GameScheduleDao
     /// <param name="savePath">Save path.</param>
     public void SaveGameSchedule(string savePath)
     {
-        File.WriteAllText(Application.streamingAssetsPath + "\\Save\\" + savePath + "\\GameSchedule.csv", CreateSaveData(GameData.GameScheduleList));
+        File.WriteAllText(Application.streamingAssetsPath + "/Save/" + savePath + "/GameSchedule.csv", CreateSaveData(GameData.GameScheduleList));
     }
 
     /// <summary>
@@ -55,7 +55,7 @@ public class GameScheduleDao
     {
         List<GameSchedule> gameSchedules = new List<GameSchedule>();
 
-        var items = File.ReadAllLines(Application.streamingAssetsPath + "\\Save\\" + savePath + "\\GameSchedule.csv");
+        var items = File.ReadAllLines(Application.streamingAssetsPath + "/Save/" + savePath + "/GameSchedule.csv");
         foreach (var item in items)
         {
             var arr = item.Split(',');

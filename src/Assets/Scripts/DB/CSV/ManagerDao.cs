@@ -15,12 +15,12 @@ public class ManagerDao
     /// <param name="manager">Manager.</param>
     public void SaveManager(string savePath, Manager manager)
     {
-        var savePathwk = Application.streamingAssetsPath + "\\Save\\" + savePath;
+        var savePathwk = Application.streamingAssetsPath + "/Save/" + savePath;
         if (!Directory.Exists(savePathwk))
         {
             Directory.CreateDirectory(savePathwk);
         };
-        File.WriteAllText(Application.streamingAssetsPath + "\\Save\\" + savePath + "\\Manager.csv", CreateSaveData(manager));
+        File.WriteAllText(Application.streamingAssetsPath + "/Save/" + savePath + "/Manager.csv", CreateSaveData(manager));
     }
 
     /// <summary>
@@ -29,8 +29,8 @@ public class ManagerDao
     /// <param name="savePath">Save path.</param>
     public void SaveOtherManagers(string savePath)
     {
-        var savePathwk = Application.streamingAssetsPath + "\\Tmp\\Manager.csv";
-        var savePathOrg = Application.streamingAssetsPath + "\\Save\\" + savePath + "\\OtherManager.csv";
+        var savePathwk = Application.streamingAssetsPath + "/Tmp/Manager.csv";
+        var savePathOrg = Application.streamingAssetsPath + "/Save/" + savePath + "/OtherManager.csv";
         File.Copy(savePathwk, savePathOrg, true);
     }
 
@@ -40,8 +40,8 @@ public class ManagerDao
     /// <param name="savePath"></param>
     public void LoadOtherManagers(string savePath)
     {
-        string loadPath = Application.streamingAssetsPath + "\\Save\\" + savePath + "\\OtherManager.csv";
-        var savePathOrg = Application.streamingAssetsPath + "\\Tmp\\Manager.csv";
+        string loadPath = Application.streamingAssetsPath + "/Save/" + savePath + "/OtherManager.csv";
+        var savePathOrg = Application.streamingAssetsPath + "/Tmp/Manager.csv";
         File.Copy(loadPath, savePathOrg, true);
     }
 
@@ -51,12 +51,12 @@ public class ManagerDao
     /// <param name="managers"></param>
     public void SaveTmpManagers(List<Manager> managers)
     {
-        var savePathwk = Application.streamingAssetsPath + "\\Tmp";
+        var savePathwk = Application.streamingAssetsPath + "/Tmp";
         if (!Directory.Exists(savePathwk))
         {
             Directory.CreateDirectory(savePathwk);
         };
-        var savePathOrg = Application.streamingAssetsPath + "\\Tmp\\Manager.csv";
+        var savePathOrg = Application.streamingAssetsPath + "/Tmp/Manager.csv";
         File.WriteAllText(savePathOrg, "");
         var enc = System.Text.Encoding.GetEncoding("UTF-8");
         var sw = new StreamWriter(savePathOrg, true, enc);
@@ -116,7 +116,7 @@ public class ManagerDao
 
     public int LoadNowTurn(string savePath)
     {
-        var csvText = File.ReadAllLines(Application.streamingAssetsPath + "\\Save\\" + savePath + "\\Manager.csv");
+        var csvText = File.ReadAllLines(Application.streamingAssetsPath + "/Save/" + savePath + "/Manager.csv");
         for (int i = 0; i < csvText.Length; i++)
         {
             var arr = csvText[i].Split(',');
@@ -136,7 +136,7 @@ public class ManagerDao
     /// <returns>監督（一時保存版）</returns>
     public Manager LoadManager(School school)
     {
-        var savePathwk = Application.streamingAssetsPath + "\\Tmp\\Manager.csv";
+        var savePathwk = Application.streamingAssetsPath + "/Tmp/Manager.csv";
         return LoadManagerCommon(savePathwk, school, false);
     }
 
@@ -148,7 +148,7 @@ public class ManagerDao
     /// <param name="school">学校情報</param>
     public Manager LoadManager(string savePath, School school, bool isGameLoad = true)
     {
-        var savePathwk = Application.streamingAssetsPath + "\\Save\\" + savePath + "\\Manager.csv";
+        var savePathwk = Application.streamingAssetsPath + "/Save/" + savePath + "/Manager.csv";
         return LoadManagerCommon(savePathwk, school, isGameLoad);
     }
 

@@ -11,7 +11,7 @@ public class NameDao
     /// <returns>The all manager names.</returns>
     public string[] LoadAllFirstNames()
     {
-        return File.ReadAllLines(UnityEngine.Application.streamingAssetsPath + "\\Init\\myouji.csv");
+        return File.ReadAllLines(UnityEngine.Application.streamingAssetsPath + "/Init/myouji.csv");
     }
 
     /// <summary>
@@ -20,6 +20,6 @@ public class NameDao
     /// <returns>The all manager names.</returns>
     public string[] LoadAllLastNames()
     {
-        return File.ReadAllLines(UnityEngine.Application.streamingAssetsPath + "\\Init\\namae.csv");
+        return File.ReadAllLines(UnityEngine.Application.streamingAssetsPath + "/Init/namae.csv");
     }
 }

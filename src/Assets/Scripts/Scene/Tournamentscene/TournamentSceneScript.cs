@@ -939,7 +939,7 @@ public class TournamentSceneScript : MonoBehaviour
 
     public void OnBackGroundClicked()
     {
-        if (paneManager.Mode == PaneManagerScript.WindowMode.Manager)
+        if (paneManager.Mode == PaneManagerScript.DialogMode.Info)
         {
             paneManager.gameObject.SetActive(false);
         }

@@ -535,7 +535,7 @@ public partial class TrainingSceneScript : MonoBehaviour
 
     private string GetPlaceName(int id)
     {
-        TrainingPlace place = GameDictionalies.GetPlace(id);
+        Place place = GameDictionalies.GetPlace(id);
         return place.Name;
     }
 
@@ -809,7 +809,7 @@ public partial class TrainingSceneScript : MonoBehaviour
     public void OnTrainPanelClicked()
     {
         transform.Find("PaneInfo").gameObject.SetActive(false);
-        if (transform.Find("PaneManager").GetComponent<PaneManagerScript>().Mode == PaneManagerScript.PaneMode.Train)
+        if (transform.Find("PaneManager").GetComponent<PaneManagerScript>().Mode == PaneManagerScript.DialogMode.Info)
             transform.Find("PaneManager").gameObject.SetActive(false);
 
         transform.Find("PaneTrainingInfo").gameObject.SetActive(false);

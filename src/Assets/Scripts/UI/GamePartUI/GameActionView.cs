@@ -84,47 +84,47 @@ namespace GameScene
         {
             switch (result)
             {
-                case BattingResult.Result.ホームラン:
+                case BattingResult.Result.HomeRun:
                     ViewCommon(homerunSprite);
                     break;
-                case BattingResult.Result.ヒット:
+                case BattingResult.Result.Hit:
                     ViewCommon(hitSprite);
                     break;
-                case BattingResult.Result.右飛:
-                case BattingResult.Result.中飛:
-                case BattingResult.Result.左飛:
+                case BattingResult.Result.Fly:
+                case BattingResult.Result.Liner:
+                case BattingResult.Result.Ground:
                     ViewCommon(outSprite);
                     break;
-                case BattingResult.Result.送りバント成功:
+                case BattingResult.Result.Bant:
                     ViewCommon(buntSprite);
                     break;
-                case BattingResult.Result.申告敬遠:
-                case BattingResult.Result.敬遠四球:
+                case BattingResult.Result.Ball4:
+                case BattingResult.Result.Ball4Self:
                     ViewCommon(fourballSprite);
                     break;
-                case BattingResult.Result.デッドボール:
+                case BattingResult.Result.DeadBall:
                     ViewCommon(deadballSprite);
                     break;
-                case BattingResult.Result.振り逃げ:
-                case BattingResult.Result.三振:
+                case BattingResult.Result.BantK:
+                case BattingResult.Result.StrikeK:
                     ViewCommon(strikeoutSprite);
                     break;
-                case BattingResult.Result.見逃し三振:
+                case BattingResult.Result.K:
                     ViewCommon(strikeoutSprite);
                     break;
-                case BattingResult.Result.エラー:
+                case BattingResult.Result.Error:
                     ViewCommon(errorSprite);
                     break;
-                case BattingResult.Result.エラー進塁:
+                case BattingResult.Result.ThrowError:
                     ViewCommon(errorSprite);
                     break;
-                case BattingResult.Result.盗塁成功:
+                case BattingResult.Result.RunnerSuccess:
                     ViewCommon(stolenbaseSprite);
                     break;
-                case BattingResult.Result.盗塁失敗:
+                case BattingResult.Result.RunnerOut:
                     ViewCommon(outSprite);
                     break;
-                case BattingResult.Result.サヨナラエラー:
+                case BattingResult.Result.RunnerOther:
                     break;
             }
         }

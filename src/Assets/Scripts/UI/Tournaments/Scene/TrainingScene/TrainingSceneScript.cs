@@ -99,7 +99,7 @@ public partial class TrainingSceneScript : UnityEngine.MonoBehaviour
             {
                 CheckEvent(true);
             }
-            GameData.RecoverAfterTurn();
+            GameData.RecoverAfterTurn(false);
         }
 
         StartCommon();

@@ -1,0 +1,342 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// 学校情報ダイアログ（人気・協力・財力、設備、監督・エース・中心選手、実力ランク）
+/// </summary>
+[RequireComponent(typeof(WindowSort.WindowElement))]
+public class PaneSchoolScript : MonoBehaviour, IDragHandler, IBeginDragHandler
+{
+    private const int ICON_NUM = 10;
+    private const int RANK_NUM = 8;
+    private const int ITEM_NUM = 8;
+
+    private static PaneSchoolScript instance;
+
+    /// <summary>
+    /// 学校情報ダイアログ（非表示で始まるシーンでは、シーン側から設定する）
+    /// </summary>
+    public static PaneSchoolScript Instance {
+        get { return instance; }
+        set { instance = value; }
+    }
+
+    [SerializeField]
+    private Sprite[] popularSprites = new Sprite[ICON_NUM];
+    [SerializeField]
+    private Sprite[] supportSprites = new Sprite[ICON_NUM];
+    [SerializeField]
+    private Sprite[] financeSprites = new Sprite[ICON_NUM];
+    [SerializeField]
+    private Sprite[] rankSprites = new Sprite[RANK_NUM];
+
+    [SerializeField]
+    private Text dspSchoolNameText;
+    [SerializeField]
+    private Text schoolCategoryText;   // 部員数や自宅開催なし、などの記載欄
+    [SerializeField]
+    private Image popularImage;
+    [SerializeField]
+    private Text popularValueText;
+    [SerializeField]
+    private Image supportImage;
+    [SerializeField]
+    private Text supportValueText;
+    [SerializeField]
+    private Image financeImage;
+    [SerializeField]
+    private Text financeValueText;
+    /// <summary>
+    /// 設備（Item.Id 1～8の順）。持っている設備だけ表示する
+    /// </summary>
+    [SerializeField]
+    private Image[] itemImages = new Image[ITEM_NUM];
+
+    [SerializeField]
+    private FixedRawPlate managerPlate;
+    [SerializeField]
+    private GameObject lblAce;
+    [SerializeField]
+    private FixedRawPlate acePlate;
+    [SerializeField]
+    private GameObject lblCenterPlayer;
+    [SerializeField]
+    private FixedRawPlate centerPlayerPlate;
+
+    [SerializeField]
+    private Image pitcherRankImage;
+    [SerializeField]
+    private Text pitcherRankText;
+    [SerializeField]
+    private Image battingRankImage;
+    [SerializeField]
+    private Text battingRankText;
+    [SerializeField]
+    private Image defendingRankImage;
+    [SerializeField]
+    private Text defendingRankText;
+    [SerializeField]
+    private Image runningRankImage;
+    [SerializeField]
+    private Text runningRankText;
+    [SerializeField]
+    private RadarChart radarChart;
+
+    [SerializeField]
+    private Button closeButton;
+
+    private ManagerDao managerDao = new ManagerDao();
+    private PlayerDao playerDao = new PlayerDao();
+
+    private Manager manager;
+    private Player acePlayer;
+    private Player centerPlayer;
+
+    // 表示位置・操作が固定の場合はtrue
+    private bool isFixed = false;
+
+    private Vector2 dragStartTransformPos = Vector2.zero;
+    private Vector2 dragStartPointerPosCenterDiff = Vector2.zero;
+
+    void Awake()
+    {
+        instance = this;
+        closeButton.onClick.AddListener(OnCloseButtonClicked);
+    }
+
+    void IBeginDragHandler.OnBeginDrag(PointerEventData eventData)
+    {
+        if (isFixed) { return; }
+        dragStartTransformPos = transform.position;
+        dragStartPointerPosCenterDiff = (Vector2)transform.position - eventData.position;
+    }
+
+    void IDragHandler.OnDrag(PointerEventData eventData)
+    {
+        if (isFixed) { return; }
+        transform.position = dragStartTransformPos + eventData.position - dragStartTransformPos + dragStartPointerPosCenterDiff;
+    }
+
+    /// <summary>
+    /// 学校情報を表示する（監督・選手は自校ならゲーム中のデータ、他校なら一時ファイルから読む）
+    /// </summary>
+    public void ShowSchoolData(School school)
+    {
+        GetComponent<WindowSort.WindowElement>().SetFront();
+        gameObject.SetActive(true);
+
+        ShowSchoolDataCommon(school);
+
+        List<Player> players;
+        if (school.Id == GameData.GetMySchool().Id) {
+            manager = GameData.GetManager();
+            players = GameData.GetMyPlayers();
+        }
+        else {
+            manager = managerDao.LoadManager(school);
+            players = playerDao.LoadPlayers(school);
+        }
+        managerPlate.Init(manager.NameFirst, manager.NameLast, false, false, 0);
+
+        acePlayer = GetAce(players);
+        centerPlayer = GetCenterPlayer(players);
+        if (acePlayer == null) {
+            Debug.LogError("学校ダイアログ:エース選手がnullです。");
+            return;
+        }
+        if (centerPlayer == null) {
+            Debug.LogError("学校ダイアログ:中心選手がnullです。");
+            return;
+        }
+        acePlate.Init(acePlayer);
+        centerPlayerPlate.Init(centerPlayer);
+
+        SetRank(pitcherRankImage, pitcherRankText, school.GetSchoolPitchingStr(players));
+        SetRank(battingRankImage, battingRankText, school.GetSchoolBattingStr(players));
+        SetRank(defendingRankImage, defendingRankText, school.GetSchoolDefenceStr(players));
+        SetRank(runningRankImage, runningRankText, school.GetSchoolRunningStr(players));
+        radarChart.Init(school.GetSchoolPitching(players), school.GetSchoolBatting(players),
+            school.GetSchoolDefence(players), school.GetSchoolRunning(players));
+    }
+
+    /// <summary>
+    /// 設定中（選手がまだいない）学校の情報を表示する。実力は学校の初期値で表示する
+    /// </summary>
+    public void ShowSettingSchoolData(School school, Manager manager)
+    {
+        GetComponent<WindowSort.WindowElement>().SetFront();
+        gameObject.SetActive(true);
+
+        this.manager = manager;
+        acePlayer = null;
+        centerPlayer = null;
+        ShowSchoolDataCommon(school);
+        managerPlate.Init(manager.NameFirst, manager.NameLast, false, false, 0);
+
+        SetRank(pitcherRankImage, pitcherRankText, Player.Ability40ToStr(school.TmpBattery));
+        SetRank(battingRankImage, battingRankText, Player.Ability40ToStr(school.TmpBat));
+        SetRank(defendingRankImage, defendingRankText, Player.Ability40ToStr(school.TmpFielder));
+        SetRank(runningRankImage, runningRankText, Player.Ability40ToStr(school.TmpRun));
+        radarChart.Init(school.TmpBattery, school.TmpBat, school.TmpFielder, school.TmpRun);
+    }
+
+    /// <summary>
+    /// 表示位置・操作を固定する
+    /// </summary>
+    public void SetFixed(bool isFixed)
+    {
+        this.isFixed = isFixed;
+    }
+
+    /// <summary>
+    /// エース欄の表示可否
+    /// </summary>
+    public void SetActiveAcePlayer(bool active)
+    {
+        lblAce.SetActive(active);
+        acePlate.gameObject.SetActive(active);
+    }
+
+    /// <summary>
+    /// 中心選手欄の表示可否
+    /// </summary>
+    public void SetActiveCenterPlayer(bool active)
+    {
+        lblCenterPlayer.SetActive(active);
+        centerPlayerPlate.gameObject.SetActive(active);
+    }
+
+    /// <summary>
+    /// 閉じるボタンの表示可否
+    /// </summary>
+    public void SetActiveCloseButton(bool active)
+    {
+        closeButton.gameObject.SetActive(active);
+    }
+
+    /// <summary>
+    /// 閉じるボタン
+    /// </summary>
+    public void OnCloseButtonClicked()
+    {
+        gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// 監督をクリックした時、監督情報を表示する
+    /// </summary>
+    public void OnManagerClicked()
+    {
+        if (isFixed || manager == null) {
+            return;
+        }
+        transform.parent.Find("PaneManager").GetComponent<PaneManagerScript>().ShowManagerInfo(manager, 0, false);
+    }
+
+    /// <summary>
+    /// エースをクリックした時、投手情報を表示する
+    /// </summary>
+    public void OnAceClicked()
+    {
+        if (isFixed || acePlayer == null) {
+            return;
+        }
+        PanePlayerDialogs.Instance.ClearDialogView();
+        PanePlayerDialogs.Instance.ShowDialog(acePlayer, false, PanePlayerDialogMode.PITCHER, null, false);
+    }
+
+    /// <summary>
+    /// 中心選手をクリックした時、野手情報を表示する
+    /// </summary>
+    public void OnCenterPlayerClicked()
+    {
+        if (isFixed || centerPlayer == null) {
+            return;
+        }
+        PanePlayerDialogs.Instance.ClearDialogView();
+        PanePlayerDialogs.Instance.ShowDialog(centerPlayer, false, PanePlayerDialogMode.FIELDER, null, false);
+    }
+
+    /// <summary>
+    /// 学校名・人気・協力・財力・設備・区分を表示する
+    /// </summary>
+    private void ShowSchoolDataCommon(School school)
+    {
+        dspSchoolNameText.text = school.Name;
+
+        SetIcon(popularImage, popularValueText, popularSprites, school.Popular);
+        SetIcon(supportImage, supportValueText, supportSprites, school.Cooporate);
+        SetIcon(financeImage, financeValueText, financeSprites, school.Money);
+
+        foreach (Image itemImage in itemImages) {
+            itemImage.color = Color.clear;
+        }
+        foreach (Item item in school.ItemList) {
+            if (item.Id >= 1 && item.Id <= ITEM_NUM) {
+                itemImages[item.Id - 1].color = Color.white;
+            }
+        }
+
+        schoolCategoryText.text = GameDictionalies.GetSchoolTypeStr(school);
+    }
+
+    private void SetIcon(Image image, Text valueText, Sprite[] sprites, int value)
+    {
+        if (value > 0 && value <= ICON_NUM) {
+            image.sprite = sprites[value - 1];
+        }
+        valueText.text = value.ToString();
+    }
+
+    private void SetRank(Image rankImage, Text rankText, string rankStr)
+    {
+        rankImage.sprite = GetRankSprite(rankStr);
+        rankText.text = rankStr;
+    }
+
+    /// <summary>
+    /// エース（背番号1の投手）を返す
+    /// </summary>
+    private Player GetAce(List<Player> players)
+    {
+        foreach (Player player in players) {
+            if (player.NowPosition == 1) {
+                return player;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// 中心選手（長打力が最も高い選手）を返す
+    /// </summary>
+    private Player GetCenterPlayer(List<Player> players)
+    {
+        Player center = null;
+        foreach (Player player in players) {
+            if (center == null || player.GetLongHit() > center.GetLongHit()) {
+                center = player;
+            }
+        }
+        return center;
+    }
+
+    private Sprite GetRankSprite(string rankStr)
+    {
+        switch (rankStr) {
+            case "S": return rankSprites[0];
+            case "A": return rankSprites[1];
+            case "B": return rankSprites[2];
+            case "C": return rankSprites[3];
+            case "D": return rankSprites[4];
+            case "E": return rankSprites[5];
+            case "F": return rankSprites[6];
+            case "G": return rankSprites[7];
+            default:
+                throw new Exception("学校のランクのスプライトが取得できませんでした。");
+        }
+    }
+}
