@@ -93,6 +93,8 @@ public static class SceneTable
         ["DropFieldTrainingScript.contentTransform"] = "Viewport/Content",
         // PaneEventMessageScript.GetSelectedOption は Panel/PaneToggle/Toggle0..5 を Find で読む
         ["PaneEventMessageScript.toggles"] = "Panel/PaneToggle/Toggle{0}",
+        // SchoolDialogConfig.GetSchoolName は学校名の表示 (子の DspSchoolName) を読む
+        ["SchoolDialogConfig.schoolNameLabel"] = "DspSchoolName",
     };
 
     /// <summary>

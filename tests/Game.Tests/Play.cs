@@ -1,0 +1,46 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+// テストの道具: ホストに打つコマンドで遊ぶ (README の起動コマンドと同じ道筋)
+public static class Play
+{
+    /// <summary>初めから起動する: 前のテストが書いたセーブと一時ファイルを消し、タイトル画面まで</summary>
+    public static string Boot()
+    {
+        string sa = Application.streamingAssetsPath;
+        foreach (string dir in Directory.GetDirectories(sa + "/Save")) Directory.Delete(dir, true);
+        File.WriteAllText(sa + "/Save/files.csv", "");
+        foreach (string file in Directory.GetFiles(sa + "/Tmp").Where(f => !f.EndsWith("Config.json"))) File.Delete(file);
+        Random.InitState(1);
+        return Host.Start();
+    }
+
+    /// <summary>コマンドを順に打ち、出力をつなげて返す</summary>
+    public static string Run(params string[] commands) => string.Concat(commands.Select(Host.Run));
+
+    /// <summary>新しいゲーム: 山田 太郎、最初の県の最初の学校、監督の能力は初期値、サポートは柏崎メイ。TrainingScene まで</summary>
+    public static string NewGame()
+    {
+        Boot();
+        return Run(
+            "call StartSceneScript.OnBtnInitialStart",
+            "set Canvas/NameFirstText 山田",
+            "set Canvas/NameLastText 太郎",
+            "call InitialSceneScript.OnBtnNext",
+            "call InitialSceneScript.OnBtnNext",
+            "call InitialSceneScript.OnBtnNext",
+            "call PaneEventMessageScript.OnBtnNext",
+            "call PaneEventMessageScript.OnBtnNext",
+            "call InitialSceneScript.OnBtnNext",
+            "call PaneEventMessageScript.OnBtnNext",
+            "call PaneEventMessageScript.OnBtnNext",
+            "call InitialSceneScript.ManagerOnClick 1",
+            "call InitialSceneScript.OnBtnNext",
+            "call PaneEventMessageScript.OnBtnNext",
+            "call PaneEventMessageScript.OnBtnNext",
+            "call InitialSceneScript.OnBtnNext",
+            "call PaneEventMessageScript.OnBtnNext",
+            "call PaneEventMessageScript.OnBtnNext");
+    }
+}
