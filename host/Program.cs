@@ -13,6 +13,8 @@
 //                              to int, float, bool, string, enums (name or number). An IEnumerator result is started
 //                              as a coroutine on that component.
 //   click path                 the Button at path: onClick.Invoke() (error if inactive or not interactable)
+//   click path K..             (not a Button) mouse button down and up on its pointer handlers while holding the keys
+//                              or input-manager buttons K.. (e.g. `click path lCtrl`: a Ctrl+click)
 //   set path value             InputField: text = value (fires onValueChanged), then onEndEdit;
 //                              Dropdown: pick an entry by option text or index; Toggle: isOn = true/false;
 //                              Text: text = value (an input's display text that the code reads directly)

@@ -35,6 +35,11 @@ public static class SceneTable
             ("Canvas/ModalPanel", new[] { "ModalPanel" }),                 // ModalPanel.Instance() = FindObjectOfType
             ("Canvas/PanePlayerDialogs", new[] { "PanePlayerDialogs" }),   // Instance is set in Awake
         },
+        ["StartScene"] = new[]
+        {
+            // ロード画面 (PaneFile) の親。PaneFileScript は親に TrainingSceneScript があるかで場面を見分ける
+            ("Canvas/PaneMain", new[] { "PaneMainScript" }),
+        },
         ["TrainingScene"] = new[]
         {
             ("Canvas/PaneConfig", new[] { "PaneConfigScript" }),           // PaneSystemScript uses PaneConfigScript.Instance
@@ -44,8 +49,81 @@ public static class SceneTable
         ["ArrangeScene"] =
             // 打順 1..9 と守備位置 1..9 (GetComponentsInChildren で数え、名前の末尾の数字を読む)、ベンチ
             Many(1, 9, i => "Canvas/PaneOrderContent/OrderField" + i, "Arrange.OrderField")
+            // 打順表の守備位置の札 (ドロップ先でもありドラッグもできる)
+            .Concat(Many(1, 9, i => "Canvas/PaneOrderContent/OrderField" + i + "/Position", "Arrange.DropOrderPositionScript", "Arrange.DraggablePositionEg"))
             .Concat(Many(1, 9, i => "Canvas/PaneFieldContent/PositionField" + i, "Arrange.DropFieldPositionScript"))
-            .Append(("Canvas/BenchContent", new[] { "Arrange.DropFieldBenchArrange" })).ToArray(),
+            .Append(("Canvas/BenchContent", new[] { "Arrange.DropFieldBenchArrange" }))
+            .Append(("Canvas/OuterBenchContent", new[] { "Arrange.DropFieldBenchArrange" }))
+            // ArrangeSceneScript.rawPlayerArrangePrefab (選手プレート: ドラッグでき、上に落とすと入れ替える)
+            .Append(("Canvas/RawPlayerArrangePrefab", new[] { "Arrange.DraggableRawPlayer", "Arrange.DropFieldPlayerScript" })).ToArray(),
+        // ダイアモンドの選手名の札はタッチもできる (TouchPlayerScript は親が ImgDiamond なら走者として扱う)
+        ["GameScene"] = Many(0, 6, i => "Canvas/DiamondView/ImgDiamond/RawPlayer" + i, "TouchPlayerScript").ToArray(),
+    };
+
+    /// <summary>シーンで決めてあったこと (隠してある物、スクリプトの値、Dropdown の onValueChanged のつなぎ): シーン名 → 組み立てたルートにすること</summary>
+    public static readonly Dictionary<string, Action<GameObject>> Setups = new Dictionary<string, Action<GameObject>>
+    {
+        ["TrainingScene"] = root =>
+        {
+            // 練習結果・ファイル・メッセージの窓は隠してあり、使うときに開く (開いている間は矢印キーが効かない)
+            foreach (string pane in new[] { "PaneResult", "PaneFile", "PaneEventMessage" }) root.transform.Find(pane).gameObject.SetActive(false);
+            // 各練習場: 情報ボタン (BtnInfo) は PaneTrainScript.OnBtnInfo。練習とリーダーの選択は PlaceId (1..6) を持ち、選ぶと OnValueChanged
+            for (int i = 1; i <= 6; i++)
+            {
+                Component pane = root.transform.Find("PaneTrainPlace" + i).GetComponent(FindType("Training.PaneTrainScript"));
+                var onBtnInfo = (Action)Delegate.CreateDelegate(typeof(Action), pane, "OnBtnInfo");
+                root.transform.Find("PaneTrainPlace" + i + "/BtnInfo").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => onBtnInfo());
+                foreach (string select in new[] { "SelectTraining|Training.SelectTrainingScript", "SelectLeader|SelectLeaderScript" })
+                {
+                    GameObject go = root.transform.Find("PaneTrainPlace" + i + "/" + select.Split('|')[0]).gameObject;
+                    Component c = go.GetComponent(FindType(select.Split('|')[1]));
+                    c.GetType().GetField("PlaceId").SetValue(c, i);
+                    var onValueChanged = (Action)Delegate.CreateDelegate(typeof(Action), c, "OnValueChanged");
+                    go.GetComponent<UnityEngine.UI.Dropdown>().onValueChanged.AddListener(_ => onValueChanged());
+                }
+            }
+            // 進める期間の選択 (0:1日 1:1週間): 選ぶと OnDropNextRangeChanged
+            var onRangeChanged = (Action)Delegate.CreateDelegate(typeof(Action), root.GetComponent(FindType("TrainingSceneScript")), "OnDropNextRangeChanged");
+            root.transform.Find("Panel/DropNextRange").GetComponent<UnityEngine.UI.Dropdown>().onValueChanged.AddListener(_ => onRangeChanged());
+        },
+        ["TournamentScene"] = root =>
+        {
+            // 試合開始の窓、優勝のお祝い、監督情報、メッセージの窓は隠してあり、使うときに出す
+            foreach (string pane in new[] { "GameStartDialogObj", "CongratulationsObj", "PaneManager", "PaneEventMessage" }) root.transform.Find(pane).gameObject.SetActive(false);
+            // 選択肢の Toggle0..5 (特訓、チームスキル) は一つの組: 選ぶとほかは外れる
+            Transform options = root.transform.Find("PaneEventMessage/Panel/PaneToggle");
+            var group = options.GetComponent<UnityEngine.UI.ToggleGroup>();
+            for (int i = 0; i < 6; i++) options.Find("Toggle" + i).GetComponent<UnityEngine.UI.Toggle>().group = group;
+            // トーナメント表 (WinLineOfRound.winLineChangers、長さ 22): [0..3] 1回戦の4校、[4][5] 2回戦から出る2校と [6] 2回戦の勝ち上がり線
+            // (Part02)、[7..] CreatePart が見本 PartCommon (2校) と PartLine (線) を複製して 3 回戦から入れる (6 + 3 * i + 1..3)、
+            // [19] 決勝の線 WinLines2x (PartWinner)、[20] 優勝校 RawSchoolChamp (優勝が決まるまで隠してある)。
+            // 学校の札は勝ち上がり線 (WinLineChanger) で学校名の札 (RawSchoolScript)。上の札ほど y が大きい
+            Transform table = root.transform.Find("WinLinesRound");
+            Type changerType = FindType("Tournament.WinLineChanger");
+            Component Line(string path, int round, bool isNotInfo, bool isSchool, float y)
+            {
+                GameObject go = table.Find(path).gameObject;
+                go.transform.localPosition = new Vector3(0, y, 0);
+                Component changer = go.AddComponent(changerType);
+                changerType.GetProperty("Round").SetValue(changer, round);
+                changerType.GetProperty("IsNotInfo").SetValue(changer, isNotInfo);
+                if (isSchool) go.AddComponent(FindType("RawSchoolScript"));
+                return changer;
+            }
+            Array lines = Array.CreateInstance(changerType, 22);
+            for (int i = 0; i < 4; i++) lines.SetValue(Line("Part01/RawSchool" + i, 1, false, true, 120 - 80 * i), i);
+            lines.SetValue(Line("Part02/RawSchoolTop", 2, false, true, 40), 4);
+            lines.SetValue(Line("Part02/RawSchoolBottom", 2, false, true, -40), 5);
+            lines.SetValue(Line("Part02/WinLines1x", 2, true, false, 0), 6);
+            Line("PartCommon/RawSchoolTop", 0, false, true, 40);
+            Line("PartCommon/RawSchoolBottom", 0, false, true, -40);
+            Line("PartLine/WinLines1x", 0, true, false, 0);
+            lines.SetValue(Line("PartWinner/WinLines2x", 0, true, false, 0), 19);
+            lines.SetValue(Line("RawSchoolChamp", 0, false, true, 0), 20);
+            table.Find("RawSchoolChamp").gameObject.SetActive(false);
+            Component winLineOfRound = table.GetComponent(FindType("Tournament.WinLineOfRound"));
+            winLineOfRound.GetType().GetField("winLineChangers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(winLineOfRound, lines);
+        },
     };
 
     private static IEnumerable<(string, string[])> Many(int from, int to, Func<int, string> path, params string[] scripts)
@@ -77,7 +155,6 @@ public static class SceneTable
         ["ProgressView.progressSprites"] = 6,                   // 6 pages of the new-game wizard
         ["WinLineChanger.winLineImages"] = 2,
         ["WinLineChanger.winLinePartImages"] = 2,               // winLinePartImages[1]
-        ["WinLineOfRound.winLineChangers"] = 22,                // SetWinLineChenger(.., 6 + 3 * i + 3)
     };
 
     /// <summary>
@@ -95,6 +172,24 @@ public static class SceneTable
         ["PaneEventMessageScript.toggles"] = "Panel/PaneToggle/Toggle{0}",
         // SchoolDialogConfig.GetSchoolName は学校名の表示 (子の DspSchoolName) を読む
         ["SchoolDialogConfig.schoolNameLabel"] = "DspSchoolName",
+        // StartScene: PaneFileScript.OnBtnOkClicked はロード画面の親の親に StartSceneScript を探す
+        ["StartSceneScript.paneFile"] = "PaneMain/PaneFile",
+        // GameScene: 采配パネルが見るダイアモンドは GameSceneScript のものと同じ。選手の名札はダイアモンドの絵の上
+        ["PaneOperationScript.diamondView"] = "/DiamondView",
+        ["DiamondView.rawPlayers"] = "ImgDiamond/RawPlayer{0}",
+        // TournamentScene: 前後を入れ替えるメッセージの窓は PaneEventMessage。対戦する2校の札と開始ボタンは試合開始の窓の中
+        ["WindowSorter.messageWindow"] = "/PaneEventMessage",
+        ["TournamentSceneScript.rawSchoolVsLeft"] = "GameStartDialogObj/RawSchoolVsLeft",
+        ["TournamentSceneScript.rawSchoolVsRight"] = "GameStartDialogObj/RawSchoolVsRight",
+        ["TournamentSceneScript.matchSubjectText"] = "GameStartDialogObj/MatchSubjectText",
+        ["TournamentSceneScript.btnGameStart"] = "GameStartDialogObj/BtnGameStart",
+    };
+
+    /// <summary>シーンで無効にしてあった物: 複製の見本 ("クラス名.フィールド名")。有効だと見本そのものが動いてしまう</summary>
+    public static readonly string[] InactiveFields =
+    {
+        "FloatLogSpawner.flowingTextHeader", "FloatLogSpawner.flowingText",   // FloatLog.Update が見本を流して消す
+        "LogManager.logTextHeader", "LogManager.logText",
     };
 
     /// <summary>
@@ -120,6 +215,8 @@ public static class SceneTable
         ["CharacterDrop"] = Numbers(0, 3),
         // TrainingScene: 各練習場のリーダー選択。先頭の「なし」はシーンにあり、コードは 2 番目以降を足し引きする
         ["SelectLeader"] = new[] { "-" },
+        // TrainingScene: 進める期間 (AdvanceDates の範囲 0:1日 1:1週間)
+        ["DropNextRange"] = new[] { "1日", "1週間" },
         // InitialScene: 代表枠 (value + 1 = StateId) は Register で GameDictionalies.StateDictionary から
     };
 
@@ -130,6 +227,9 @@ public static class SceneTable
     {
         ["RawPlayer"] = new[] { "Training.DraggableRawPlayerTr" },
         ["RawSchool"] = new[] { "RawSchoolScript" },
+        // GameScene の打順・ベンチの選手札と守備位置の札 (GameSceneScript が作る)
+        ["RawPlayerGame"] = new[] { "GameScene.RawPlayerGame", "TouchPlayerScript", "GameScene.DraggableRawPlayerGame", "GameScene.DropFieldGamePlayerScript" },
+        ["PositionMarkGame"] = new[] { "GameScene.PositionMarkGame", "GameScene.DraggableGamePosition", "GameScene.DropGamePositionScript" },
     };
 
     /// <summary>エンジンに登録する (シーンを作る関数、配列の長さ、プレハブ)</summary>
@@ -138,6 +238,7 @@ public static class SceneTable
         foreach (var pair in ArrayLengths) SceneContent.ArrayLengths[pair.Key] = pair.Value;
         foreach (var pair in DropdownOptions) SceneContent.DropdownOptions[pair.Key] = pair.Value;
         foreach (var pair in FieldPaths) SceneContent.FieldPaths[pair.Key] = pair.Value;
+        foreach (string field in InactiveFields) SceneContent.InactiveFields[field] = true;
         SceneContent.DropdownOptions["SchoolNameDropdown"] = GameDictionalies.StateDictionary.OrderBy(p => p.Key).Select(p => p.Value).ToArray();
         foreach (var pair in Prefabs)
         {
@@ -182,6 +283,7 @@ public static class SceneTable
                 else if (go.GetComponents<Component>().All(c => !t.IsInstanceOfType(c))) go.AddComponent(t);
             }
         }
+        if (Setups.TryGetValue(scene, out var setup)) setup(root);
     }
 
     public static Type[] GameTypes()
@@ -200,6 +302,9 @@ public static class SceneTable
     public static Type FindType(string name)
     {
         Type exact = Type.GetType(name + ", Assembly-CSharp");
+        if (exact != null) return exact;
+        // 外部アセットの FileSelector (Unity では Plugins にあるゲームのスクリプト) は stubs の別アセンブリ
+        exact = Type.GetType(name + ", FileSelector");
         if (exact != null) return exact;
         foreach (Type t in GameTypes())
         {

@@ -84,7 +84,6 @@ public class GameSceneScript : MonoBehaviour
 
         // 相手校
         School otherSchool = new SchoolDao().LoadSchool(nowSchedule.OtherTeamId);
-        Manager otherManager = new ManagerDao().LoadManager(otherSchool);
         List<Player> otherPlayers = new PlayerDao().LoadPlayers(otherSchool);
         foreach (Player player in otherPlayers)
         {
@@ -146,7 +145,6 @@ public class GameSceneScript : MonoBehaviour
         controler.InitScores(scores);
 
         benchPlayers = GameData.GetMyPlayers().FindAll(p => p.PositionInGame == 0);
-        transform.Find("PaneOtherOrder/TextManager").GetComponent<Text>().text = "監督 " + otherManager.NameFull;
 
         isPreGamePhase = true;
         SetMode(Mode.ChangePlayerInitial);
@@ -247,7 +245,7 @@ public class GameSceneScript : MonoBehaviour
     }
 
     /// <summary>
-    /// 自校の守備位置を控える（試合後に守っていた位置の守備力が伸びる）
+    /// 自校の選手が今守っている位置を控える（交代の前に）
     /// </summary>
     public void SavePositionInGame()
     {
@@ -261,14 +259,13 @@ public class GameSceneScript : MonoBehaviour
     }
 
     /// <summary>
-    /// 選手交代を終える。プレイボール前なら試合を始める
+    /// 選手交代を終える。プレイボール前なら（「次へ」「試合終了まで」の前にも呼ばれる）試合を始める
     /// </summary>
     public void OnBtnComplete()
     {
-        if (isPreGamePhase && mode == Mode.ChangePlayerInitial)
+        if (isPreGamePhase)
         {
             isPreGamePhase = false;
-            SetMode(Mode.Game);
             controler.StartGame(1);
         }
 
@@ -821,7 +818,8 @@ public class GameSceneScript : MonoBehaviour
 
         SavePositionInGame();
         RecordPlayers(otherPoint);
-        GrowPlayers(Math.Abs(myPoint - otherPoint));
+        // 試合の日は終わり（次の試合の日取りは翌日から数える: TournamentManager.GetAddDay）
+        GameData.NowTurn++;
         if (nowSchedule.IsTournament)
         {
             RecordTournament(isWin, myPoint, otherPoint);
@@ -965,31 +963,6 @@ public class GameSceneScript : MonoBehaviour
             record.ThrowIning += record.ThrowIningTmp;
             record.CountHitted += record.CountGiveHitTmp;
             record.CountGiveWalk += record.CountGiveWalkTmp;
-        }
-    }
-
-    /// <summary>
-    /// 試合での成長：守っていた位置の守備力は３点差以内の接戦で伸びる（練習ほどではない）。
-    /// 試合で結果を出した選手はスランプを抜け出すきっかけになる
-    /// </summary>
-    private void GrowPlayers(int pointGap)
-    {
-        foreach (Player player in GameData.GetMyPlayers())
-        {
-            if (player.LastPositionInGame <= 0)
-            {
-                continue;
-            }
-            if (pointGap <= 3 && UnityEngine.Random.Range(0, 2) == 0)
-            {
-                player.AddDefenceInGamePosition(1);
-            }
-            PlayerRecord record = player.PlayerRecord;
-            if (record.CountHitTmp >= 2
-                || (record.ThrowIningTmp >= 5 && record.CountGiveHitTmp + record.CountGiveWalkTmp <= record.ThrowIningTmp))
-            {
-                GameUtil.CheckEscapeSlump(player, false);
-            }
         }
     }
 

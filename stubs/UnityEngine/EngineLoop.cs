@@ -119,6 +119,8 @@ namespace UnityEngine
         public static void Frame()
         {
             Install();
+            // フレームの外 (ホストのコマンド) で予約された Destroy は、そのフレームの終わりのものとして先に済ませる
+            ProcessDestroys();
             Time.Advance(FrameTime);
 
             // Start: 最初の Update の前に一度

@@ -10,6 +10,7 @@
 //   the field points at it (no recursion); made children stop at MaxDepth levels.
 //   Arrays: null slots of sized arrays are filled; null arrays get ArrayLengths["Type.field"] slots, else stay empty;
 //   element i is the child "Field[i]" unless FieldPaths gives a format ({0} = i, {1} = i + 1).
+//   InactiveFields["Type.field"] = true: the child made for that field starts inactive (a template the scene kept hidden).
 //   Assets (Sprite, AudioClip, Texture2D) in fields are blank instances. Null strings become "" (Unity's serializer does that).
 // - A Dropdown added to a made object gets the options DropdownOptions gives for the object's name.
 // - Resources.Load: prefabs are made templates outside the scene (PrefabContents["path"] = the scripts they hold).
@@ -38,6 +39,9 @@ namespace UnityEngine
         /// ("/" で始まればルートから)。配列は書式で {0} = 添字、{1} = 添字 + 1。
         /// </summary>
         public static readonly Dictionary<string, string> FieldPaths = new Dictionary<string, string>();
+
+        /// <summary>シーンで無効にしてあった物 (複製の元にする見本など): キーは "クラス名.フィールド名"、作った子は無効で始まる</summary>
+        public static readonly Dictionary<string, bool> InactiveFields = new Dictionary<string, bool>();
 
         /// <summary>フィールドのために作る子の深さの上限</summary>
         public const int MaxDepth = 8;
@@ -189,6 +193,8 @@ namespace UnityEngine
                         {
                             Object made = MakeFor(c, ft, path ?? Cap(f.Name));
                             if (!Object.IsNull(made)) f.SetValue(c, made);
+                            GameObject madeObject = made as GameObject ?? (made as Component)?.gameObject;
+                            if (madeObject != null && madeObject != c.gameObject && Lookup(InactiveFields, c.GetType(), f)) madeObject.activeSelfFlag = false;
                         }
                     }
                     else if (ft.IsArray && ft.GetArrayRank() == 1)

@@ -71,9 +71,12 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] internal bool isOnValue;
+        [SerializeField] internal ToggleGroup groupValue;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        /// <summary>変わったときだけ onValueChanged を呼ぶ</summary>
+        public ToggleGroup group { get => groupValue; set => groupValue = value; }
+
+        /// <summary>変わったときだけ onValueChanged を呼ぶ。組 (group) の中で on にすると、組のほかは off になる</summary>
         public bool isOn
         {
             get => isOnValue;
@@ -81,7 +84,20 @@ namespace UnityEngine.UI
             {
                 if (isOnValue == value) return;
                 isOnValue = value;
+                if (value && groupValue != null) groupValue.NotifyToggleOn(this);
                 onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    /// <summary>組にした Toggle のうち on は一つだけ (組の Toggle はシーンの中から group で探す)</summary>
+    public class ToggleGroup : UIBehaviour
+    {
+        public void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (Toggle other in transform.root.GetComponentsInChildren<Toggle>(true))
+            {
+                if (other != toggle && other.group == this) other.isOn = false;
             }
         }
     }

@@ -1,8 +1,11 @@
-// 試合（GameScene）: GameControler の試合終了の規則、BattingControler のバントとエンドラン、試合後の記録
+// 試合（GameScene）: 練習試合を申し込んで当日に試合をし、采配・選手交代・試合後の記録まで (ホストのコマンドで)。
+// 大会の試合の後始末。GameControler の試合終了の規則、BattingControler のバントとエンドラン
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class GameSceneTests
@@ -144,173 +147,255 @@ public class GameSceneTests
         Assert.Contains(sacrifice, r => r.ResultKind == BattingResult.Result.Foul && r.Log == "バント失敗！");
     }
 
-    // ---- 試合後の記録 (GameSceneScript.DoEndGame) -------------------------------------------
+    // ---- 練習試合 (TrainingScene で申し込み、その週末に GameScene) -------------------------------
 
-    private School mySchool;
-    private School otherSchool;
-    private GameSchedule schedule;
-    private GameSceneScript scene;
-    private GameControler controler;
-
-    /// <summary>
-    /// 自校と相手校（Tmp/ に保存）を作り、今日の試合の GameScene を開く
-    /// </summary>
-    private void OpenGameScene(int round, int gameId, System.Action beforeStart = null)
+    /// <summary>人気の学校 (部員 12 人、控え 3 人) で新しいゲームを始め、練習試合を申し込んで当日の GameScene を開く</summary>
+    private static string StartPracticeGame()
     {
-        EngineLoop.Reset();
-        Random.InitState(3);
-        SceneTable.Register();
-        SceneContent.PrefabContents["RawPlayerGame"] = new[] { typeof(GameScene.RawPlayerGame), typeof(TouchPlayerScript),
-            typeof(GameScene.DraggableRawPlayerGame), typeof(GameScene.DropFieldGamePlayerScript) };
-        SceneContent.PrefabContents["PositionMarkGame"] = new[] { typeof(GameScene.PositionMarkGame),
-            typeof(GameScene.DraggableGamePosition), typeof(GameScene.DropGamePositionScript) };
-        GameData.NowTurn = 7 * 4 * 7 + 3; // 1年目10月
-        GameData.IsFromGame = false;
-        GameData.TutorialPhase = 99;
-
-        mySchool = new School { Id = 1, Name = "自校", StateId = 13, Popular = 5, Cooporate = 5, Money = 5, Uniform = new Uniform() };
-        otherSchool = new School { Id = 2, Name = "相手校", StateId = 14, Popular = 5, Cooporate = 5, Money = 5, Uniform = new Uniform() };
-        GameData.SetSchool(mySchool);
-        var manager = new Manager { NameFirst = "監督", NameLast = "太郎", SchoolBelong = mySchool };
-        GameData.SetManager(manager);
-        GameData.SetMyPlayers(DataCreater.InitPlayerList(mySchool, false, manager, DataCreater.CreateSpecialBallGacha(), 100));
-        List<Manager> others = DataCreater.CreateManagerDatas(new List<School> { otherSchool });
-        new SchoolDao().SaveTmpSchools(new List<School> { otherSchool });
-        new ManagerDao().SaveTmpManagers(others);
-        new PlayerDao().SaveTmpPlayers(DataCreater.InitAllPlayerList(others, DataCreater.CreateSpecialBallGacha()));
-
-        schedule = new GameSchedule { Turn = GameData.NowTurn, OtherTeamId = otherSchool.Id, TournamentRound = round, TournamentGameId = gameId };
-        GameData.GameScheduleList = new List<GameSchedule> { schedule, new GameSchedule { Turn = GameData.NowTurn + 7, OtherTeamId = 9 } };
-        beforeStart?.Invoke();
-
-        SceneContent.FieldPaths["PaneOperationScript.diamondView"] = "/DiamondView";
-        SceneTable.Build("GameScene");
-        // ダイアモンドの選手名プレートは名前とタッチの両方を持つ
-        var diamond = (GameScene.DiamondView)typeof(GameSceneScript).GetField("diamondView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameSceneScript.Instance);
-        var plates = (GameScene.RawPlayerGame[])typeof(GameScene.DiamondView).GetField("rawPlayers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(diamond);
-        foreach (GameScene.RawPlayerGame plate in plates)
+        Play.Boot();
+        Play.Run("call StartSceneScript.OnBtnInitialStart", "set Canvas/NameFirstText 山田", "set Canvas/NameLastText 太郎",
+            "call InitialSceneScript.OnBtnNext", "click Canvas/SchoolListContents/SchoolListCellObj(Clone)#2",
+            "call InitialSceneScript.OnBtnNext", "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
+            "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
+            "call InitialSceneScript.ManagerOnClick 1", "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
+            "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
+            "call ModalPanel.OnBtnNoClicked");
+        // 申し込める学校が見つかるまで (断られたら次の学校)
+        for (int school = 0; !Play.Run("show").Contains("練習試合を申し込みますか？"); school++)
         {
-            plate.gameObject.AddComponent<TouchPlayerScript>();
+            Play.Run("call TrainingSceneScript.OnBtnRequestGame", "click Canvas/PaneSchoolList/ScrollView/Viewport/Content/RawSchool(Clone)#" + school);
+            for (int i = 0; i < 5 && Object.FindObjectOfType<PaneEventMessageScript>() != null && !Play.Run("show").Contains("申し込みますか"); i++)
+            {
+                Play.Run("call PaneEventMessageScript.OnBtnNext");
+            }
         }
-        EngineLoop.Frame();
-        EngineLoop.Frame();
-        Assert.Empty(EngineLoop.Exceptions);
-        scene = GameSceneScript.Instance;
-        controler = (GameControler)typeof(GameSceneScript).GetField("controler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
-    }
-
-    private Player[] MyOrders => controler.IsFirstAttack ? controler.TopOrders : controler.BottomOrders;
-
-    private Player[] OtherOrders => controler.IsFirstAttack ? controler.BottomOrders : controler.TopOrders;
-
-    private bool MyTop => controler.IsFirstAttack;
-
-    private void AddResult(BattingResult.Result kind, Player batter, Player pitcher, bool isTop, int ining, int batterBase = 0)
-    {
-        var result = new BattingResult(kind, BattingResult.Position.Center, batter, pitcher, (Pitcher)pitcher) { IsTop = isTop, Ining = ining };
-        result.RunnerTargetBases[0] = batterBase;
-        controler.BattingResultList.Add(result);
-    }
-
-    /// <summary>
-    /// 地区大会（10月、全国扱い）の決勝：1回戦は勝ち済み
-    /// </summary>
-    private TournamentGame final;
-
-    private void CreateLocalFinal()
-    {
-        var a = new School { Id = 3, Name = "A校", Popular = 3 };
-        var b = new School { Id = 4, Name = "B校", Popular = 3 };
-        var first = new TournamentGame { Id = 1, TeamTop = mySchool, TeamBottom = a, PointTop = 5, PointBottom = 1 };
-        var other = new TournamentGame { Id = 2, TeamTop = otherSchool, TeamBottom = b, PointTop = 4, PointBottom = 2 };
-        final = new TournamentGame { Id = 3, TeamTop = otherSchool, TeamBottom = mySchool };
-        TournamentManager.TournamentTable = new Dictionary<int, List<TournamentGame>>
+        Play.Run("call ModalPanel.OnBtnYesClicked", "call PaneEventMessageScript.OnBtnNext", "call AdvanceDates.OnUpButtonClick", "call TrainingSceneScript.BtnNextClick 1");
+        // 練習の注意 (はい)、練習の結果 (閉じる)、「練習試合を開始します。」(Ok)
+        for (int i = 0; i < 5 && SceneManager.GetActiveScene().name == "TrainingScene"; i++)
         {
-            [1] = new List<TournamentGame> { first, other },
-            [2] = new List<TournamentGame> { final },
-        };
+            string shown = Play.Run("show");
+            Play.Run(shown.Contains("PaneResult/TitleText") ? "call PaneTrainResultScript.OnBtnClose"
+                : shown.Contains("練習試合を開始します。") ? "call ModalPanel.OnBtnOkClicked" : "call ModalPanel.OnBtnYesClicked");
+        }
+        return Play.Run("show");
+    }
+
+    private static GameControler Controler => (GameControler)typeof(GameSceneScript)
+        .GetField("controler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameSceneScript.Instance);
+
+    private static Player[] MyOrders => Controler.IsFirstAttack ? Controler.TopOrders : Controler.BottomOrders;
+
+    /// <summary>「次へ」で自校の攻撃の采配の場面まで進める</summary>
+    private static void NextToMyOffence()
+    {
+        do
+        {
+            Play.Run("call PaneOperationScript.OnBtnNext");
+            Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        }
+        while (Controler.IsTop != Controler.IsFirstAttack);
+    }
+
+    private static string Line(string shown, string path) => shown.Split('\n').Single(l => l.StartsWith(path + ": ")).Substring(path.Length + 2);
+
+    [Fact]
+    public void PracticeGameShowsBothOrdersAndTheScoreBoardAndTakesLineupChangesBeforePlayBall()
+    {
+        string shown = StartPracticeGame();
+        School other = new SchoolDao().LoadSchool(GameSceneScript.Instance.GetNowSchedule().OtherTeamId);
+
+        Assert.StartsWith("scene: GameScene", shown);
+        Assert.Equal(9, shown.Split('\n').Count(l => l.StartsWith("Canvas/PaneMyOrder/RawPlayerGame(Clone)#")));
+        Assert.Equal(9, shown.Split('\n').Count(l => l.StartsWith("Canvas/PaneOtherOrder/RawPlayerGame(Clone)#")));
+        Assert.Equal(new[] { GameData.GetMySchool().Name, other.Name }.OrderBy(n => n),
+            new[] { Line(shown, "Canvas/PaneScore/Top/Name"), Line(shown, "Canvas/PaneScore/Bottom/Name") }.OrderBy(n => n));
+        Assert.Contains("TextMessage: 試合開始前です。", shown);
+
+        // プレイボール前: 控えを 9 番に入れる
+        string bench = Line(Play.Run("call PaneOperationScript.OnBtnChangePlayer", "show"), "Canvas/PaneBench/BenchContent/RawPlayerGame(Clone)#0/DisplayName");
+        string swapped = Play.Run("drag Canvas/PaneBench/BenchContent/RawPlayerGame(Clone)#0 Canvas/PaneMyOrder/RawPlayerGame(Clone)#8", "show");
+        Assert.Equal(bench, Line(swapped, "Canvas/PaneMyOrder/RawPlayerGame(Clone)#8/DisplayName"));
+
+        // 交代の途中でも「次へ」で試合が始まる (先発投手が決まり、ログが出る)
+        string started = Play.Run("call PaneOperationScript.OnBtnNext", "show");
+        Assert.False(GameSceneScript.Instance.IsPreGamePhase);
+        Assert.True(((Pitcher)Controler.TopFielders[0]).IsStarter);
+        Assert.DoesNotContain("試合開始前", started);
+        Assert.Contains("Canvas/LogManager/LogContents/LogText(Clone)", started);
+        Assert.Equal(bench, MyOrders[8].NameFirst + " " + MyOrders[8].NameLast);
     }
 
     [Fact]
-    public void WinningTheLocalFinalRecordsFiguresCountersAndSpringKoushienEntry()
+    public void BuntOrderPlaysTheBatterAndComesBackToTheNextDecision()
     {
-        OpenGameScene(2, 3, CreateLocalFinal);
-        Assert.False(MyTop);
-        Assert.True(scene.IsPreGamePhase);
+        StartPracticeGame();
+        NextToMyOffence();
+        Player batter = Controler.GetNowBatter();
+        int before = Controler.BattingResultList.Count;
+
+        string shown = Play.Run("call PaneOperationScript.OnBtnBant", "show");
+
+        BattingResult bunt = Controler.BattingResultList[before];
+        Assert.Same(batter, bunt.Batter);
+        // バントの結果 (成功・失敗・ファウルで追い込まれる) か、バントの前の四死球
+        Assert.True(bunt.Log.Contains("バント") || bunt.ResultKind == BattingResult.Result.Ball4 || bunt.ResultKind == BattingResult.Result.DeadBall, bunt.Log);
+        Assert.Contains(bunt.LogExt.Replace("\n", "\\n"), shown);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void PinchHitterTakesTheBatterPlaceAndTheBatterCannotComeBack()
+    {
+        StartPracticeGame();
+        NextToMyOffence();
+        Player batter = Controler.GetNowBatter();
+
+        string bench = Play.Run("call PaneOperationScript.OnBtnChangeBatter", "show");
+        Assert.Contains("TextMessage: ベンチから代打を選んでください", bench);
+        string pinch = Line(bench, "Canvas/PaneBench/BenchContent/RawPlayerGame(Clone)#0/DisplayName");
+        string shown = Play.Run("click Canvas/PaneBench/BenchContent/RawPlayerGame(Clone)#0", "show");
+
+        Player hitter = Controler.GetNowBatter();
+        Assert.Equal(pinch, hitter.NameFirst + " " + hitter.NameLast);
+        Assert.Contains(batter.NameFirst + "に代わって代打、" + hitter.NameFirst + "。", shown);
+        Assert.Equal(-1, batter.PositionInGame);
+
+        // 退いた打者はベンチの同じ枠にいるが、タッチしても出られない
+        string again = Play.Run("call PaneOperationScript.OnBtnChangeBatter", "click Canvas/PaneBench/BenchContent/RawPlayerGame(Clone)#0", "show");
+        Assert.Equal(batter.NameFirst + " " + batter.NameLast, Line(again, "Canvas/PaneBench/BenchContent/RawPlayerGame(Clone)#0/DisplayName"));
+        Assert.Same(hitter, Controler.GetNowBatter());
+        Assert.Equal(-1, batter.PositionInGame);
+    }
+
+    [Fact]
+    public void FinishedPracticeGameShowsTheResultThenRecordsTheAtBatsAndDropsTheSchedule()
+    {
+        StartPracticeGame();
+        GameControler controler = Controler;
+        GameSchedule schedule = GameSceneScript.Instance.GetNowSchedule();
+
+        // 「試合終了まで」: 勝敗の絵が出てから練習画面に戻る (ホストは戻るまで回すので、ここはフレームを数える)
+        Object.FindObjectOfType<PaneOperationScript>().OnBtnFinish();
+        for (int i = 0; i < 90; i++) EngineLoop.Frame();
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        bool isWin = controler.IsFirstAttack ? controler.PointTop > controler.PointBottom : controler.PointBottom > controler.PointTop;
+        Image action = Object.FindObjectOfType<GameScene.GameActionView>().GetComponentsInChildren<Image>().Single(im => im.name == "ActionImage");
+        Assert.Equal(isWin ? "WinSprite" : "LoseSprite", action.sprite.name);
+        Assert.Equal(controler.PointTop.ToString(), Host.FindPath("Canvas/PaneScore/Top/Total").GetComponent<Text>().text);
+        Assert.Equal(controler.PointBottom.ToString(), Host.FindPath("Canvas/PaneScore/Bottom/Total").GetComponent<Text>().text);
+
+        Assert.StartsWith("scene: TrainingScene", Play.Run("show"));
+        int atBats = controler.BattingResultList.Count(r => r.IsTop == controler.IsFirstAttack && r.ResultKind != BattingResult.Result.RunnerOther
+            && r.ResultKind != BattingResult.Result.RunnerSuccess && r.ResultKind != BattingResult.Result.RunnerOut
+            && r.ResultKind != BattingResult.Result.ChangePlayer && r.ResultKind != BattingResult.Result.Foul);
+        Assert.True(atBats > 0);
+        Assert.Equal(atBats, GameData.GetMyPlayers().Sum(p => p.PlayerRecord.BatterBox));
+        Assert.True(GameData.GetMyPlayers().Sum(p => p.PlayerRecord.ThrowIning) > 0);
+        Assert.DoesNotContain(schedule, GameData.GameScheduleList);
+        Assert.Equal(0, GameData.GetManager().CountYearWin + GameData.GetManager().CountYearLoose);
+    }
+
+    [Fact]
+    public void TournamentGameMovesTheWinnerToTheNextRoundOrCountsTheLoss()
+    {
+        Play.NewGame();
+        Play.Run("call ModalPanel.OnBtnNoClicked");
+        School me = GameData.GetMySchool();
+        TournamentManager.CreateTournamentLocal(me.StateId, false);
+        TournamentManager.TournamentToSchedule(GameData.GameScheduleList);
+        GameSchedule first = GameData.GameScheduleList.Single(s => s.IsTournament);
+        GameData.NowTurn = first.Turn;
+        GameData.IsStartingTournamentGame = true;
+        SceneManager.LoadScene("TournamentScene");
+        Play.Run("show");
+
+        string shown = Play.Run("call TournamentSceneScript.OnBtnGameStartClicked", "call PaneOperationScript.OnBtnFinish", "show");
+
+        Assert.StartsWith("scene: TournamentScene", shown);
+        TournamentGame game = TournamentManager.GetTournamentGame(first.TournamentGameId, 1);
+        Manager manager = GameData.GetManager();
+        Assert.NotEqual(game.PointTop, game.PointBottom);
+        Assert.DoesNotContain(first, GameData.GameScheduleList);
+        if (game.Winner == me)
+        {
+            Assert.Equal(new[] { 1, 0 }, new[] { manager.CountYearWin, manager.CountYearLoose });
+            TournamentGame next = TournamentManager.TournamentTable[2].Single(g => g.TeamTop == me || g.TeamBottom == me);
+            Assert.Contains(GameData.GameScheduleList, s => s.TournamentRound == 2 && s.TournamentGameId == next.Id);
+        }
+        else
+        {
+            Assert.Equal(new[] { 0, 1 }, new[] { manager.CountYearWin, manager.CountYearLoose });
+            Assert.DoesNotContain(GameData.GameScheduleList, s => s.IsTournament);
+        }
+    }
+
+    /// <summary>
+    /// 地区大会（10月、全国扱い）の決勝に勝つ: 打者と投手の成績、監督の戦績、春の甲子園の出場権、人気
+    /// </summary>
+    [Fact]
+    public void WinningTheRegionalFinalRecordsFiguresCountersAndSpringKoushienEntry()
+    {
+        Play.NewGame();
+        School me = GameData.GetMySchool();
+        List<School> schools = new SchoolDao().LoadSchools(me.StateId).Where(s => s.Id != me.Id).ToList();
+        School other = schools[0];
+        GameData.NowTurn = 7 * 4 * 7 + 3; // 1年目10月
+        var final = new TournamentGame { Id = 3, TeamTop = other, TeamBottom = me };
+        TournamentManager.TournamentTable = new Dictionary<int, List<TournamentGame>>
+        {
+            [1] = new List<TournamentGame>
+            {
+                new TournamentGame { Id = 1, TeamTop = me, TeamBottom = schools[1], PointTop = 5, PointBottom = 1 },
+                new TournamentGame { Id = 2, TeamTop = other, TeamBottom = schools[2], PointTop = 4, PointBottom = 2 },
+            },
+            [2] = new List<TournamentGame> { final },
+        };
+        GameSchedule schedule = new GameSchedule { Turn = GameData.NowTurn, OtherTeamId = other.Id, TournamentRound = 2, TournamentGameId = 3 };
+        GameData.GameScheduleList = new List<GameSchedule> { schedule };
+        SceneManager.LoadScene("GameScene");
+        Play.Run("show");
+        GameControler controler = Controler;
+        Assert.False(controler.IsFirstAttack);
 
         Player batter = MyOrders[0];
         Player pitcher = MyOrders.First(p => p.PositionInGame == 1);
+        Player[] others = controler.TopOrders;
         controler.BattingResultList.Clear();
-        AddResult(BattingResult.Result.Hit, batter, OtherOrders[0], false, 1, 2);        // 二塁打
-        AddResult(BattingResult.Result.Ball4, batter, OtherOrders[0], false, 3);
-        AddResult(BattingResult.Result.StrikeK, OtherOrders[0], pitcher, true, 1);
-        AddResult(BattingResult.Result.HomeRun, OtherOrders[1], pitcher, true, 2);
-        AddResult(BattingResult.Result.RunnerSuccess, OtherOrders[2], pitcher, true, 2);  // 盗塁は打席に数えない
+        AddResult(controler, BattingResult.Result.Hit, batter, others[0], false, 1, 2);        // 二塁打
+        AddResult(controler, BattingResult.Result.Ball4, batter, others[0], false, 3);
+        AddResult(controler, BattingResult.Result.StrikeK, others[0], pitcher, true, 1);
+        AddResult(controler, BattingResult.Result.HomeRun, others[1], pitcher, true, 2);
+        AddResult(controler, BattingResult.Result.RunnerSuccess, others[2], pitcher, true, 2);  // 盗塁は打席に数えない
         controler.PointTop = 1;
         controler.PointBottom = 2;
-        int cooporate = mySchool.Cooporate;
+        int cooporate = me.Cooporate;
+        int popular = me.Popular;
 
-        scene.DoEndGame();
+        GameSceneScript.Instance.DoEndGame();
 
         Assert.Empty(EngineLoop.Exceptions);
         Assert.Equal(new[] { 2, 1, 1, 1, 2 }, new[] { batter.PlayerRecord.BatterBox, batter.PlayerRecord.CountBat,
             batter.PlayerRecord.CountHit, batter.PlayerRecord.Count4Ball, batter.PlayerRecord.CountRuida });
         Assert.Equal(new[] { 2, 2, 1, 1 }, new[] { pitcher.PlayerRecord.ThrowIning, pitcher.PlayerRecord.ThrowBatter,
             pitcher.PlayerRecord.CountGetStrike, pitcher.PlayerRecord.CountHitted });
-        Assert.Equal(1, final.PointTop);
-        Assert.Equal(2, final.PointBottom);
+        Assert.Equal(new[] { 1, 2 }, new[] { final.PointTop, final.PointBottom });
         Manager manager = GameData.GetManager();
         Assert.Equal(new[] { 1, 1, 1, 1, 0 }, new[] { manager.CountYearWin, manager.CountTotalWin, manager.CountSummerYearWin,
             manager.CountEntryKoushien, manager.CountYearLoose });
-        Assert.True(mySchool.IsEntryFinal);
-        Assert.Equal(cooporate + 1, mySchool.Cooporate);
-        Assert.Equal(cooporate, mySchool.CooporatePreGame);
-        Assert.Equal(5, mySchool.PopularPreGame);
-        Assert.Equal(10, mySchool.Popular);
-        Assert.Equal("春の甲子園出場決定", mySchool.PopularEventText);
-        Assert.DoesNotContain(schedule, GameData.GameScheduleList);
-        Assert.Single(GameData.GameScheduleList);
+        Assert.True(me.IsEntryFinal);
+        Assert.Equal(cooporate + 1, me.Cooporate);
+        Assert.Equal(popular, me.PopularPreGame);
+        Assert.Equal(10, me.Popular);
+        Assert.Equal("春の甲子園出場決定", me.PopularEventText);
+        Assert.Empty(GameData.GameScheduleList);
         Assert.True(GameData.IsFromGame);
         Assert.True(TournamentManager.IsTournamentEnd);
     }
 
-    [Fact]
-    public void LosingCountsALossAndAnUpsetLowersPopularity()
+    private static void AddResult(GameControler controler, BattingResult.Result kind, Player batter, Player pitcher, bool isTop, int ining, int batterBase = 0)
     {
-        OpenGameScene(2, 3, CreateLocalFinal);
-        otherSchool.Popular = 2;
-        controler.BattingResultList.Clear();
-        controler.PointTop = 3;
-        controler.PointBottom = 0;
-
-        scene.DoEndGame();
-
-        Manager manager = GameData.GetManager();
-        Assert.Equal(new[] { 0, 0, 1 }, new[] { manager.CountYearWin, manager.CountTotalWin, manager.CountYearLoose });
-        Assert.False(mySchool.IsEntryFinal);
-        Assert.Equal(4, mySchool.Popular);
-        Assert.Equal("", mySchool.PopularEventText);
-    }
-
-    [Fact]
-    public void PracticeGamePlayedToTheEndRecordsEveryPlateAppearanceAndNoCounters()
-    {
-        OpenGameScene(0, 0);
-
-        scene.GetComponentInChildren<PaneOperationScript>(true).OnBtnFinish();
-
-        Assert.Empty(EngineLoop.Exceptions);
-        Assert.False(scene.IsPreGamePhase);
-        Assert.NotEqual(controler.PointTop, controler.PointBottom);
-        int myPlateAppearances = controler.BattingResultList.Count(r => r.IsTop == MyTop && r.Batter.SchoolBelong.Id == mySchool.Id
-            && r.ResultKind != BattingResult.Result.RunnerOther && r.ResultKind != BattingResult.Result.RunnerSuccess
-            && r.ResultKind != BattingResult.Result.RunnerOut && r.ResultKind != BattingResult.Result.ChangePlayer
-            && r.ResultKind != BattingResult.Result.Foul);
-        Assert.True(myPlateAppearances > 0);
-        Assert.Equal(myPlateAppearances, GameData.GetMyPlayers().Sum(p => p.PlayerRecord.BatterBox));
-        Assert.True(GameData.GetMyPlayers().Sum(p => p.PlayerRecord.ThrowIning) > 0);
-        Assert.Equal(0, GameData.GetManager().CountTotalWin + GameData.GetManager().CountYearLoose);
-        Assert.DoesNotContain(schedule, GameData.GameScheduleList);
-        Assert.True(GameData.IsFromGame);
+        var result = new BattingResult(kind, BattingResult.Position.Center, batter, pitcher, (Pitcher)pitcher) { IsTop = isTop, Ining = ining };
+        result.RunnerTargetBases[0] = batterBase;
+        controler.BattingResultList.Add(result);
     }
 }

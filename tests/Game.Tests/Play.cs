@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 
 // テストの道具: ホストに打つコマンドで遊ぶ (README の起動コマンドと同じ道筋)
@@ -8,6 +11,9 @@ public static class Play
     /// <summary>初めから起動する: 前のテストが書いたセーブと一時ファイルを消し、タイトル画面まで</summary>
     public static string Boot()
     {
+        // 前のテストが残した非同期の読み込み (RunningAsyncTasks) を、エンジンを作り直す前に終わらせる
+        var tasks = (List<Task>)typeof(RunningAsyncTasks).GetField("runningTasks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(RunningAsyncTasks.Instance);
+        for (int i = 0; i < 100 && tasks.Count > 0; i++) Host.Run("wait 1");
         string sa = Application.streamingAssetsPath;
         foreach (string dir in Directory.GetDirectories(sa + "/Save")) Directory.Delete(dir, true);
         File.WriteAllText(sa + "/Save/files.csv", "");

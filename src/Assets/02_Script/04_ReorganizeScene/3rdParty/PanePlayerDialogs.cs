@@ -70,6 +70,12 @@ public class PanePlayerDialogs : MonoBehaviour
 			currentSchool = school;
 		}
 		paneFielderDialog.ShowDialog(player, isLeft);
+		// チュートリアル（編成画面）: 選手情報ダイアログを矢印で野手・投手情報に切り替えたら次の説明へ
+		if (GameData.IsTutorialWaiting && GameData.TutorialPhase == 8 && (mode == PanePlayerDialogMode.FIELDER || mode == PanePlayerDialogMode.PITCHER))
+		{
+			GameData.TutorialPhase++;
+			GameData.IsTutorialWaiting = false;
+		}
 		if (isFront)
 		{
 			SetFront();

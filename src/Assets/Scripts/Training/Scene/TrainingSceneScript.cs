@@ -834,7 +834,7 @@ public partial class TrainingSceneScript : MonoBehaviour
             return;
         }
         //試合をくむためには二週分ひつようになったんで
-        if (GameData.ExistGameScheduleNextWeek(GameData.NowTurn))
+        if (GameData.ExistGameScheduleWeek(GameData.NowTurn) || GameData.ExistGameScheduleNextWeek(GameData.NowTurn))
         {
             GetComponent<Main>().ModalPanel.MessageBox(null, "練習試合", "来週は既に予定が入っています。", null, null, null, NoFunction);
             return;

@@ -512,10 +512,10 @@ public partial class TrainingSceneScript : UnityEngine.MonoBehaviour
         if (!TournamentManager.IsExistTournament()) return;
         if (TournamentManager.IsTournamentEnd) return;
 
-        //学校予定が無ければスルー
-        if (!GameData.ExistGameScheduleWeek(GameData.NowTurn) &&
-            !GameData.ExistGameScheduleNextWeek(GameData.NowTurn) &&
-            !GameData.ExistGameScheduleNextWeek(GameData.NowTurn+7)) return;
+        //学校予定が有ればスルー
+        if (GameData.ExistGameScheduleWeek(GameData.NowTurn) ||
+            GameData.ExistGameScheduleNextWeek(GameData.NowTurn) ||
+            GameData.ExistGameScheduleNextWeek(GameData.NowTurn+7)) return;
 
         TournamentManager.DoOtherGames();
 

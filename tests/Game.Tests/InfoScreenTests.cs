@@ -1,0 +1,207 @@
+// 情報画面 (J17) とシステムメニュー (J21): 新しいゲームからホストのコマンドで。
+// ランクの色とスプライト、RecordScene の行の規則は PlayerDialogAndRecordTests にある。
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class InfoScreenTests
+{
+    private const string Ranks = "SABCDEFG";
+
+    /// <summary>新しいゲームの練習画面: チュートリアルを断り、サポートの台詞を閉じる</summary>
+    private static void StartGame()
+    {
+        Play.NewGame();
+        Play.Run("call ModalPanel.OnBtnNoClicked", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext");
+    }
+
+    private static T Find<T>(string path) where T : Component => Host.FindPath(path).GetComponent<T>();
+
+    /// <summary>ランク用のスプライト (配列 rankSprites の何番目か) がランクの順どおりか</summary>
+    private static void AssertRankSprite(string rank, Image image)
+    {
+        Assert.Equal("RankSprites[" + Ranks.IndexOf(rank) + "]", image.sprite.name);
+    }
+
+    [Fact]
+    public void ManagerInfoShowsSkillsAsRanksAndCharacter()
+    {
+        StartGame();
+        Manager manager = GameData.GetManager();
+
+        string shown = Play.Run("call Main.OnBtnInfoClicked", "call PaneInfoScript.OnBtnManagerInfoClicked", "show");
+
+        Assert.Contains("Canvas/PaneManager/DspText: 山田　太郎", shown);
+        Assert.Contains("Canvas/PaneManager/DspBattingTechValueText: " + manager.SkillBat.ToString("00"), shown);
+        Assert.Contains("Canvas/PaneManager/dspCharacter: " + manager.CharacterString(), shown);
+        AssertRankSprite(Player.Ability40ToStr(manager.SkillBat), Find<Image>("Canvas/PaneManager/DspBattingTechStrImage"));
+        Assert.Equal("HumanNatureIcons[" + (manager.Humanity - 1) + "]", Find<Image>("Canvas/PaneManager/DspHumanNatureImage").sprite.name);
+        Assert.False(Host.FindPath("Canvas/PaneInfo").activeSelf);
+    }
+
+    [Fact]
+    public void SchoolInfoShowsTheSchoolTheAceAndOpensHisDialog()
+    {
+        StartGame();
+        School school = GameData.GetMySchool();
+        Player ace = GameData.GetMyPlayers().First(p => p.NowPosition == 1);
+
+        string shown = Play.Run("call Main.OnBtnInfoClicked", "call PaneInfoScript.OnBtnSchoolInfoClicked", "show");
+
+        Assert.Contains("Canvas/PaneSchool/DspSchoolNameText: " + school.Name, shown);
+        Assert.Contains("Canvas/PaneSchool/PopularValueText: " + school.Popular, shown);
+        Assert.Contains("Canvas/PaneSchool/AcePlate/DisplayName: " + ace.NameFullNamePlate, shown);
+        Assert.Contains("Canvas/PaneSchool/PitcherRankText: " + school.GetSchoolPitchingStr(GameData.GetMyPlayers()), shown);
+
+        shown = Play.Run("call PaneSchoolScript.OnAceClicked", "show");
+        Assert.Contains("Canvas/PanePlayerDialogs/PaneFielderDialog/NameText: " + ace.NameFullNamePlate, shown);
+    }
+
+    [Fact]
+    public void VersionIsShownInAMessageBox()
+    {
+        StartGame();
+
+        string shown = Play.Run("call Main.OnBtnInfoClicked", "call PaneInfoScript.OnBtnVersionClicked", "show");
+
+        Assert.Contains("Canvas/ModalPanel/ModalPanelObject/Title: バージョン情報", shown);
+        Assert.Contains("Canvas/ModalPanel/ModalPanelObject/Message: 兵法甲子園lite -聖地の名将-\\nVersion." + Application.version, shown);
+        Play.Run("call ModalPanel.OnBtnOkClicked");
+        Assert.False(ModalPanel.Instance().IsPanelActive());
+    }
+
+    [Fact]
+    public void TouchedPlateOpensThePlayerDialogAndItNamesTheViceCaptain()
+    {
+        StartGame();
+        // 副主将がまだいない (新しいゲームは主将だけ) ので、2年生なら副主将に指名できる
+        Assert.Null(GameData.GetSubCaptain());
+        var plate = Object.FindObjectsOfType<Training.DraggableRawPlayerTr>()
+            .First(r => r.Player.GetGrade(GameData.NowYear) == 2 && r.Player.CaptainInt == 0);
+        Player player = plate.Player;
+        const string dialog = "Canvas/PanePlayerDialogs/PaneFielderDialog/";
+
+        string shown = Play.Run("click " + Host.PathOf(plate.gameObject), "show");
+
+        Assert.Contains(dialog + "NameText: " + player.NameFullNamePlate, shown);
+        Assert.Contains(dialog + "MuscleStrengthValueText: " + player.StrengthWithRusty.ToString("00"), shown);
+        AssertRankSprite(player.StrengthStr, Find<Image>(dialog + "MuscleStrengthRankImage"));
+        Assert.Equal(PanePlayerDialogs.Instance.GetColorForRank(player.StrengthStr), Find<Text>(dialog + "MuscleStrengthValueText").color);
+        Assert.Equal(player.SpecialSkills.Keys.Count(k => (int)k <= 20),
+            Host.FindPath(dialog + "SpecialSkillContents").GetComponentsInChildren<SpecialSkillElement>().Length);
+        Assert.Equal(player.Height / 170f, Find<Transform>(dialog + "ModelChanger").localScale.y, 3);
+        Assert.NotNull(Find<SkinnedMeshRenderer>(dialog + "ModelChanger/BodyRenderer").material.mainTexture);
+        Assert.Equal(Color.clear, Find<Image>(dialog + "CaptainImage").color);
+
+        for (int i = 0; i < 10 && Object.FindObjectOfType<PaneEventMessageScript>() != null; i++)
+        {
+            Play.Run("call PaneEventMessageScript.OnBtnNext");   // 初めて開いた時のアドバイス
+        }
+        shown = Play.Run("click " + dialog + "NominatedAsSubCaptainButton", "show");
+        Assert.Contains("Message: " + player.NameFirst + "君を副主将に指名しますか？", shown);
+        Play.Run("call ModalPanel.OnBtnYesClicked", "call ModalPanel.OnBtnOkClicked");
+
+        Assert.Equal(2, player.CaptainInt);
+        Assert.Equal("CaptainSprites[1]", Find<Image>(dialog + "CaptainImage").sprite.name);
+        Assert.Equal(Color.white, Find<Image>(dialog + "CaptainImage").color);
+        Assert.Contains(Find<Dropdown>("Canvas/PaneTrainPlace6/SelectLeader").options, o => o.text == player.NameFull);
+
+        int position = player.TrainingPosition;
+        Play.Run("click " + dialog + "UtilPositionChangeButton");
+        Assert.Equal(position % 7 + 1, player.TrainingPosition);
+        Assert.Equal(PanePlayerDialogs.Instance.GetPositionColor(player.TrainingPosition),
+            Host.FindPath(Host.PathOf(plate.gameObject) + "/BackGroundImage").GetComponent<Image>().color);
+    }
+
+    [Fact]
+    public void StudentListHasARowPerStudentAndGoesBack()
+    {
+        StartGame();
+
+        string shown = Play.Run("call Main.OnBtnInfoClicked", "call PaneInfoScript.OnBtnStudentList", "show");
+
+        Assert.StartsWith("scene: RecordScene", shown);
+        Assert.Contains("Canvas/TitleText: 生徒一覧", shown);
+        var rows = shown.Split('\n').Where(l => l.StartsWith("Canvas/Content/Row")).ToList();
+        Assert.Equal(GameData.GetMyActivePlayers().Count, rows.Count);
+        Player first = GameData.GetMyActivePlayers()[0];
+        Assert.StartsWith("Canvas/Content/Row0: " + first.NameFull + " " + first.GetGrade(GameData.NowYear) + "年 0 0 0 0 0 - - - - 0 0 -", rows[0]);
+
+        Assert.StartsWith("scene: TrainingScene", Play.Run("call RecordSceneScript.OnBtnBack", "show"));
+    }
+
+    [Fact]
+    public void GraduatesAppearInTheAlumniListAndANewCaptainCanBeNamed()
+    {
+        StartGame();
+        // 4月 (1年目) まで週を進めると、最初の2年生が3年生になる
+        Play.Run("call AdvanceDates.OnUpButtonClick");
+        for (int week = 0; week < 8 && (GameData.NowYear < 1 || GameData.NowWeek < 2); week++)
+        {
+            Play.Run("call AdvanceDates.OnAdvanceDateButtonClick", "call ModalPanel.OnBtnYesClicked", "call PaneTrainResultScript.OnBtnClose");
+            for (int i = 0; i < 10 && Object.FindObjectOfType<PaneEventMessageScript>() != null; i++)
+            {
+                Play.Run("call PaneEventMessageScript.OnBtnNext");
+            }
+        }
+        var thirdYears = GameData.GetMyPlayers().Where(p => p.GetGrade(GameData.NowYear) == 3).ToList();
+        Assert.NotEmpty(thirdYears);
+        Assert.Contains(GameData.GetCaptain(), thirdYears);
+
+        // 引退の日の出来事 (本来は夏の大会のあと): 3年生が卒業する
+        Play.Run("call TrainingSceneScript.ShowGraduateMessage", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext");
+        string shown = Play.Run("call Main.OnBtnInfoClicked", "call PaneInfoScript.OnBtnOBList", "show");
+
+        Assert.Contains("Canvas/TitleText: OB一覧", shown);
+        var rows = shown.Split('\n').Where(l => l.StartsWith("Canvas/Content/Row")).ToList();
+        Assert.Equal(thirdYears.Select(p => p.NameFull + " 1年度"), rows.Select(r => string.Join(" ", r.Split(' ').Skip(1).Take(2))));
+        Assert.All(rows, r => Assert.NotEqual("-", r.Split(' ').Last()));   // 進路
+
+        // 主将が卒業したので、新しい主将を選べる
+        Play.Run("call RecordSceneScript.OnBtnBack");
+        var plate = Object.FindObjectsOfType<Training.DraggableRawPlayerTr>().First(r => r.Player.GetGrade(GameData.NowYear) == 2);
+        Play.Run("click " + Host.PathOf(plate.gameObject));
+        for (int i = 0; i < 10 && Object.FindObjectOfType<PaneEventMessageScript>() != null; i++)
+        {
+            Play.Run("call PaneEventMessageScript.OnBtnNext");
+        }
+        Play.Run("click Canvas/PanePlayerDialogs/PaneFielderDialog/NominatedAsCaptainButton", "call ModalPanel.OnBtnYesClicked");
+        Assert.Same(plate.Player, GameData.GetCaptain());
+        Assert.Equal("CaptainSprites[0]", Find<Image>("Canvas/PanePlayerDialogs/PaneFielderDialog/CaptainImage").sprite.name);
+    }
+
+    [Fact]
+    public void SystemMenuOpensWithEscapeAndQuitsOnlyOnYes()
+    {
+        StartGame();
+        GameObject paneSystem = Host.FindPath("Canvas/PaneSystem");
+
+        Play.Run("key Escape");
+        Assert.True(paneSystem.activeSelf);
+        Play.Run("key Escape");
+        Assert.False(paneSystem.activeSelf);
+        Assert.Equal("OpenURL: http://baseball-help.example/game/baseball/help/training.html\n", Play.Run("key LeftControl H").Replace("\r", ""));
+        Play.Run("key LeftControl I");
+        Assert.True(Host.FindPath("Canvas/PaneInfo").activeSelf);
+
+        Play.Run("key Escape");
+        string shown = Play.Run("call PaneSystemScript.OnBtnCloseClicked", "show");
+        Assert.Contains("Canvas/ModalPanel/ModalPanelObject/Message: ゲームを終了しますか?", shown);
+        Play.Run("call ModalPanel.OnBtnNoClicked");
+        Assert.False(Host.Quit);
+        Play.Run("call PaneSystemScript.OnBtnCloseClicked", "call ModalPanel.OnBtnYesClicked");
+        Assert.True(Host.Quit);
+    }
+
+    [Fact]
+    public void SystemMenuGoesBackToTheTitle()
+    {
+        StartGame();
+
+        Play.Run("key Escape", "call PaneSystemScript.OnBtnStartClicked");
+
+        Assert.Equal("StartScene", SceneManager.GetActiveScene().name);
+    }
+}
