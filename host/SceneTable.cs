@@ -85,15 +85,13 @@ public static class SceneTable
             // 進める期間の選択 (0:1日 1:1週間): 選ぶと OnDropNextRangeChanged
             var onRangeChanged = (Action)Delegate.CreateDelegate(typeof(Action), root.GetComponent(FindType("TrainingSceneScript")), "OnDropNextRangeChanged");
             root.transform.Find("Panel/DropNextRange").GetComponent<UnityEngine.UI.Dropdown>().onValueChanged.AddListener(_ => onRangeChanged());
+            GroupOptions(root);
         },
         ["TournamentScene"] = root =>
         {
             // 試合開始の窓、優勝のお祝い、監督情報、メッセージの窓は隠してあり、使うときに出す
             foreach (string pane in new[] { "GameStartDialogObj", "CongratulationsObj", "PaneManager", "PaneEventMessage" }) root.transform.Find(pane).gameObject.SetActive(false);
-            // 選択肢の Toggle0..5 (特訓、チームスキル) は一つの組: 選ぶとほかは外れる
-            Transform options = root.transform.Find("PaneEventMessage/Panel/PaneToggle");
-            var group = options.GetComponent<UnityEngine.UI.ToggleGroup>();
-            for (int i = 0; i < 6; i++) options.Find("Toggle" + i).GetComponent<UnityEngine.UI.Toggle>().group = group;
+            GroupOptions(root);
             // トーナメント表 (WinLineOfRound.winLineChangers、長さ 22): [0..3] 1回戦の4校、[4][5] 2回戦から出る2校と [6] 2回戦の勝ち上がり線
             // (Part02)、[7..] CreatePart が見本 PartCommon (2校) と PartLine (線) を複製して 3 回戦から入れる (6 + 3 * i + 1..3)、
             // [19] 決勝の線 WinLines2x (PartWinner)、[20] 優勝校 RawSchoolChamp (優勝が決まるまで隠してある)。
@@ -125,6 +123,14 @@ public static class SceneTable
             winLineOfRound.GetType().GetField("winLineChangers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(winLineOfRound, lines);
         },
     };
+
+    /// <summary>会話の選択肢 Toggle0..5 (特訓、冬の練習、道具…) は一つの組: 選ぶとほかは外れる</summary>
+    private static void GroupOptions(GameObject root)
+    {
+        Transform options = root.transform.Find("PaneEventMessage/Panel/PaneToggle");
+        var group = options.GetComponent<UnityEngine.UI.ToggleGroup>();
+        for (int i = 0; i < 6; i++) options.Find("Toggle" + i).GetComponent<UnityEngine.UI.Toggle>().group = group;
+    }
 
     private static IEnumerable<(string, string[])> Many(int from, int to, Func<int, string> path, params string[] scripts)
         => Enumerable.Range(from, to - from + 1).Select(i => (path(i), scripts));

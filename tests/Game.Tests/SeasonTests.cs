@@ -205,7 +205,7 @@ public class SeasonTests
         int items = GameData.GetMySchool().ItemList.Count;
         string weeks = "";
         while (GameData.NowTurn < Turn(5, 1)) weeks += Week();
-        if (weeks.EndsWith("off\n") || weeks.EndsWith("on\n")) weeks += Answer(Play.Run("call PaneEventMessageScript.OnBtnNext"));
+        if (Object.FindObjectOfType<PaneEventMessageScript>() != null) weeks += Answer(Play.Run("call PaneEventMessageScript.OnBtnNext"));   // 道具の選択肢
         Assert.Matches("ついに完成しました！|体育館を使わせてくれる|学校が部の躍進に期待して", weeks);
         Assert.Equal(items + 1, GameData.GetMySchool().ItemList.Count);
     }
