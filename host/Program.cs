@@ -1,7 +1,9 @@
 // The console host. Boots the stand-in engine, loads StartScene, then reads typed commands, one a line, from stdin
 // until end of input, `quit` or Application.Quit. After each command it runs frames until nothing is pending
 // (posted work, in-flight async void methods, coroutines, a scene load, deferred destroys), at most Host.MaxFrames
-// frames and Host.MaxMillis ms. stdout holds only what the host shows (and OpenURL lines); the game's logs go to stderr.
+// frames and Host.MaxMillis ms. A coroutine that waits for seconds (WaitForSeconds: a screen shown for a while, an
+// animation) is not waited for: `wait N` moves time on. stdout holds only what the host shows (and OpenURL lines);
+// the game's logs go to stderr.
 //
 // Commands (a path is the object names from the scene root joined by '/', e.g. Canvas/PaneSystem/BtnSave; siblings of the
 // same name are told apart as name#k, k from 0, as `show` writes them; the root name may be left out when the rest names
@@ -20,9 +22,10 @@
 //                              Text: text = value (an input's display text that the code reads directly)
 //   key KeyCode [KeyCode...]   press these keys together for one frame (e.g. `key LeftControl S`); a name that is not
 //                              a KeyCode is an input-manager button (Input.GetButton), e.g. `key lCtrl Fire1`
-//   drag fromPath toPath       with the "Fire1" button held: OnBeginDrag/OnDrag on the drag handlers of from (or its
-//                              nearest parent that has one), RaycastAll answers `to` and its ancestors, OnDrop on the
-//                              first IDropHandler on `to` or up its parents, then OnEndDrag
+//   drag fromPath toPath       OnPointerDown on from (as click), then with the "Fire1" button held: OnBeginDrag/OnDrag
+//                              on the drag handlers of from (or its nearest parent that has one), RaycastAll answers `to`
+//                              and its ancestors, OnDrop on the first IDropHandler on `to` or up its parents, OnEndDrag,
+//                              then OnPointerUp on from
 //   wait N                     run N frames (1/60 s each)
 //   quit                       end
 // Errors (unknown path, type, method, command; exceptions thrown by the game) are printed as lines starting "error:".

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class SceneTable
 {
@@ -60,7 +61,7 @@ public static class SceneTable
         ["GameScene"] = Many(0, 6, i => "Canvas/DiamondView/ImgDiamond/RawPlayer" + i, "TouchPlayerScript").ToArray(),
     };
 
-    /// <summary>シーンで決めてあったこと (隠してある物、スクリプトの値、Dropdown の onValueChanged のつなぎ): シーン名 → 組み立てたルートにすること</summary>
+    /// <summary>シーンで決めてあったこと (隠してある物、スクリプトの値、ウィジェットのイベントのつなぎ): シーン名 → 組み立てたルートにすること</summary>
     public static readonly Dictionary<string, Action<GameObject>> Setups = new Dictionary<string, Action<GameObject>>
     {
         ["TrainingScene"] = root =>
@@ -78,20 +79,40 @@ public static class SceneTable
                     GameObject go = root.transform.Find("PaneTrainPlace" + i + "/" + select.Split('|')[0]).gameObject;
                     Component c = go.GetComponent(FindType(select.Split('|')[1]));
                     c.GetType().GetField("PlaceId").SetValue(c, i);
-                    var onValueChanged = (Action)Delegate.CreateDelegate(typeof(Action), c, "OnValueChanged");
-                    go.GetComponent<UnityEngine.UI.Dropdown>().onValueChanged.AddListener(_ => onValueChanged());
+                    Join(go.GetComponent<Dropdown>().onValueChanged, c, "OnValueChanged");
                 }
             }
             // 進める期間の選択 (0:1日 1:1週間): 選ぶと OnDropNextRangeChanged
-            var onRangeChanged = (Action)Delegate.CreateDelegate(typeof(Action), root.GetComponent(FindType("TrainingSceneScript")), "OnDropNextRangeChanged");
-            root.transform.Find("Panel/DropNextRange").GetComponent<UnityEngine.UI.Dropdown>().onValueChanged.AddListener(_ => onRangeChanged());
+            Join(Widget<Dropdown>(root.transform, "Panel/DropNextRange").onValueChanged, root.GetComponent(FindType("TrainingSceneScript")), "OnDropNextRangeChanged");
             GroupOptions(root);
+            JoinManagerDropdowns(root);
+        },
+        ["StartScene"] = root =>
+        {
+            // ロード画面は隠してあり、「つづきから」で開く
+            root.transform.Find("PaneMain/PaneFile").gameObject.SetActive(false);
+        },
+        ["InitialScene"] = root =>
+        {
+            // 県の選択、ユニフォームの選択とロゴの入力 (InitialSceneScript)、監督の能力と性格の選択 (ManagerDialogConfig)
+            Component scene = root.GetComponent(FindType("InitialSceneScript"));
+            Join(Widget<Dropdown>(root.transform, "SchoolNameDropdown").onValueChanged, scene, "OnSelectState");
+            foreach (string drop in new[] { "DropBaseDesign", "DropBaseColor", "DropCapColor", "DropBrimColor", "DropPatternColor", "DropUnderColor", "DropSoxColor", "DropLogoColor" })
+                Join(Widget<Dropdown>(root.transform, drop).onValueChanged, scene, "UniformDropdownOnChanged");
+            InputField logo = Widget<InputField>(root.transform, "InpLogo");
+            Join(logo.onValueChanged, scene, "LogoInputOnValueChanged");
+            Join(logo.onEndEdit, scene, "LogoInputOnEndEdit");
+            Transform manager = root.transform.Find("ManagerDialogConfig");
+            Component config = manager.GetComponent(FindType("InitialConfig.ManagerDialogConfig"));
+            foreach (string drop in new[] { "DropBat", "DropBattery", "DropFielder", "DropRun" }) Join(Widget<Dropdown>(manager, drop).onValueChanged, config, "OnDropdownChanged");
+            Join(Widget<Dropdown>(manager, "CharacterDrop").onValueChanged, config, "CharacterChangeDrop");
         },
         ["TournamentScene"] = root =>
         {
             // 試合開始の窓、優勝のお祝い、監督情報、メッセージの窓は隠してあり、使うときに出す
             foreach (string pane in new[] { "GameStartDialogObj", "CongratulationsObj", "PaneManager", "PaneEventMessage" }) root.transform.Find(pane).gameObject.SetActive(false);
             GroupOptions(root);
+            JoinManagerDropdowns(root);
             // トーナメント表 (WinLineOfRound.winLineChangers、長さ 22): [0..3] 1回戦の4校、[4][5] 2回戦から出る2校と [6] 2回戦の勝ち上がり線
             // (Part02)、[7..] CreatePart が見本 PartCommon (2校) と PartLine (線) を複製して 3 回戦から入れる (6 + 3 * i + 1..3)、
             // [19] 決勝の線 WinLines2x (PartWinner)、[20] 優勝校 RawSchoolChamp (優勝が決まるまで隠してある)。
@@ -124,12 +145,39 @@ public static class SceneTable
         },
     };
 
-    /// <summary>会話の選択肢 Toggle0..5 (特訓、冬の練習、道具…) は一つの組: 選ぶとほかは外れる</summary>
+    /// <summary>
+    /// 会話の選択肢 Toggle0..5 (特訓、冬の練習、道具…) は一つの組: 初めは Toggle0 (Unity の ToggleGroup が一つは選ぶ)、選ぶとほかは外れ、
+    /// 選んだものの説明が出る (OnToggleChanged)
+    /// </summary>
     private static void GroupOptions(GameObject root)
     {
         Transform options = root.transform.Find("PaneEventMessage/Panel/PaneToggle");
-        var group = options.GetComponent<UnityEngine.UI.ToggleGroup>();
-        for (int i = 0; i < 6; i++) options.Find("Toggle" + i).GetComponent<UnityEngine.UI.Toggle>().group = group;
+        var group = options.GetComponent<ToggleGroup>();
+        Component message = root.transform.Find("PaneEventMessage").GetComponent(FindType("PaneEventMessageScript"));
+        for (int i = 0; i < 6; i++)
+        {
+            Toggle toggle = Widget<Toggle>(options, "Toggle" + i);
+            toggle.group = group;
+            toggle.isOn = i == 0;
+            Join(toggle.onValueChanged, message, "OnToggleChanged");
+        }
+    }
+
+    /// <summary>監督情報の能力の選択 (年度末の配分): 選ぶと PaneManagerScript.OnDropdownChanged</summary>
+    private static void JoinManagerDropdowns(GameObject root)
+    {
+        Transform pane = root.transform.Find("PaneManager");
+        Component manager = pane.GetComponent(FindType("PaneManagerScript"));
+        foreach (string drop in new[] { "DropBat", "DropBattery", "DropFielder", "DropRun" }) Join(Widget<Dropdown>(pane, drop).onValueChanged, manager, "OnDropdownChanged");
+    }
+
+    private static T Widget<T>(Transform parent, string path) where T : Component => parent.Find(path).GetComponent<T>();
+
+    /// <summary>シーンでウィジェットのイベントにつないであった関数: script の引数なしの method を呼ぶ</summary>
+    private static void Join<T>(UnityEngine.Events.UnityEvent<T> widgetEvent, Component script, string method)
+    {
+        var handler = (Action)Delegate.CreateDelegate(typeof(Action), script, method);
+        widgetEvent.AddListener(_ => handler());
     }
 
     private static IEnumerable<(string, string[])> Many(int from, int to, Func<int, string> path, params string[] scripts)

@@ -42,6 +42,7 @@ public class FileSelector : MonoBehaviour
     private OnFileSelected callback;
     private string extension;
     private Mode mode;
+    private string openedDirectory;
 
     void Awake()
     {
@@ -92,7 +93,9 @@ public class FileSelector : MonoBehaviour
         {
             pathInput.text = path;
         }
+        // 本物のダイアログと同じく、答えは開いているフォルダから見た絶対パス
         string selected = pathInput.text.Trim();
+        if (selected != "") selected = Path.GetFullPath(Path.Combine(openedDirectory, selected)).Replace('\\', '/');
         switch (mode)
         {
             case Mode.Directory:
@@ -142,8 +145,8 @@ public class FileSelector : MonoBehaviour
         this.mode = mode;
         messageText.text = message;
         errorText.text = "";
-        string directory = startDirectory.Replace('\\', '/').TrimEnd('/');
-        pathInput.text = string.IsNullOrEmpty(defaultFileName) ? directory : directory + "/" + defaultFileName;
+        openedDirectory = startDirectory.Replace('\\', '/').TrimEnd('/');
+        pathInput.text = string.IsNullOrEmpty(defaultFileName) ? openedDirectory : openedDirectory + "/" + defaultFileName;
     }
 
     private void Finish(Status status, string path)

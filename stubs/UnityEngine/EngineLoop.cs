@@ -97,13 +97,16 @@ namespace UnityEngine
         /// <summary>async void の実行中の数 (SynchronizationContext.OperationStarted/Completed)</summary>
         public static int AsyncVoidInFlight => Volatile.Read(ref asyncOperationsInFlight);
 
-        /// <summary>フレームを回せば進む仕事が残っているか (async void の実行中は含めない)</summary>
+        /// <summary>1 フレームずつ進むコルーチンがこれだけ続けば、時間で動くアニメーション (終わりを待たない)</summary>
+        public const int AnimationFrames = 60;
+
+        /// <summary>フレームを回せば進む仕事が残っているか (async void の実行中と、時間を待つだけのコルーチンは含めない)</summary>
         public static bool HasFrameWork
         {
             get
             {
                 if (!posted.IsEmpty || PendingScene != null || pendingDestroy.Count > 0 || operations.Count > 0) return true;
-                foreach (Coroutine c in coroutines) if (!c.done) return true;
+                foreach (Coroutine c in coroutines) if (!c.done && !c.IsWaitingOnTime) return true;
                 foreach (MonoBehaviour b in behaviours)
                 {
                     if (!b.started && b.awoken && !b.destroyed && b.isActiveAndEnabled && HasMessage(b, "Start")) return true;
@@ -436,6 +439,7 @@ namespace UnityEngine
                 return;
             }
             object y = co.routine.Current;
+            co.frameSteps = y is YieldInstruction || y is WaitUntil || y is IEnumerator ? 0 : co.frameSteps + 1;
             switch (y)
             {
                 case null:
@@ -545,6 +549,15 @@ namespace UnityEngine
         internal Coroutine waitFor;
         internal Coroutine nested;
         internal AsyncOperation waitOperation;
+
+        internal int frameSteps;
+
+        /// <summary>
+        /// WaitForSeconds の途中か、AnimationFrames 続けて 1 フレームずつ進んでいる (時間で動くアニメーション)、
+        /// またはそうしているコルーチンを待っている
+        /// </summary>
+        internal bool IsWaitingOnTime => waitSeconds >= 0f && Time.time < waitSeconds || frameSteps >= EngineLoop.AnimationFrames
+            || waitFor != null && !waitFor.done && waitFor.IsWaitingOnTime;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {

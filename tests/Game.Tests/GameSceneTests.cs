@@ -274,17 +274,16 @@ public class GameSceneTests
         GameControler controler = Controler;
         GameSchedule schedule = GameSceneScript.Instance.GetNowSchedule();
 
-        // 「試合終了まで」: 勝敗の絵が出てから練習画面に戻る (ホストは戻るまで回すので、ここはフレームを数える)
-        Object.FindObjectOfType<PaneOperationScript>().OnBtnFinish();
-        for (int i = 0; i < 90; i++) EngineLoop.Frame();
-        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        // 「試合終了まで」: 1 秒後に勝敗の絵が出て、最後のスコアのまま 3 秒、それから練習画面に戻る
+        string shown = Play.Run("call PaneOperationScript.OnBtnFinish", "wait 60", "show");
+        Assert.StartsWith("scene: GameScene", shown);
         bool isWin = controler.IsFirstAttack ? controler.PointTop > controler.PointBottom : controler.PointBottom > controler.PointTop;
         Image action = Object.FindObjectOfType<GameScene.GameActionView>().GetComponentsInChildren<Image>().Single(im => im.name == "ActionImage");
         Assert.Equal(isWin ? "WinSprite" : "LoseSprite", action.sprite.name);
-        Assert.Equal(controler.PointTop.ToString(), Host.FindPath("Canvas/PaneScore/Top/Total").GetComponent<Text>().text);
-        Assert.Equal(controler.PointBottom.ToString(), Host.FindPath("Canvas/PaneScore/Bottom/Total").GetComponent<Text>().text);
+        Assert.Contains("Canvas/PaneScore/Top/Total: " + controler.PointTop + "\n", shown);
+        Assert.Contains("Canvas/PaneScore/Bottom/Total: " + controler.PointBottom + "\n", shown);
 
-        Assert.StartsWith("scene: TrainingScene", Play.Run("show"));
+        Assert.StartsWith("scene: TrainingScene", Play.Run("wait 180", "show"));
         int atBats = controler.BattingResultList.Count(r => r.IsTop == controler.IsFirstAttack && r.ResultKind != BattingResult.Result.RunnerOther
             && r.ResultKind != BattingResult.Result.RunnerSuccess && r.ResultKind != BattingResult.Result.RunnerOut
             && r.ResultKind != BattingResult.Result.ChangePlayer && r.ResultKind != BattingResult.Result.Foul);
@@ -309,7 +308,7 @@ public class GameSceneTests
         SceneManager.LoadScene("TournamentScene");
         Play.Run("show");
 
-        string shown = Play.Run("call TournamentSceneScript.OnBtnGameStartClicked", "call PaneOperationScript.OnBtnFinish", "show");
+        string shown = Play.Run("call TournamentSceneScript.OnBtnGameStartClicked", "call PaneOperationScript.OnBtnFinish", "wait 240", "show");
 
         Assert.StartsWith("scene: TournamentScene", shown);
         TournamentGame game = TournamentManager.GetTournamentGame(first.TournamentGameId, 1);

@@ -45,7 +45,7 @@ public class NewGameTests
         }
 
         string list = Play.Run("set Canvas/NameFirstText 山田", "call InitialSceneScript.OnBtnNext",
-            "set Canvas/SchoolNameDropdown 神奈川", "call InitialSceneScript.OnSelectState", "show");
+            "set Canvas/SchoolNameDropdown 神奈川", "show");
         string plate = "SchoolListContents/SchoolListCellObj(Clone)#3";
         string chosen = list.Split('\n').Single(l => l.Contains(plate + "/Text: ")).Split(": ")[1];
         Play.Run("click Canvas/" + plate, "call InitialSceneScript.OnBtnNext");
@@ -57,11 +57,11 @@ public class NewGameTests
         Assert.DoesNotContain("はじめまして", over);
 
         string training = Play.Run("call ModalPanel.OnBtnOkClicked", "set Canvas/ManagerDialogConfig/DropBattery 0",
-            "set Canvas/ManagerDialogConfig/DropFielder 0",
+            "set Canvas/ManagerDialogConfig/DropFielder 0", "set Canvas/ManagerDialogConfig/CharacterDrop 1",
             "call ManagerDialogConfig.IdeaOnClick -9", "call ManagerDialogConfig.HumanOnClick -9",
             "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
             "set Canvas/ColorPicker1/ColorCodeInput #1E3A8A", "set Canvas/DropBaseDesign Stripe",
-            "call InitialSceneScript.UniformDropdownOnChanged", "set Canvas/InpLogo KEIMEI", "call InitialSceneScript.LogoInputOnEndEdit",
+            "set Canvas/InpLogo KEIMEI",
             "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
             "call InitialSceneScript.ManagerOnClick 2", "call InitialSceneScript.OnBtnNext",
             "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
@@ -73,6 +73,7 @@ public class NewGameTests
         Assert.Equal(16, school.StateId);
         Assert.Equal(40, GameData.GetManager().SkillBat);
         Assert.Equal(0, GameData.GetManager().SkillBattery);
+        Assert.Equal(1, GameData.GetManager().Character);
         Assert.Equal((Color)new Color32(0x1E, 0x3A, 0x8A, 255), school.Uniform.Color1);
         Assert.Equal(Uniform.Design.Stripe, school.Uniform.BaseDesign);
         Assert.Equal("KEIMEI", school.Uniform.Logo);

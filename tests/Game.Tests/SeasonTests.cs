@@ -218,10 +218,7 @@ public class SeasonTests
         Manager m = GameData.GetManager();
         m.CountTotalWin = 31; m.CountEntryKoushien = 2; m.CountTotalWinKoushien = 3; m.CountChampionship = 1; m.AssessProfessional = 1;
         GameData.NowTurn = Turn(7, 1, 10);
-        int maxFrames = Host.MaxFrames;
-        Host.MaxFrames = 60;                                 // エンディングの流れを一秒ずつ見る
-        try { return Week() + Play.Run("show"); }
-        finally { Host.MaxFrames = maxFrames; }
+        return Week() + Play.Run("show");
     }
 
     [Fact]

@@ -24,7 +24,12 @@ public class TrainingTests
     private static string Plate(Player player)
         => Host.PathOf(Object.FindObjectsOfType<Training.DraggableRawPlayerTr>().First(r => r.Player == player).gameObject);
 
-    private static string Move(Player player, int placeId) => Play.Run($"drag {Plate(player)} Canvas/PaneTrainPlace{placeId}/ScrollTrain");
+    /// <summary>名札を練習場へドラッグする。押すと選手の情報が開き、初めてなら説明が出るので閉じる</summary>
+    private static void Move(Player player, int placeId)
+    {
+        Play.Run($"drag {Plate(player)} Canvas/PaneTrainPlace{placeId}/ScrollTrain");
+        CloseDialogs();
+    }
 
     /// <summary>結果を閉じ、出てきたメッセージと質問に答えていく。見たメッセージを返す</summary>
     private static List<string> CloseDialogs()
