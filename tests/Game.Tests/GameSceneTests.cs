@@ -150,7 +150,7 @@ public class GameSceneTests
     // ---- 練習試合 (TrainingScene で申し込み、その週末に GameScene) -------------------------------
 
     /// <summary>人気の学校 (部員 12 人、控え 3 人) で新しいゲームを始め、練習試合を申し込んで当日の GameScene を開く</summary>
-    private static string StartPracticeGame()
+    internal static string StartPracticeGame()
     {
         Play.Boot();
         Play.Run("call StartSceneScript.OnBtnInitialStart", "set Canvas/NameFirstText 山田", "set Canvas/NameLastText 太郎",

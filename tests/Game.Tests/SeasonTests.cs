@@ -133,20 +133,23 @@ public class SeasonTests
     [Fact]
     public void Graduation_ThirdYearsLeave_AndAreWrittenWithTheirFuture()
     {
-        Start();
-        List<int> thirds = GameData.GetMyPlayers().Where(p => p.GetGrade(1) == 3).Select(p => p.Id).ToList();
-        Assert.NotEmpty(thirds);
+        // 練習試合をしてから (セーブもロードもせずに) 卒業: 3 年生はその日の成績で評価され、その成績で書かれる
+        GameSceneTests.StartPracticeGame();
+        Answer(Play.Run("call PaneOperationScript.OnBtnFinish", "wait 300"));
+        Dictionary<int, int> thirds = GameData.GetMyPlayers().Where(p => p.GetGrade(1) == 3).ToDictionary(p => p.Id, p => p.PlayerRecord.BatterBox);
+        Assert.Contains(thirds.Values, boxes => boxes > 0);
         GameData.NowTurn = Turn(7, 1);
         Assert.Contains("今日で３年生は引退ですね。", Week());
 
-        Assert.DoesNotContain(GameData.GetMyPlayers(), p => thirds.Contains(p.Id));
+        Assert.DoesNotContain(GameData.GetMyPlayers(), p => thirds.ContainsKey(p.Id));
         List<Player> all = new PlayerDao().LoadTmpMyAllPlayers();
-        Assert.All(all.Where(p => thirds.Contains(p.Id)), p =>
+        Assert.All(all.Where(p => thirds.ContainsKey(p.Id)), p =>
         {
             Assert.NotEqual(PlayerRecord.FuturePathBase.NONE, p.PlayerRecord.FuturePathBaseEnum);
             Assert.NotEqual(PlayerRecord.FuturePath.NONE, p.PlayerRecord.FuturePathEnum);
+            Assert.Equal(thirds[p.Id], p.PlayerRecord.BatterBox);
         });
-        Assert.Equal(thirds.Count, all.Count(p => thirds.Contains(p.Id)));
+        Assert.Equal(thirds.Count, all.Count(p => thirds.ContainsKey(p.Id)));
     }
 
     [Fact]

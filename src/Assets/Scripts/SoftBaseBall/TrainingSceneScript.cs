@@ -574,6 +574,8 @@ public partial class TrainingSceneScript : MonoBehaviour
 	{
 		PlayerDao dao = new PlayerDao();
 		List<Player> players = dao.LoadTmpMyAllPlayers();
+		//今の生徒はメモリのもの（同じidは置き換え、ファイルにない生徒は足す）
+		PlayerManager.UpdatePlayers(GameData.GetMyPlayers(), players);
 		//evaluate future
 		bool isAllAssess = false;
 		AssessPlayersFuture(players, isAllAssess);
