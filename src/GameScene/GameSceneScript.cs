@@ -818,6 +818,7 @@ public class GameSceneScript : MonoBehaviour
 
         SavePositionInGame();
         RecordPlayers(otherPoint);
+        GrowPlayers(myPoint, otherPoint);
         // 試合の日は終わり（次の試合の日取りは翌日から数える: TournamentManager.GetAddDay）
         GameData.NowTurn++;
         if (nowSchedule.IsTournament)
@@ -844,6 +845,47 @@ public class GameSceneScript : MonoBehaviour
     private static bool IsStrikeOut(BattingResult.Result kind)
     {
         return kind == BattingResult.Result.K || kind == BattingResult.Result.StrikeK || kind == BattingResult.Result.BantK;
+    }
+
+    /// <summary>
+    /// 試合での成長（出場した自校の選手）：能力・調子・やる気は接戦ほど伸び、僅差なら負けても勝ちと同じ。
+    /// 打撃は対戦した投手のレベルが高いほど伸び、守備は3点差以内の接戦で試合で守った位置が伸びる（練習ほどではない）。上限は練習と同じ
+    /// </summary>
+    private void GrowPlayers(int myPoint, int otherPoint)
+    {
+        int pointGap = Math.Abs(myPoint - otherPoint);
+        // 1点差 3、3点差まで 2、6点差まで 1、大差 0
+        int closeness = pointGap <= 1 ? 3 : pointGap <= 3 ? 2 : pointGap <= 6 ? 1 : 0;
+        TrainingStrategy training = GameDictionalies.GetTrainingStrategy(TrainingStrategy.TrainingPlan.InnerGame);
+        foreach (Player player in GameData.GetMyPlayers())
+        {
+            if (player.LastPositionInGame <= 0)
+            {
+                continue;
+            }
+            player.Condition += closeness * 2;
+            player.Motivation += closeness * 2;
+            int pitcherLevel = 0;
+            foreach (BattingResult result in controler.BattingResultList)
+            {
+                if (result.Batter == player && result.Pitcher != null)
+                {
+                    pitcherLevel = Mathf.Max(pitcherLevel, result.Pitcher.SkillPitching);
+                }
+            }
+            // 打席に立った打者だけ。相手投手が打者より10上回るごとに1段階
+            int batting = pitcherLevel > 0 ? (closeness + (pitcherLevel - player.SkillBat) / 10) / 2 : 0;
+            if (batting > 0)
+            {
+                player.SkillBat += batting;
+                player.SkillLongHit += batting;
+            }
+            if (pointGap <= 3)
+            {
+                player.AddDefenceInGamePosition(1);
+            }
+            training.AdjustMinMax(player);
+        }
     }
 
     /// <summary>

@@ -391,6 +391,51 @@ public class GameSceneTests
         Assert.True(TournamentManager.IsTournamentEnd);
     }
 
+    private static int Defence(Player p) => p.SkillPitchDefence + p.SkillCacth + p.Skill1B + p.Skill2B + p.Skill3B + p.SkillSS + p.SkillOutField;
+
+    /// <summary>
+    /// 練習試合を一打席で終える: 自校の 1 番 (打撃 10、センス 40) が相手投手 (投球 pitching) から安打、myPoint 対 otherPoint。
+    /// 1 番の打撃 (ミート + 長打) と守備の伸びを返す
+    /// </summary>
+    private static (int Batting, int Defence) GrowthAfterPracticeGame(int pitching, int myPoint, int otherPoint)
+    {
+        Play.NewGame();
+        School me = GameData.GetMySchool();
+        School other = new SchoolDao().LoadSchools(me.StateId).First(s => s.Id != me.Id);
+        GameData.GameScheduleList = new List<GameSchedule> { new GameSchedule { Turn = GameData.NowTurn, OtherTeamId = other.Id } };
+        SceneManager.LoadScene("GameScene");
+        Play.Run("show");
+        GameControler controler = Controler;
+        Player batter = MyOrders[0];
+        batter.SenceBatting = batter.SenceDefence = 40;
+        batter.SkillBat = batter.SkillLongHit = 10;
+        int defence = Defence(batter);
+        Pitcher pitcher = (Pitcher)(controler.IsFirstAttack ? controler.BottomFielders : controler.TopFielders)[0];
+        pitcher.SkillPitching = pitching;
+        controler.BattingResultList.Clear();
+        AddResult(controler, BattingResult.Result.Hit, batter, pitcher, controler.IsFirstAttack, 1, 1);
+        controler.PointTop = controler.IsFirstAttack ? myPoint : otherPoint;
+        controler.PointBottom = controler.IsFirstAttack ? otherPoint : myPoint;
+
+        GameSceneScript.Instance.DoEndGame();
+
+        Assert.Empty(EngineLoop.Exceptions);
+        return (batter.SkillBat + batter.SkillLongHit - 20, Defence(batter) - defence);
+    }
+
+    [Fact]
+    public void CloseGameAgainstAStrongPitcherGrowsTheBatterAndHisDefence_ALopsidedOneLess()
+    {
+        var closeLoss = GrowthAfterPracticeGame(40, 2, 3);
+        var lopsidedWin = GrowthAfterPracticeGame(40, 12, 0);
+        var closeWinAgainstAWeakPitcher = GrowthAfterPracticeGame(5, 3, 2);
+
+        Assert.True(closeLoss.Batting > lopsidedWin.Batting, closeLoss + " / " + lopsidedWin);
+        Assert.True(closeLoss.Batting > closeWinAgainstAWeakPitcher.Batting, closeLoss + " / " + closeWinAgainstAWeakPitcher);
+        // 守備は 3 点差以内なら、試合で守った位置だけ 1
+        Assert.Equal(new[] { 1, 0, 1 }, new[] { closeLoss.Defence, lopsidedWin.Defence, closeWinAgainstAWeakPitcher.Defence });
+    }
+
     private static void AddResult(GameControler controler, BattingResult.Result kind, Player batter, Player pitcher, bool isTop, int ining, int batterBase = 0)
     {
         var result = new BattingResult(kind, BattingResult.Position.Center, batter, pitcher, (Pitcher)pitcher) { IsTop = isTop, Ining = ining };

@@ -522,7 +522,7 @@ public abstract class TrainingStrategy
 
     }
 
-    protected void AdjustMinMax(Player player)
+    public void AdjustMinMax(Player player)
     {
         player.Skill1B = Mathf.Min(Mathf.Max(player.Skill1B, 0), player.SenceDefence);
         player.Skill2B = Mathf.Min(Mathf.Max(player.Skill2B, 0), player.SenceDefence);
