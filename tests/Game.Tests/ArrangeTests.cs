@@ -134,9 +134,13 @@ public class ArrangeTests
             "drag " + Order + "9" + Plate + " " + Order + "1" + Plate, "show");
         Assert.Contains("生徒をドラッグすると見える選手情報", shown);
 
+        // 矢印で投手情報のページへ: 野手情報まで切り替えるよう言われ、戻すと野手情報ダイアログの説明へ
         shown = Play.Run("call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
             "click Canvas/PanePlayerDialogs/PaneFielderDialog/FeedRightButton", "show");
-        Assert.Contains("ダイアログを切り替えることで野手情報や投手情報など", shown);
+        Assert.Contains("PanePitcherDialog/BallSpeedText: ", shown);
+        Assert.Contains("野手情報ダイアログまで切り替えてください。", shown);
+        shown = Play.Run("call PaneEventMessageScript.OnBtnNext", "click Canvas/PanePlayerDialogs/PanePitcherDialog/FeedLeftButton", "show");
+        Assert.Contains("今ご覧になっている野手情報ダイアログは、一番多くの情報が見られます。", shown);
 
         // 説明 2 ページとセンスの説明 7 ページを読むと、練習中のポジションの説明でチュートリアルは終わる
         shown = Play.Run(Enumerable.Repeat("call PaneEventMessageScript.OnBtnNext", 9).Append("show").ToArray());

@@ -55,8 +55,16 @@ public class InfoScreenTests
         Assert.Contains("Canvas/PaneSchool/AcePlate/DisplayName: " + ace.NameFullNamePlate, shown);
         Assert.Contains("Canvas/PaneSchool/PitcherRankText: " + school.GetSchoolPitchingStr(GameData.GetMyPlayers()), shown);
 
+        // エースは投手情報のページ: 球速、コントロールのランク、変化球とレベル
         shown = Play.Run("call PaneSchoolScript.OnAceClicked", "show");
-        Assert.Contains("Canvas/PanePlayerDialogs/PaneFielderDialog/NameText: " + ace.NameFullNamePlate, shown);
+        const string page = "Canvas/PanePlayerDialogs/PanePitcherDialog/";
+        Pitcher pitcher = (Pitcher)ace;
+        Assert.Contains(page + "NameText: " + ace.NameFullNamePlate, shown);
+        Assert.Contains(page + "BallSpeedText: " + pitcher.GetBallSpeed() + "km/h", shown);
+        Assert.Contains(page + "ControlValueText: " + pitcher.Control.ToString("00"), shown);
+        AssertRankSprite(pitcher.ControlStr, Find<Image>(page + "ControlRankImage"));
+        Assert.Contains(page + "SpecialBallsText: " + string.Join("\\n", pitcher.SpecialBallList.Select(b => b.Key.Name + " Lv" + b.Value)), shown);
+        Assert.DoesNotContain("PaneFielderDialog/NameText", shown);
     }
 
     [Fact]
@@ -113,6 +121,12 @@ public class InfoScreenTests
         Assert.Equal(position % 7 + 1, player.TrainingPosition);
         Assert.Equal(PanePlayerDialogs.Instance.GetPositionColor(player.TrainingPosition),
             Host.FindPath(Host.PathOf(plate.gameObject) + "/BackGroundImage").GetComponent<Image>().color);
+
+        // 右の矢印で投手情報のページ、その左の矢印で野手情報に戻る
+        shown = Play.Run("click " + dialog + "FeedRightButton", "show");
+        Assert.Contains("PanePitcherDialog/BallSpeedText: " + ((Pitcher)player).GetBallSpeed() + "km/h", shown);
+        Assert.DoesNotContain(dialog, shown);
+        Assert.Contains(dialog + "NameText: ", Play.Run("click Canvas/PanePlayerDialogs/PanePitcherDialog/FeedLeftButton", "show"));
     }
 
     [Fact]

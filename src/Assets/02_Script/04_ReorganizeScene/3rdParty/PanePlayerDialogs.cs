@@ -25,6 +25,7 @@ public class PanePlayerDialogs : MonoBehaviour
 	private readonly Color COLOR_MANAGER = new Color32(255, 183, 86, 255);          // 指導者
 
 	[SerializeField] PaneFielderDialog paneFielderDialog = null;
+	[SerializeField] PanePitcherDialog panePitcherDialog = null;
 
 	[SerializeField] Sprite[] rankSprites = new Sprite[8];          // S,A,B,C,D,E,F,G
 	[SerializeField] Sprite[] captainSprites = new Sprite[2];       // 主将,副主将
@@ -56,7 +57,7 @@ public class PanePlayerDialogs : MonoBehaviour
 
 	/// <summary>
 	/// 選手詳細ダイアログを表示する
-	/// ・選手／投手用のダイアログはないので、どのモードでも野手詳細ダイアログで表示する
+	/// ・投手は投手情報のページ、それ以外（選手用のダイアログはない）は野手詳細ダイアログで表示する
 	/// </summary>
 	/// <param name="player">表示する選手</param>
 	/// <param name="isLeft">画面左側に表示するか</param>
@@ -69,11 +70,26 @@ public class PanePlayerDialogs : MonoBehaviour
 		{
 			currentSchool = school;
 		}
-		paneFielderDialog.ShowDialog(player, isLeft);
+		bool isFromPitcherPage = panePitcherDialog.gameObject.activeSelf;
+		if (mode == PanePlayerDialogMode.PITCHER)
+		{
+			paneFielderDialog.HideDialog();
+			panePitcherDialog.ShowDialog(player, isLeft);
+		}
+		else
+		{
+			panePitcherDialog.HideDialog();
+			paneFielderDialog.ShowDialog(player, isLeft);
+		}
 		// チュートリアル（編成画面）: 選手情報ダイアログを矢印で野手・投手情報に切り替えたら次の説明へ
 		if (GameData.IsTutorialWaiting && GameData.TutorialPhase == 8 && (mode == PanePlayerDialogMode.FIELDER || mode == PanePlayerDialogMode.PITCHER))
 		{
 			GameData.TutorialPhase++;
+			GameData.IsTutorialWaiting = false;
+		}
+		// 投手情報から野手情報へ戻したら、野手情報ダイアログでの説明へ
+		else if (GameData.IsTutorialWaiting && GameData.TutorialPhase == 9 && mode == PanePlayerDialogMode.FIELDER && isFromPitcherPage)
+		{
 			GameData.IsTutorialWaiting = false;
 		}
 		if (isFront)
@@ -88,6 +104,7 @@ public class PanePlayerDialogs : MonoBehaviour
 	public void ClearDialogView()
 	{
 		paneFielderDialog.HideDialog();
+		panePitcherDialog.HideDialog();
 	}
 
 	public School GetCurrentSchool()
