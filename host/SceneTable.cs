@@ -1,8 +1,8 @@
 // The scene table: what the scene files (which are not in the repository) would hold, as far as the scripts need it.
-// Each scene: one made root "Canvas" holding the scene's driver scripts (JOBS.md 1.2), plus the few objects that code finds
-// by FindObjectOfType or through an Instance set in Awake. Everything else appears where the code looks for it (SceneContent). Also the lengths of serialized arrays that the code indexes but never sizes, and the
-// scripts that the Resources prefabs hold. Script types are named by string so that this file does not depend on which
-// of them exist yet.
+// Each scene: one made root "Canvas" holding the scene's driver scripts, plus the few objects that code finds
+// by FindObjectOfType or through an Instance set in Awake. Everything else appears where the code looks for it
+// (SceneContent). Also the lengths of serialized arrays that the code indexes but never sizes, and the scripts that the
+// Resources prefabs hold. Script types are named by string, as a scene file names them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -318,7 +318,7 @@ public static class SceneTable
         foreach (string name in scripts)
         {
             Type t = FindType(name);
-            if (t == null) Debug.LogError("TODO: script " + name + " of " + scene + " does not exist yet");
+            if (t == null) Debug.LogError("Scene table: the game has no script " + name + " (" + scene + ")");
             else types.Add(t);
         }
         GameObject root = SceneContent.MakeRoot("Canvas", types.ToArray());
@@ -333,7 +333,7 @@ public static class SceneTable
             foreach (string name in names)
             {
                 Type t = FindType(name);
-                if (t == null) Debug.LogError("TODO: script " + name + " of " + scene + " does not exist yet");
+                if (t == null) Debug.LogError("Scene table: the game has no script " + name + " (" + scene + ")");
                 else if (go.GetComponents<Component>().All(c => !t.IsInstanceOfType(c))) go.AddComponent(t);
             }
         }

@@ -85,13 +85,8 @@ public class GameSceneScript : MonoBehaviour
         // 相手校
         School otherSchool = new SchoolDao().LoadSchool(nowSchedule.OtherTeamId);
         List<Player> otherPlayers = new PlayerDao().LoadPlayers(otherSchool);
-        foreach (Player player in otherPlayers)
-        {
-            // 他校同士の試合（TournamentManager）と同じ調子・体力で臨む
-            player.Condition = 15 + nowSchedule.TournamentRound * 5 + UnityEngine.Random.Range(0, 61);
-            player.TmpCondition = player.Condition;
-            player.NowEnergy = player.Toughness;
-        }
+        // 他校同士の試合（TournamentManager）と同じ調子・体力で臨む
+        TournamentManager.SetTmpConditions(otherPlayers, nowSchedule.TournamentRound);
 
         // 自校
         foreach (Player player in GameData.GetMyPlayers())
@@ -1044,14 +1039,7 @@ public class GameSceneScript : MonoBehaviour
         // 人気：格上に負けても変わらないが、格下に負けると下がる（他校同士の試合と同じ）
         School winner = isWin ? mySchool : opponent;
         School loser = isWin ? opponent : mySchool;
-        if (winner.Popular < loser.Popular - 1)
-        {
-            if (winner.Popular < mySchool.Popular)
-            {
-                winner.Popular++;
-            }
-            loser.Popular--;
-        }
+        TournamentManager.CheckChangePopular(winner, loser);
 
         if (round == maxRound)
         {

@@ -6,12 +6,8 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset,
         Linear,
         InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
         OutQuad,
         InOutQuad,
     }

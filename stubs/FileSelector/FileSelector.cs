@@ -8,9 +8,9 @@ using UnityEngine.UI;
 public class FileSelector : MonoBehaviour
 {
     /// <summary>
-    /// 選ぶ対象: 既存ファイル、保存先ファイル、フォルダ
+    /// 選ぶ対象: 保存先ファイル、フォルダ
     /// </summary>
-    public enum Mode { Open, Save, Directory }
+    public enum Mode { Save, Directory }
 
     /// <summary>
     /// 選択結果
@@ -85,7 +85,7 @@ public class FileSelector : MonoBehaviour
 
     /// <summary>
     /// パスを確定する。空文字なら入力欄のパスを使う。
-    /// フォルダ・既存ファイルは存在するもの、保存先は存在するフォルダ内のファイル名でなければ受け付けない
+    /// フォルダは存在するもの、保存先は存在するフォルダ内のファイル名でなければ受け付けない
     /// </summary>
     public void Confirm(string path)
     {
@@ -105,13 +105,6 @@ public class FileSelector : MonoBehaviour
                     return;
                 }
                 selected = selected.TrimEnd('/', '\\');
-                break;
-            case Mode.Open:
-                if (!File.Exists(selected))
-                {
-                    errorText.text = "ファイルが存在しません。";
-                    return;
-                }
                 break;
             case Mode.Save:
                 string directory = Path.GetDirectoryName(selected);

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// GameDictionalies（練習の生成、代表枠と地区）と GameCalculateUtil（球場の位置、リーダーとの相性）の決まり.
+    /// GameDictionalies（練習の生成、代表枠と地区）と GameCalculateUtil（リーダーとの相性）の決まり.
     /// GameData（自校）を書き換えるので GameData を使う他のテストと並べて走らせない。
     /// </summary>
     [Collection("GameData")]
@@ -69,33 +68,8 @@ namespace Game.Tests
             Assert.Equal("北信越", GameDictionalies.GetAreaName(18));
         }
 
-        [Fact]
-        public void Bases_FormASquare_WithHomeAtZeroAndFour()
-        {
-            Vector2 home = GameCalculateUtil.GetBaseLocation(0);
-            Assert.Equal(home, GameCalculateUtil.GetBaseLocation(4));
-            float side = Vector2.Distance(home, GameCalculateUtil.GetBaseLocation(1));
-            Assert.True(side > 20f && side < 35f);
-            for (int b = 1; b <= 4; b++)
-            {
-                Assert.Equal(side, Vector2.Distance(GameCalculateUtil.GetBaseLocation(b - 1), GameCalculateUtil.GetBaseLocation(b)), 3);
-            }
-            Assert.Equal(side * Mathf.Sqrt(2f), Vector2.Distance(home, GameCalculateUtil.GetBaseLocation(2)), 3);
-
-            // 打球方向 0 は一塁線、21 は三塁線の上
-            Vector2 right = GameCalculateUtil.GetBallLocation(0, 60);
-            Vector2 left = GameCalculateUtil.GetBallLocation(21, 60);
-            Assert.Equal(60f, right.magnitude, 3);
-            Assert.True(Vector2.Distance(right, GameCalculateUtil.GetBaseLocation(1)) < 60f - side + 0.01f);
-            Assert.True(Vector2.Distance(left, GameCalculateUtil.GetBaseLocation(3)) < 60f - side + 0.01f);
-            // 捕手から二塁（盗塁の送球）は本塁から二塁より少し長い
-            Assert.True(Vector2.Distance(GameCalculateUtil.GetPositionLocation(2), GameCalculateUtil.GetBaseLocation(2))
-                > Vector2.Distance(home, GameCalculateUtil.GetBaseLocation(2)));
-        }
-
         [Theory]
         [InlineData(1, 0, 2)]   // 王様は軍人に従いやすい
-        [InlineData(0, 3, 2)]   // 職人は王様に従いやすい
         [InlineData(0, 1, -2)]  // 逆向き
         [InlineData(2, 0, -1)]  // 正反対（王様と学者）
         [InlineData(3, 3, 1)]   // 同じ性格

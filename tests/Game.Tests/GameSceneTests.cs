@@ -295,7 +295,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void TournamentGameMovesTheWinnerToTheNextRoundOrCountsTheLoss()
+    public void TournamentGameWonPutsTheNextRoundInTheSchedule()
     {
         Play.NewGame();
         Play.Run("call ModalPanel.OnBtnNoClicked");
@@ -315,17 +315,11 @@ public class GameSceneTests
         Manager manager = GameData.GetManager();
         Assert.NotEqual(game.PointTop, game.PointBottom);
         Assert.DoesNotContain(first, GameData.GameScheduleList);
-        if (game.Winner == me)
-        {
-            Assert.Equal(new[] { 1, 0 }, new[] { manager.CountYearWin, manager.CountYearLoose });
-            TournamentGame next = TournamentManager.TournamentTable[2].Single(g => g.TeamTop == me || g.TeamBottom == me);
-            Assert.Contains(GameData.GameScheduleList, s => s.TournamentRound == 2 && s.TournamentGameId == next.Id);
-        }
-        else
-        {
-            Assert.Equal(new[] { 0, 1 }, new[] { manager.CountYearWin, manager.CountYearLoose });
-            Assert.DoesNotContain(GameData.GameScheduleList, s => s.IsTournament);
-        }
+        // この種では自校が勝つ (負けた時は TournamentTests): 1 勝、2 回戦が予定に入る
+        Assert.Same(me, game.Winner);
+        Assert.Equal(new[] { 1, 0 }, new[] { manager.CountYearWin, manager.CountYearLoose });
+        TournamentGame next = TournamentManager.TournamentTable[2].Single(g => g.TeamTop == me || g.TeamBottom == me);
+        Assert.Contains(GameData.GameScheduleList, s => s.TournamentRound == 2 && s.TournamentGameId == next.Id);
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
-// 情報画面 (J17) とシステムメニュー (J21): 新しいゲームからホストのコマンドで。
-// ランクの色とスプライト、RecordScene の行の規則は PlayerDialogAndRecordTests にある。
+// 情報画面 (監督・学校・選手の情報、生徒と OB の一覧) とシステムメニュー: 新しいゲームからホストのコマンドで。
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -133,6 +132,9 @@ public class InfoScreenTests
     public void StudentListHasARowPerStudentAndGoesBack()
     {
         StartGame();
+        Player first = GameData.GetMyActivePlayers()[0];
+        PlayerRecord record = first.PlayerRecord;
+        (record.BatterBox, record.CountBat, record.CountHit, record.Count4Ball, record.CountRuida, record.CountHomeRunTotal) = (12, 10, 3, 2, 5, 1);
 
         string shown = Play.Run("call Main.OnBtnInfoClicked", "call PaneInfoScript.OnBtnStudentList", "show");
 
@@ -140,8 +142,8 @@ public class InfoScreenTests
         Assert.Contains("Canvas/TitleText: 生徒一覧", shown);
         var rows = shown.Split('\n').Where(l => l.StartsWith("Canvas/Content/Row")).ToList();
         Assert.Equal(GameData.GetMyActivePlayers().Count, rows.Count);
-        Player first = GameData.GetMyActivePlayers()[0];
-        Assert.StartsWith("Canvas/Content/Row0: " + first.NameFull + " " + first.GetGrade(GameData.NowYear) + "年 0 0 0 0 0 - - - - 0 0 -", rows[0]);
+        // 打数 安打 本塁打 打点 盗塁 打率 出塁率 長打率 OPS 投球回 奪三振 防御率
+        Assert.Equal("Canvas/Content/Row0: " + first.NameFull + " " + first.GetGrade(GameData.NowYear) + "年 10 3 1 0 0 .300 .417 .500 .917 0 0 -", rows[0]);
 
         Assert.StartsWith("scene: TrainingScene", Play.Run("call RecordSceneScript.OnBtnBack", "show"));
     }
@@ -164,6 +166,10 @@ public class InfoScreenTests
         Assert.NotEmpty(thirdYears);
         Assert.Contains(GameData.GetCaptain(), thirdYears);
 
+        // 3年生の投手の記録 (9回 自責点3 奪三振5) は OB 一覧にも
+        PlayerRecord record = thirdYears[0].PlayerRecord;
+        (record.ThrowIning, record.EarnedRun, record.CountGetStrike) = (9, 3, 5);
+
         // 引退の日の出来事 (本来は夏の大会のあと): 3年生が卒業する
         Play.Run("call TrainingSceneScript.ShowGraduateMessage", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext");
         string shown = Play.Run("call Main.OnBtnInfoClicked", "call PaneInfoScript.OnBtnOBList", "show");
@@ -172,6 +178,7 @@ public class InfoScreenTests
         var rows = shown.Split('\n').Where(l => l.StartsWith("Canvas/Content/Row")).ToList();
         Assert.Equal(thirdYears.Select(p => p.NameFull + " 1年度"), rows.Select(r => string.Join(" ", r.Split(' ').Skip(1).Take(2))));
         Assert.All(rows, r => Assert.NotEqual("-", r.Split(' ').Last()));   // 進路
+        Assert.Contains(" 9 5 3.00 ", rows.Single(r => r.Contains(": " + thirdYears[0].NameFull + " ")));
 
         // 主将が卒業したので、新しい主将を選べる
         Play.Run("call RecordSceneScript.OnBtnBack");

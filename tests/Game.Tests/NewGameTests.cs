@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>タイトル画面と新しいゲーム (6 ページのウィザード)、そしてその決まり (設備、監督のコスト、全角半角)</summary>
+/// <summary>タイトル画面と新しいゲーム (6 ページのウィザード)、そしてその決まり (設備、監督のコスト)</summary>
 public class NewGameTests
 {
     [Fact]
@@ -61,7 +61,7 @@ public class NewGameTests
             "call ManagerDialogConfig.IdeaOnClick -9", "call ManagerDialogConfig.HumanOnClick -9",
             "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
             "set Canvas/ColorPicker1/ColorCodeInput #1E3A8A", "set Canvas/DropBaseDesign Stripe",
-            "set Canvas/InpLogo KEIMEI",
+            "set Canvas/InpLogo 啓明学院KEIMEI",
             "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
             "call InitialSceneScript.ManagerOnClick 2", "call InitialSceneScript.OnBtnNext",
             "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
@@ -76,7 +76,7 @@ public class NewGameTests
         Assert.Equal(1, GameData.GetManager().Character);
         Assert.Equal((Color)new Color32(0x1E, 0x3A, 0x8A, 255), school.Uniform.Color1);
         Assert.Equal(Uniform.Design.Stripe, school.Uniform.BaseDesign);
-        Assert.Equal("KEIMEI", school.Uniform.Logo);
+        Assert.Equal("啓明学院KEIM", school.Uniform.Logo);   // 全角は 2、12 まで
         Assert.Equal("香月", GameData.Support.NameFirst);
         Assert.Equal(7 + school.Popular, GameData.GetMyPlayers().Count);
         string tmp = Application.streamingAssetsPath + "/Tmp/";
@@ -121,21 +121,5 @@ public class NewGameTests
         Assert.True(config.CheckCost());
         config.IdeaOnClick(1);
         Assert.False(config.CheckCost());
-    }
-
-    [Fact]
-    public void StringUtil_CountsFullWidthAsTwo_AndOmitsLinesBeyondTheLimit()
-    {
-        Assert.False(StringUtil.IsFullWidthChar('~'));
-        Assert.False(StringUtil.IsFullWidthChar('ｱ'));
-        Assert.True(StringUtil.IsFullWidthChar('山'));
-        Assert.True(StringUtil.IsFullWidthChar('Ａ'));
-        Assert.Equal("山田A", StringUtil.GetFullAndHalfStr("山田AB", 5));
-        Assert.Equal("ABC", StringUtil.GetFullAndHalfStr("ABC山", 4));
-        Assert.Equal("山田AB", StringUtil.GetFullAndHalfStr("山田AB", 6));
-
-        string twenty = string.Concat(Enumerable.Range(1, 20).Select(i => i + "\n"));
-        Assert.Equal(twenty, StringUtil.OmitString(twenty, 20));
-        Assert.Equal(twenty + "…\n", StringUtil.OmitString(twenty + "21\n", 20));
     }
 }

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// issue 4: セーブ、ロード、削除、インポート、練習ロード、設定 (ホストのコマンドで、新しいゲームから)
+// セーブ、ロード、削除、インポート、練習ロード、設定 (ホストのコマンドで、新しいゲームから)
 public class SaveLoadTests
 {
     private static string Sa => Application.streamingAssetsPath;

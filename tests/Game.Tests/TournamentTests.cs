@@ -139,11 +139,10 @@ public class TournamentTests
         Assert.StartsWith("scene: TournamentScene", shown);
         Assert.NotNull(other.Winner);
         Assert.Contains("Canvas/WinLinesRound/PointObj(Clone)#3: ", shown);
-        if (MyFirstGame.Winner == GameData.GetMySchool())
-        {
-            GameSchedule next = Assert.Single(GameData.GameScheduleList);
-            Assert.Equal((2, other.Winner.Id), (next.TournamentRound, next.OtherTeamId));
-        }
+        // この種では自校が負ける (勝った時は GameSceneTests): 1 敗、大会の予定は残らない
+        Assert.NotSame(GameData.GetMySchool(), MyFirstGame.Winner);
+        Assert.Equal(1, GameData.GetManager().CountYearLoose);
+        Assert.DoesNotContain(GameData.GameScheduleList, s => s.IsTournament);
     }
 
     // ---- 規則 ----------------------------------------------------------------------------------

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// 練習画面: 週の練習計画 (J9)、時間を進める (J10)、イベント (J11)、チュートリアル (J22)
+// 練習画面: 週の練習計画、時間を進める、イベント、チュートリアル、練習の結果
 public class TrainingTests
 {
     private const string Advance = "call Training.AdvanceDates.OnAdvanceDateButtonClick";
@@ -185,5 +185,22 @@ public class TrainingTests
         Assert.InRange(gifted.SkillBat, 8, 12);
         Assert.Equal(7, limited.SkillBat);
         Assert.Equal(new[] { pepper }, log.PlayerTrainings[gifted]);
+    }
+
+    [Fact]
+    public void TrainResultLogsOnlyChangedAbilities()
+    {
+        var changed = new Pitcher { Id = 1, NameFirst = "鈴木", NameLast = "次郎" };
+        var unchanged = new Pitcher { Id = 2, NameFirst = "高橋", NameLast = "三郎" };
+        GameData.SetMyPlayers(new List<Player> { changed, unchanged });
+        var before = new List<Player> { changed.Clone(), unchanged.Clone() };
+
+        changed.SkillBant += 3;
+        changed.SkillOutField -= 1;
+        var log = new TrainingResultLog();
+        new GameObject().AddComponent<TrainingResult.PaneTrainResultScript>().CheckAndAddLogs(before, log);
+
+        Assert.Equal("バント +3／外野守備 -1\n", log.Log[changed]);
+        Assert.False(log.Log.ContainsKey(unchanged));
     }
 }

@@ -53,7 +53,7 @@ public class RecordSceneScript : MonoBehaviour
     /// <summary>
     /// 一人一行の成績を作る
     /// </summary>
-    public static List<string> CreateRows(Mode mode, List<Player> players)
+    private static List<string> CreateRows(Mode mode, List<Player> players)
     {
         List<string> rows = new List<string>();
         foreach (Player player in players)

@@ -4,7 +4,8 @@ using UnityEngine.UI;
 /// <summary>
 /// 選手名プレートの基底（練習画面・編成画面・試合画面のプレート）
 /// </summary>
-public abstract class AbstractRawPlayer : MonoBehaviour {
+public abstract class AbstractRawPlayer : MonoBehaviour
+{
 	[SerializeField]
 	protected Text displayName;
 	[SerializeField]
@@ -61,7 +62,8 @@ public abstract class AbstractRawPlayer : MonoBehaviour {
 	/// <summary>
 	/// 選手の名前・状態・練習中のポジションを表示する
 	/// </summary>
-	public virtual void Init(Player player) {
+	public virtual void Init(Player player)
+	{
 		SetDisplayName(player.NameFullNamePlate);
 		SetColorDisplayName(player.IsInjury, player.IsSabotage);
 		SetPositionColor(player.TrainingPosition);
@@ -70,19 +72,26 @@ public abstract class AbstractRawPlayer : MonoBehaviour {
 	/// <summary>
 	/// 表示名の設定
 	/// </summary>
-	public void SetDisplayName(string fullName) {
+	public void SetDisplayName(string fullName)
+	{
 		this.displayName.text = fullName;
 	}
 
 	/// <summary>
 	/// 怪我・サボり中の選手は名前の色を変える
 	/// </summary>
-	public void SetColorDisplayName(bool isInjury, bool isSabotage) {
-		if( isInjury ) {
+	public void SetColorDisplayName(bool isInjury, bool isSabotage)
+	{
+		if (isInjury)
+		{
 			this.displayName.color = Color.red;	//怪我
-		} else if( isSabotage ) {
+		}
+		else if (isSabotage)
+		{
 			this.displayName.color = Color.blue;	//サボり
-		} else {
+		}
+		else
+		{
 			this.displayName.color = Color.black;
 		}
 	}
@@ -90,9 +99,11 @@ public abstract class AbstractRawPlayer : MonoBehaviour {
 	/// <summary>
 	/// ポジションに応じて背景色を変更する
 	/// </summary>
-	public virtual void SetPositionColor(int fieldNo) {
+	public virtual void SetPositionColor(int fieldNo)
+	{
 		Color col;
-		switch( fieldNo ) {
+		switch (fieldNo)
+		{
 		case 1:	col = COLOR_PITCHER; break;	//投手
 		case 2:	col = COLOR_CATCHER; break;	//捕手
 		case 3: case 4: case 5: case 6:	col = COLOR_INFIELDER; break;	//内野

@@ -415,7 +415,7 @@ public class TournamentManager
     /// </summary>
     /// <param name="players"></param>
     /// <param name="round"></param>
-    private static void SetTmpConditions(List<Player> players, int round)
+    public static void SetTmpConditions(List<Player> players, int round)
     {
         foreach (Player player in players)
         {
@@ -557,7 +557,7 @@ public class TournamentManager
     /// </summary>
     /// <param name="winner"></param>
     /// <param name="loser"></param>
-    private static void CheckChangePopular(School winner, School loser)
+    public static void CheckChangePopular(School winner, School loser)
     {
         if (winner.Popular < loser.Popular - 1)
         {

@@ -3,8 +3,8 @@
 /// </summary>
 public enum PanePlayerDialogMode
 {
-    NONE,       // 指定なし
-    PLAYER,     // 選手
-    FIELDER,    // 野手
-    PITCHER,    // 投手
+	NONE,       // 指定なし
+	PLAYER,     // 選手
+	FIELDER,    // 野手
+	PITCHER,    // 投手
 }

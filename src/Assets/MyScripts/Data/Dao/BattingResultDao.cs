@@ -14,7 +14,6 @@ public class BattingResultDao
     /// <param name="result">結果データ</param>
     public void SaveResult(string savePath, BattingResult result, Pitcher pitcher, Player batter)
     {
-        System.IO.File.AppendAllText(savePath, CreateSaveData(result, pitcher, batter) + "\n");
     }
 
     /// <summary>

@@ -50,7 +50,7 @@ public class RawSchoolScript : MonoBehaviour
         // プレート自体がボタン
         button = GetComponent<Button>();
         plateImage = GetComponent<Image>();
-        button.onClick.AddListener(() => OnTouch());
+        button.onClick.AddListener(() => Select());
     }
 
     /// <summary>
@@ -106,14 +106,6 @@ public class RawSchoolScript : MonoBehaviour
     {
         isDarken = true;
         RefreshColor();
-    }
-
-    /// <summary>
-    /// プレートがタッチされた時
-    /// </summary>
-    public void OnTouch()
-    {
-        Select();
     }
 
     /// <summary>
