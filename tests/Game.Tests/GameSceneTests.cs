@@ -387,10 +387,7 @@ public class GameSceneTests
 
     private static int Defence(Player p) => p.SkillPitchDefence + p.SkillCacth + p.Skill1B + p.Skill2B + p.Skill3B + p.SkillSS + p.SkillOutField;
 
-    /// <summary>
-    /// 練習試合を一打席で終える: 自校の 1 番 (打撃 10、センス 40) が相手投手 (投球 pitching) から安打、myPoint 対 otherPoint。
-    /// 1 番の打撃 (ミート + 長打) と守備の伸びを返す
-    /// </summary>
+    /// <summary>1 番 (打撃 10) が投手 (投球 pitching) から安打、myPoint 対 otherPoint で練習試合を終え、1 番の打撃と守備の伸びを返す</summary>
     private static (int Batting, int Defence) GrowthAfterPracticeGame(int pitching, int myPoint, int otherPoint)
     {
         Play.NewGame();

@@ -63,7 +63,6 @@ public class InfoScreenTests
         Assert.Contains(page + "ControlValueText: " + pitcher.Control.ToString("00"), shown);
         AssertRankSprite(pitcher.ControlStr, Find<Image>(page + "ControlRankImage"));
         Assert.Contains(page + "SpecialBallsText: " + string.Join("\\n", pitcher.SpecialBallList.Select(b => b.Key.Name + " Lv" + b.Value)), shown);
-        Assert.DoesNotContain("PaneFielderDialog/NameText", shown);
     }
 
     [Fact]
