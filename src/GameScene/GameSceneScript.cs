@@ -47,6 +47,7 @@ public class GameSceneScript : MonoBehaviour
     private List<Score> scores;
     private Mode mode = Mode.Game;
     private bool isPreGamePhase;
+    private bool isGameEnd;
     private int leftTabIndex;
     // ログに出した試合結果の数
     private int displayedResultCount;
@@ -415,7 +416,9 @@ public class GameSceneScript : MonoBehaviour
             {
                 hits[side]++;
             }
-            if (result.ResultKind == BattingResult.Result.Error || result.ResultKind == BattingResult.Result.ThrowError)
+            // 盗塁での捕手の送球エラーも失策（暴投・牽制悪送球は数えない）
+            if (result.ResultKind == BattingResult.Result.Error || result.ResultKind == BattingResult.Result.ThrowError
+                || (result.ResultKind == BattingResult.Result.RunnerSuccess && result.SubResult == BattingResult.Result.ThrowError))
             {
                 errors[1 - side]++;
             }
@@ -440,7 +443,10 @@ public class GameSceneScript : MonoBehaviour
             row.Find("Hit").GetComponent<Text>().text = score.countHit.ToString();
             row.Find("Error").GetComponent<Text>().text = score.countError.ToString();
         }
-        board.Find("Ining").GetComponent<Text>().text = controler.Ining + "回" + (controler.IsTop ? "表" : "裏");
+        // 試合終了後は最後に行われた回
+        BattingResult last = isGameEnd ? controler.BattingResultList[controler.BattingResultList.Count - 1] : null;
+        board.Find("Ining").GetComponent<Text>().text = isGameEnd ? last.Ining + "回" + (last.IsTop ? "表" : "裏")
+            : controler.Ining + "回" + (controler.IsTop ? "表" : "裏");
     }
 
     /// <summary>
@@ -770,6 +776,7 @@ public class GameSceneScript : MonoBehaviour
         {
             return;
         }
+        isGameEnd = true;
         UpdateDisplay(false);
 
         int myPoint = controler.IsFirstAttack ? controler.PointTop : controler.PointBottom;

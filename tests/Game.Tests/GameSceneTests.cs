@@ -282,6 +282,10 @@ public class GameSceneTests
         Assert.Equal(isWin ? "WinSprite" : "LoseSprite", action.sprite.name);
         Assert.Contains("Canvas/PaneScore/Top/Total: " + controler.PointTop + "\n", shown);
         Assert.Contains("Canvas/PaneScore/Bottom/Total: " + controler.PointBottom + "\n", shown);
+        // 後攻がリードして 9 回裏はない。自校の E は自校の野手に付いた失策
+        Assert.Equal("9回表", Line(shown, "Canvas/PaneScore/Ining"));
+        Assert.Equal(GameData.GetMyPlayers().Sum(p => p.PlayerRecord.CountError).ToString(),
+            Line(shown, "Canvas/PaneScore/" + (controler.IsFirstAttack ? "Top" : "Bottom") + "/Error"));
 
         Assert.StartsWith("scene: TrainingScene", Play.Run("wait 180", "show"));
         int atBats = controler.BattingResultList.Count(r => r.IsTop == controler.IsFirstAttack && r.ResultKind != BattingResult.Result.RunnerOther
@@ -358,7 +362,10 @@ public class GameSceneTests
         AddResult(controler, BattingResult.Result.Ball4, batter, others[0], false, 3);
         AddResult(controler, BattingResult.Result.StrikeK, others[0], pitcher, true, 1);
         AddResult(controler, BattingResult.Result.HomeRun, others[1], pitcher, true, 2);
-        AddResult(controler, BattingResult.Result.RunnerSuccess, others[2], pitcher, true, 2);  // 盗塁は打席に数えない
+        AddResult(controler, BattingResult.Result.RunnerOther, others[2], pitcher, true, 2);    // 暴投は失策でない
+        controler.BattingResultList.Last().SubResult = BattingResult.Result.ThrowError;
+        AddResult(controler, BattingResult.Result.RunnerSuccess, others[2], pitcher, true, 2);  // 盗塁は打席に数えない。捕手の送球エラーは失策
+        controler.BattingResultList.Last().SubResult = BattingResult.Result.ThrowError;
         controler.PointTop = 1;
         controler.PointBottom = 2;
         int cooporate = me.Cooporate;
@@ -367,6 +374,9 @@ public class GameSceneTests
         GameSceneScript.Instance.DoEndGame();
 
         Assert.Empty(EngineLoop.Exceptions);
+        string board = Play.Run("show");
+        Assert.Equal(new[] { "0", "1", "2回表" }, new[] { Line(board, "Canvas/PaneScore/Top/Error"),
+            Line(board, "Canvas/PaneScore/Bottom/Error"), Line(board, "Canvas/PaneScore/Ining") });
         Assert.Equal(new[] { 2, 1, 1, 1, 2 }, new[] { batter.PlayerRecord.BatterBox, batter.PlayerRecord.CountBat,
             batter.PlayerRecord.CountHit, batter.PlayerRecord.Count4Ball, batter.PlayerRecord.CountRuida });
         Assert.Equal(new[] { 2, 2, 1, 1 }, new[] { pitcher.PlayerRecord.ThrowIning, pitcher.PlayerRecord.ThrowBatter,

@@ -45,7 +45,7 @@ public class NewGameTests
         }
 
         string list = Play.Run("set Canvas/NameFirstText 山田", "call InitialSceneScript.OnBtnNext",
-            "set Canvas/SchoolNameDropdown 神奈川", "show");
+            "set Canvas/SchoolNameDropdown 神奈川", "set Canvas/SchoolNameDropdown 沖縄", "set Canvas/SchoolNameDropdown 神奈川", "show");
         string plate = "SchoolListContents/SchoolListCellObj(Clone)#3";
         string chosen = list.Split('\n').Single(l => l.Contains(plate + "/Text: ")).Split(": ")[1];
         Play.Run("click Canvas/" + plate, "call InitialSceneScript.OnBtnNext");
@@ -71,6 +71,7 @@ public class NewGameTests
         Assert.Contains("Canvas/Panel/DspSchoolName: " + chosen + "\n", training);
         School school = GameData.GetMySchool();
         Assert.Equal(16, school.StateId);
+        Assert.Equal("7,4,2", string.Join(",", school.ItemList.Select(item => item.Id)));   // 県を選び直しても設備は一度だけ
         Assert.Equal(40, GameData.GetManager().SkillBat);
         Assert.Equal(0, GameData.GetManager().SkillBattery);
         Assert.Equal(1, GameData.GetManager().Character);

@@ -238,6 +238,7 @@ public class InitialSceneScript : MonoBehaviour {
     /// </summary>
     /// <param name="school"></param>
     void SetSchoolItems(School school) {
+        school.ItemList.Clear();    // 表示のたびに設定し直す
         // 箇条書きにした入手可能金額の境界線で入手可能か判断する
         if (school.SchoolTypeEnum == School.SchoolType.PRIVATE) {    // 私立
             if (((school.Money + school.Cooporate) >= 10) && ((school.Money + school.Cooporate) < 15)) {   // ・10
