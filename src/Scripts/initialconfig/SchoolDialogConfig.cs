@@ -229,7 +229,7 @@ namespace InitialConfig
         /// </summary>
         /// <param name="players"></param>
         /// <returns></returns>
-	    private Player GetAce(List<Player> players) {
+	    public static Player GetAce(List<Player> players) {
             foreach (Player player in players) {
 		        if (player.NowPosition == 1) {
 				    return player;
@@ -243,7 +243,7 @@ namespace InitialConfig
         /// </summary>
         /// <param name="players"></param>
         /// <returns></returns>
-	    private Player GetCenterPlayer(List<Player> players) {
+	    public static Player GetCenterPlayer(List<Player> players) {
 		    Player centerPlayer = null;
             foreach (Player player in players) {
                 if (centerPlayer == null) {

@@ -141,8 +141,8 @@ public class PaneSchoolScript : MonoBehaviour, IDragHandler, IBeginDragHandler
         }
         managerPlate.Init(manager.NameFirst, manager.NameLast, false, false, 0);
 
-        acePlayer = GetAce(players);
-        centerPlayer = GetCenterPlayer(players);
+        acePlayer = InitialConfig.SchoolDialogConfig.GetAce(players);
+        centerPlayer = InitialConfig.SchoolDialogConfig.GetCenterPlayer(players);
         if (acePlayer == null) {
             Debug.LogError("学校ダイアログ:エース選手がnullです。");
             return;
@@ -295,33 +295,6 @@ public class PaneSchoolScript : MonoBehaviour, IDragHandler, IBeginDragHandler
     {
         rankImage.sprite = GetRankSprite(rankStr);
         rankText.text = rankStr;
-    }
-
-    /// <summary>
-    /// エース（背番号1の投手）を返す
-    /// </summary>
-    private Player GetAce(List<Player> players)
-    {
-        foreach (Player player in players) {
-            if (player.NowPosition == 1) {
-                return player;
-            }
-        }
-        return null;
-    }
-
-    /// <summary>
-    /// 中心選手（長打力が最も高い選手）を返す
-    /// </summary>
-    private Player GetCenterPlayer(List<Player> players)
-    {
-        Player center = null;
-        foreach (Player player in players) {
-            if (center == null || player.GetLongHit() > center.GetLongHit()) {
-                center = player;
-            }
-        }
-        return center;
     }
 
     private Sprite GetRankSprite(string rankStr)
