@@ -2458,7 +2458,7 @@ public class GameControler
         }
     }
 
-    private void SetLastPositions()
+    public void SetLastPositions()
     {
         foreach (Player p in GameData.GetMyPlayers())
         {

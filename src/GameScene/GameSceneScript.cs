@@ -156,7 +156,7 @@ public class GameSceneScript : MonoBehaviour
     private IEnumerator RefreshAfterFirstFrame()
     {
         yield return null;
-        UpdateDisplay(false);
+        UpdateDiamond();
     }
 
     /// <summary>
@@ -245,13 +245,7 @@ public class GameSceneScript : MonoBehaviour
     /// </summary>
     public void SavePositionInGame()
     {
-        foreach (Player player in GameData.GetMyPlayers())
-        {
-            if (player.PositionInGame > 0)
-            {
-                player.LastPositionInGame = player.PositionInGame;
-            }
-        }
+        controler.SetLastPositions();
     }
 
     /// <summary>
@@ -523,7 +517,7 @@ public class GameSceneScript : MonoBehaviour
         }
         if (IsBattedBall(kind))
         {
-            Vector2 ballPosition = ToDiamondPosition(result.BallLocation);
+            Vector2 ballPosition = diamondView.LocationToLocalPosition(result.BallLocation);
             float time = result.HitBallTime / speed;
             if (kind == BattingResult.Result.Ground)
             {
@@ -535,7 +529,7 @@ public class GameSceneScript : MonoBehaviour
             }
             if (result.BallHolder != null)
             {
-                diamondView.AnimateCatchPlayer(ToDiamondPosition(GameCalculateUtil.GetPositionLocation(result.BallHolder.PositionInGame)),
+                diamondView.AnimateCatchPlayer(diamondView.LocationToLocalPosition(GameCalculateUtil.GetPositionLocation(result.BallHolder.PositionInGame)),
                     ballPosition, time, result.BallHolder);
             }
         }
@@ -570,15 +564,6 @@ public class GameSceneScript : MonoBehaviour
         return kind == BattingResult.Result.HomeRun || kind == BattingResult.Result.Hit || kind == BattingResult.Result.Fly
             || kind == BattingResult.Result.Liner || kind == BattingResult.Result.Ground || kind == BattingResult.Result.Bant
             || kind == BattingResult.Result.Error || kind == BattingResult.Result.ThrowError;
-    }
-
-    /// <summary>
-    /// 球場の座標をダイアモンドの表示位置に（DiamondView と同じ変換）
-    /// </summary>
-    private static Vector2 ToDiamondPosition(Vector2 location)
-    {
-        return new Vector2((float)(location.x * Math.Cos(Math.PI * 45 / 180) - location.y * Math.Cos(Math.PI * 45 / 180)) * 6,
-            (float)(location.x * Math.Sin(Math.PI * 45 / 180) + location.y * Math.Cos(Math.PI * 45 / 180)) * 6 - 305);
     }
 
     // ---------------------------------------------------------------------------------------------
@@ -1050,22 +1035,7 @@ public class GameSceneScript : MonoBehaviour
 
         if (round == maxRound)
         {
-            // 優勝校の人気（他校同士の決勝と同じ）
-            if (game.StateId == 0)
-            {
-                if (winner.Popular < 10)
-                {
-                    winner.Popular = 10;
-                }
-            }
-            else if (winner.Popular < 8)
-            {
-                winner.Popular = 8;
-            }
-            else
-            {
-                winner.Popular = Math.Min(10, winner.Popular + Math.Max(0, UnityEngine.Random.Range(0, 6) + UnityEngine.Random.Range(0, 6) - 8));
-            }
+            TournamentManager.ChangeFinalWinnerPopular(winner, game.StateId);
 
             if (isWin)
             {

@@ -523,33 +523,38 @@ public class TournamentManager
                 CheckChangePopular(tournamentGame.Winner, tournamentGame.Loser);
                 if(round == GetMaxRound(tournamentGame.StateId, TournamentTable[1][0].IsSheed))//決勝試合
                 {
-                    //決勝に行けば人気度が改善する可能性もある。
-                    if(tournamentGame.StateId == 0)
-                    {
-                        //全国優勝なら人気度は最低でも10
-                        if(tournamentGame.Winner.Popular < 10)
-                        {
-                            tournamentGame.Winner.Popular = 10;
-                        }
-                    }
-                    else
-                    {
-                        if(tournamentGame.Winner.Popular < 8)
-                        {
-                            tournamentGame.Winner.Popular = 8;
-                        }
-                        else
-                        {
-                            int addPopular = System.Math.Max(0, Random.Range(0, 6) + Random.Range(0, 6) - 8);
-                            tournamentGame.Winner.Popular += addPopular;
-                            tournamentGame.Winner.Popular = System.Math.Min(10, tournamentGame.Winner.Popular);
-                        }
-                    }
+                    ChangeFinalWinnerPopular(tournamentGame.Winner, tournamentGame.StateId);
                 }
                 return tournamentGame.Winner;
             }
         }
         return null;
+    }
+
+    public static void ChangeFinalWinnerPopular(School winner, int stateId)
+    {
+        //決勝に行けば人気度が改善する可能性もある。
+        if(stateId == 0)
+        {
+            //全国優勝なら人気度は最低でも10
+            if(winner.Popular < 10)
+            {
+                winner.Popular = 10;
+            }
+        }
+        else
+        {
+            if(winner.Popular < 8)
+            {
+                winner.Popular = 8;
+            }
+            else
+            {
+                int addPopular = System.Math.Max(0, Random.Range(0, 6) + Random.Range(0, 6) - 8);
+                winner.Popular += addPopular;
+                winner.Popular = System.Math.Min(10, winner.Popular);
+            }
+        }
     }
 
     /// <summary>

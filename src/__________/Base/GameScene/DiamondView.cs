@@ -498,7 +498,7 @@ namespace GameScene
             seq.Append(ballImage.transform.DOLocalMove(Vector2.Lerp(ballImage.transform.localPosition, endPosition, 0.8f), time * 0.7f));
             seq.Append(ballImage.transform.DOLocalMove(endPosition, time * 0.3f).SetEase(Ease.Linear));
         }
-        Vector2 LocationToLocalPosition(Vector2 ballLocation)
+        public Vector2 LocationToLocalPosition(Vector2 ballLocation)
         {
             return new Vector2((float)(ballLocation.x * Math.Cos(Math.PI * 45 / 180) - ballLocation.y * Math.Cos(Math.PI * 45 / 180)) * 6, (float)(ballLocation.x * Math.Sin(Math.PI * 45 / 180) + ballLocation.y * Math.Cos(Math.PI * 45 / 180)) * 6 - 305);
 
