@@ -25,7 +25,8 @@ public class TextureChanger
 
     private static TextureChanger instance;
 
-    private Texture2D[] baseTextures;
+    // 読み込んだ下地の生データ（読めていなければ無地）
+    private byte[][] baseMasks = new byte[0][];
     private Task loadTask;
     private bool isTextureLoaded = false;
     private bool isMeshConfiged = false;
@@ -66,7 +67,7 @@ public class TextureChanger
     private async Task LoadBaseTextures()
     {
         UniformDao uniformDao = new UniformDao();
-        baseTextures = await uniformDao.LoadTextures();
+        baseMasks = GetMasks(await uniformDao.LoadTextures());
         isTextureLoaded = true;
     }
 
@@ -125,16 +126,16 @@ public class TextureChanger
                 design,
                 color1,
                 color2,
-                ToColorSystem(GetBaseColor(baseColor.value)),
-                ToColorSystem(GetOptionColor(patternColor.value, color1, color2)),
-                ToColorSystem(GetOptionColor(underColor.value, color1, color2)),
-                ToColorSystem(GetOptionColor(soxColor.value, color1, color2)),
-                ToColorSystem(GetOptionColor(logoColor.value, color1, color2)),
+                Uniform.UnityColorToColorSystem(GetBaseColor(baseColor.value)),
+                Uniform.UnityColorToColorSystem(GetOptionColor(patternColor.value, color1, color2)),
+                Uniform.UnityColorToColorSystem(GetOptionColor(underColor.value, color1, color2)),
+                Uniform.UnityColorToColorSystem(GetOptionColor(soxColor.value, color1, color2)),
+                Uniform.UnityColorToColorSystem(GetOptionColor(logoColor.value, color1, color2)),
                 logo);
             Texture2D capTexture = await GetCapTexture(
                 null,
-                ToColorSystem(GetOptionColor(capColor.value, color1, color2)),
-                ToColorSystem(GetOptionColor(brimColor.value, color1, color2)));
+                Uniform.UnityColorToColorSystem(GetOptionColor(capColor.value, color1, color2)),
+                Uniform.UnityColorToColorSystem(GetOptionColor(brimColor.value, color1, color2)));
 
             // 後から頼まれた更新が先に終わっていたら、古い方は貼らない
             if (updateNo == updateCount)
@@ -232,25 +233,19 @@ public class TextureChanger
         }
     }
 
-    private System.Drawing.Color ToColorSystem(Color color)
-    {
-        return System.Drawing.Color.FromArgb(255, (int)(color.r * 255), (int)(color.g * 255), (int)(color.b * 255));
-    }
-
     /// <summary>
-    /// 下地の画像の生データ（メインスレッドで取り出しておく）. 読めていなければ無地.
+    /// 下地の画像の生データ（メインスレッドで取り出しておく）. null なら読み込んだ下地のもの.
     /// </summary>
     private byte[][] GetMasks(Texture2D[] baseTexes)
     {
-        Texture2D[] texes = baseTexes ?? baseTextures;
-        if (texes == null)
+        if (baseTexes == null)
         {
-            return new byte[0][];
+            return baseMasks;
         }
-        byte[][] masks = new byte[texes.Length][];
-        for (int i = 0; i < texes.Length; i++)
+        byte[][] masks = new byte[baseTexes.Length][];
+        for (int i = 0; i < baseTexes.Length; i++)
         {
-            masks[i] = texes[i].GetRawTextureData();
+            masks[i] = baseTexes[i].GetRawTextureData();
         }
         return masks;
     }

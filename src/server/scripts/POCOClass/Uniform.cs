@@ -49,7 +49,7 @@ public class Uniform{
         return true;
     }
 
-    private System.Drawing.Color UnityColorToColorSystem(Color color)
+    public static System.Drawing.Color UnityColorToColorSystem(Color color)
     {
         return System.Drawing.Color.FromArgb(255, (int)(color.r * 255), (int)(color.g * 255), (int)(color.b * 255));
     }
