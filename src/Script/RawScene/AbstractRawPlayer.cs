@@ -12,11 +12,11 @@ public abstract class AbstractRawPlayer : MonoBehaviour
 	protected Image backGroundImage;
 
 	//ポジションごとの背景色
-	protected readonly Color COLOR_PITCHER = new Color(1f, 0.59607846f, 0.5254902f);
-	protected readonly Color COLOR_CATCHER = new Color(0.5254902f, 0.6039216f, 1f);
-	protected readonly Color COLOR_INFIELDER = new Color(1f, 0.92156863f, 0.58431375f);
-	protected readonly Color COLOR_OUTFIELDER = new Color(0.58431375f, 1f, 0.49411765f);
-	protected readonly Color COLOR_MANAGER = new Color(1f, 0.7176471f, 0.3372549f);
+	protected static readonly Color COLOR_PITCHER = new Color(1f, 0.59607846f, 0.5254902f);
+	protected static readonly Color COLOR_CATCHER = new Color(0.5254902f, 0.6039216f, 1f);
+	protected static readonly Color COLOR_INFIELDER = new Color(1f, 0.92156863f, 0.58431375f);
+	protected static readonly Color COLOR_OUTFIELDER = new Color(0.58431375f, 1f, 0.49411765f);
+	protected static readonly Color COLOR_MANAGER = new Color(1f, 0.7176471f, 0.3372549f);
 
 	//------------------------------------------------------------------------------------------------
 	//ドラッグできるプレート（練習画面・編成画面）で共通
@@ -82,18 +82,20 @@ public abstract class AbstractRawPlayer : MonoBehaviour
 	/// </summary>
 	public void SetColorDisplayName(bool isInjury, bool isSabotage)
 	{
+		this.displayName.color = GetNameColor(isInjury, isSabotage);
+	}
+
+	public static Color GetNameColor(bool isInjury, bool isSabotage)
+	{
 		if (isInjury)
 		{
-			this.displayName.color = Color.red;	//怪我
+			return Color.red;	//怪我
 		}
 		else if (isSabotage)
 		{
-			this.displayName.color = Color.blue;	//サボり
+			return Color.blue;	//サボり
 		}
-		else
-		{
-			this.displayName.color = Color.black;
-		}
+		return Color.black;
 	}
 
 	/// <summary>
@@ -101,18 +103,20 @@ public abstract class AbstractRawPlayer : MonoBehaviour
 	/// </summary>
 	public virtual void SetPositionColor(int fieldNo)
 	{
-		Color col;
+		this.backGroundImage.color = GetPositionColor(fieldNo);
+	}
+
+	public static Color GetPositionColor(int fieldNo)
+	{
 		switch (fieldNo)
 		{
-		case 1:	col = COLOR_PITCHER; break;	//投手
-		case 2:	col = COLOR_CATCHER; break;	//捕手
-		case 3: case 4: case 5: case 6:	col = COLOR_INFIELDER; break;	//内野
-		case 7: case 8: case 9:	col = COLOR_OUTFIELDER; break;	//外野
-		case 10:	col = Color.clear; break;	//クリア
-		default:	col = COLOR_MANAGER; break;
+		case 1:	return COLOR_PITCHER;	//投手
+		case 2:	return COLOR_CATCHER;	//捕手
+		case 3: case 4: case 5: case 6:	return COLOR_INFIELDER;	//内野
+		case 7: case 8: case 9:	return COLOR_OUTFIELDER;	//外野
+		case 10:	return Color.clear;	//クリア
+		default:	return COLOR_MANAGER;
 		}
-
-		this.backGroundImage.color = col;
 	}
 
 	public virtual void SetBenchSlot()

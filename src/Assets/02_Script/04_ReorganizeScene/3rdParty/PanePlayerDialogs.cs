@@ -18,12 +18,6 @@ public class PanePlayerDialogs : MonoBehaviour
 	private readonly Color COLOR_RANK_F = new Color(94 / 255f, 83 / 255f, 255 / 255f);
 	private readonly Color COLOR_RANK_G = new Color(149 / 255f, 149 / 255f, 149 / 255f);
 
-	private readonly Color COLOR_PITCHER = new Color32(255, 152, 134, 255);         // ピッチャー
-	private readonly Color COLOR_CATCHER = new Color32(134, 154, 255, 255);         // キャッチャー
-	private readonly Color COLOR_INFIELDER = new Color32(255, 235, 149, 255);       // 内野手
-	private readonly Color COLOR_OUTFIELDER = new Color32(149, 255, 126, 255);      // 外野手
-	private readonly Color COLOR_MANAGER = new Color32(255, 183, 86, 255);          // 指導者
-
 	[SerializeField] PaneFielderDialog paneFielderDialog = null;
 	[SerializeField] PanePitcherDialog panePitcherDialog = null;
 
@@ -139,18 +133,7 @@ public class PanePlayerDialogs : MonoBehaviour
 	public void SetDisplayNameColor(Text nameText, string name, Image namePlateImage, Player player)
 	{
 		nameText.text = name;
-		if (player.IsInjury)
-		{
-			nameText.color = Color.red;     //怪我
-		}
-		else if (player.IsSabotage)
-		{
-			nameText.color = Color.blue;    //サボり
-		}
-		else
-		{
-			nameText.color = Color.black;
-		}
+		nameText.color = AbstractRawPlayer.GetNameColor(player.IsInjury, player.IsSabotage);
 		namePlateImage.color = GetPositionColor(player.TrainingPosition);
 	}
 
@@ -159,20 +142,7 @@ public class PanePlayerDialogs : MonoBehaviour
 	/// </summary>
 	public Color GetPositionColor(int position)
 	{
-		switch (position)
-		{
-			case 1: return COLOR_PITCHER;
-			case 2: return COLOR_CATCHER;
-			case 3:
-			case 4:
-			case 5:
-			case 6: return COLOR_INFIELDER;
-			case 7:
-			case 8:
-			case 9: return COLOR_OUTFIELDER;
-			case 10: return Color.clear;
-			default: return COLOR_MANAGER;
-		}
+		return AbstractRawPlayer.GetPositionColor(position);
 	}
 
 	/// <summary>
