@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// 学校情報ダイアログ（人気・協力・財力、設備、監督・エース・中心選手、実力ランク）
 /// </summary>
 [RequireComponent(typeof(WindowSort.WindowElement))]
-public class PaneSchoolScript : MonoBehaviour, IDragHandler, IBeginDragHandler
+[RequireComponent(typeof(DraggablePanel))]
+public class PaneSchoolScript : MonoBehaviour
 {
     private const int ICON_NUM = 10;
     private const int RANK_NUM = 8;
@@ -98,26 +98,10 @@ public class PaneSchoolScript : MonoBehaviour, IDragHandler, IBeginDragHandler
     // 表示位置・操作が固定の場合はtrue
     private bool isFixed = false;
 
-    private Vector2 dragStartTransformPos = Vector2.zero;
-    private Vector2 dragStartPointerPosCenterDiff = Vector2.zero;
-
     void Awake()
     {
         instance = this;
         closeButton.onClick.AddListener(OnCloseButtonClicked);
-    }
-
-    void IBeginDragHandler.OnBeginDrag(PointerEventData eventData)
-    {
-        if (isFixed) { return; }
-        dragStartTransformPos = transform.position;
-        dragStartPointerPosCenterDiff = (Vector2)transform.position - eventData.position;
-    }
-
-    void IDragHandler.OnDrag(PointerEventData eventData)
-    {
-        if (isFixed) { return; }
-        transform.position = dragStartTransformPos + eventData.position - dragStartTransformPos + dragStartPointerPosCenterDiff;
     }
 
     /// <summary>
@@ -154,11 +138,7 @@ public class PaneSchoolScript : MonoBehaviour, IDragHandler, IBeginDragHandler
         acePlate.Init(acePlayer);
         centerPlayerPlate.Init(centerPlayer);
 
-        SetRank(pitcherRankImage, pitcherRankText, school.GetSchoolPitchingStr(players));
-        SetRank(battingRankImage, battingRankText, school.GetSchoolBattingStr(players));
-        SetRank(defendingRankImage, defendingRankText, school.GetSchoolDefenceStr(players));
-        SetRank(runningRankImage, runningRankText, school.GetSchoolRunningStr(players));
-        radarChart.Init(school.GetSchoolPitching(players), school.GetSchoolBatting(players),
+        ShowRanks(school.GetSchoolPitching(players), school.GetSchoolBatting(players),
             school.GetSchoolDefence(players), school.GetSchoolRunning(players));
     }
 
@@ -176,11 +156,7 @@ public class PaneSchoolScript : MonoBehaviour, IDragHandler, IBeginDragHandler
         ShowSchoolDataCommon(school);
         managerPlate.Init(manager.NameFirst, manager.NameLast, false, false, 0);
 
-        SetRank(pitcherRankImage, pitcherRankText, Player.Ability40ToStr(school.TmpBattery));
-        SetRank(battingRankImage, battingRankText, Player.Ability40ToStr(school.TmpBat));
-        SetRank(defendingRankImage, defendingRankText, Player.Ability40ToStr(school.TmpFielder));
-        SetRank(runningRankImage, runningRankText, Player.Ability40ToStr(school.TmpRun));
-        radarChart.Init(school.TmpBattery, school.TmpBat, school.TmpFielder, school.TmpRun);
+        ShowRanks(school.TmpBattery, school.TmpBat, school.TmpFielder, school.TmpRun);
     }
 
     /// <summary>
@@ -189,6 +165,7 @@ public class PaneSchoolScript : MonoBehaviour, IDragHandler, IBeginDragHandler
     public void SetFixed(bool isFixed)
     {
         this.isFixed = isFixed;
+        GetComponent<DraggablePanel>().IsFix = isFixed;
     }
 
     /// <summary>
@@ -289,6 +266,18 @@ public class PaneSchoolScript : MonoBehaviour, IDragHandler, IBeginDragHandler
             image.sprite = sprites[value - 1];
         }
         valueText.text = value.ToString();
+    }
+
+    /// <summary>
+    /// 投・打・守・走の実力をランクとレーダーチャートで表示する
+    /// </summary>
+    private void ShowRanks(int pitching, int batting, int defence, int running)
+    {
+        SetRank(pitcherRankImage, pitcherRankText, Player.Ability40ToStr(pitching));
+        SetRank(battingRankImage, battingRankText, Player.Ability40ToStr(batting));
+        SetRank(defendingRankImage, defendingRankText, Player.Ability40ToStr(defence));
+        SetRank(runningRankImage, runningRankText, Player.Ability40ToStr(running));
+        radarChart.Init(pitching, batting, defence, running);
     }
 
     private void SetRank(Image rankImage, Text rankText, string rankStr)
