@@ -16,8 +16,6 @@ namespace TrainingResult
         [SerializeField] private Text titleText;
         [SerializeField] private Transform content;
 
-        private List<GameObject> rows = new List<GameObject>();
-
         public Action CloseEventListener { get; set; }
 
         /// <summary>
@@ -86,23 +84,18 @@ namespace TrainingResult
         {
             titleText.text = isSpecialTraining ? "特訓の結果" : "練習の結果";
 
-            foreach (GameObject row in rows)
-            {
-                Destroy(row);
-            }
-            rows.Clear();
+            GameObjectUtil.ClearListChild(content);
 
             List<string> lines = CreateResultLines(log);
             if (lines.Count == 0)
             {
                 lines.Add("目立った変化はありませんでした。");
             }
-            foreach (string line in lines)
+            for (int i = 0; i < lines.Count; i++)
             {
-                GameObject row = new GameObject("Row" + rows.Count);
+                GameObject row = new GameObject("Row" + i);
                 row.transform.SetParent(content, false);
-                row.AddComponent<Text>().text = line;
-                rows.Add(row);
+                row.AddComponent<Text>().text = lines[i];
             }
         }
 

@@ -63,14 +63,7 @@ namespace Training
         {
             SetRange(newRange);
             // 画面設定として保存（セーブ時にScreenDaoで書き出す）
-            if (ConfigData.ScreenStatus.ContainsKey(ConfigData.ScreenUIKey.TimeAddRange))
-            {
-                ConfigData.ScreenStatus[ConfigData.ScreenUIKey.TimeAddRange] = range;
-            }
-            else
-            {
-                ConfigData.ScreenStatus.Add(ConfigData.ScreenUIKey.TimeAddRange, range);
-            }
+            ConfigData.ScreenStatus[ConfigData.ScreenUIKey.TimeAddRange] = range;
         }
 
         private void UpdateView()

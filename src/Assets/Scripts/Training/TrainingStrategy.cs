@@ -435,13 +435,7 @@ public abstract class TrainingStrategy
 
         if (level == 1)
         {
-            if (player.IsInSlump || player.IsYips)
-            {
-                if (UnityEngine.Random.Range(0, 4) > 1)
-                {
-                    player.TmpSlumpVerocity = 1;
-                }
-            }
+            GameUtil.CheckEscapeSlump(player, false);
             return;
         }
 
