@@ -24,19 +24,7 @@ namespace Arrange
 
         public virtual void OnBeginDrag(PointerEventData data)
         {
-            this.benchSlotTransform = null;
-            this.SetBenchSlot();
-
-            this.prePosision = this.transform.position;
-            this.preParent = this.transform.parent;
-
-            if (this.canvasGroup != null)
-            {
-                this.canvasGroup.blocksRaycasts = false;
-            }
-
-            this.parentTransform = this.transform.parent;
-
+            this.BeginDragFromSlot();
             this.ChangeParentToUpper();
             this.transform.position = data.position;
         }

@@ -36,12 +36,8 @@ namespace Arrange
 
             if (dragCategory == FieldCategory.Order && hereCategory == FieldCategory.Order)
             {
-                // 打順の入れ替え（行ごと入れ替わるので守備位置は選手についていく）
-                OrderField dragField = parentTransform.GetComponent<OrderField>();
-                OrderField hereField = hereParent.GetComponent<OrderField>();
-                int order = dragField.GetOrderNumber();
-                dragField.SetOrderNumber(hereField.GetOrderNumber());
-                hereField.SetOrderNumber(order);
+                // 打順の入れ替え
+                parentTransform.GetComponent<OrderField>().SwapOrderWith(hereParent.GetComponent<OrderField>());
                 dragRaw.DropTo(parentTransform);
             }
             else if (isDragField && isHereField && dragCategory != hereCategory)

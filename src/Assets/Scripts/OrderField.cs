@@ -27,6 +27,16 @@ namespace Arrange
             orderNumber = order;
         }
 
+        /// <summary>
+        /// 打順を入れ替える（行ごと入れ替わるので守備位置は選手についていく）
+        /// </summary>
+        public void SwapOrderWith(OrderField other)
+        {
+            int order = GetOrderNumber();
+            SetOrderNumber(other.GetOrderNumber());
+            other.SetOrderNumber(order);
+        }
+
         public int GetNowPosition()
         {
             return GetSetDropOrderPositionInChildren().GetPosition();
@@ -61,11 +71,8 @@ namespace Arrange
             switch (dragRaw.PreParentFieldCategory)
             {
                 case FieldCategory.Order:
-                    // 打順だけを移す（行ごと入れ替わるので守備位置は選手についていく）
-                    OrderField preField = dragRaw.PreParent.GetComponent<OrderField>();
-                    int order = preField.GetOrderNumber();
-                    preField.SetOrderNumber(this.GetOrderNumber());
-                    this.SetOrderNumber(order);
+                    // 打順だけを移す
+                    dragRaw.PreParent.GetComponent<OrderField>().SwapOrderWith(this);
                     dragRaw.DropTo(dragRaw.PreParent);
                     break;
                 case FieldCategory.Bench:

@@ -119,6 +119,25 @@ public abstract class AbstractRawPlayer : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// ドラッグを始める: 元の場所に空き枠を置き、元の位置と親を控える
+	/// </summary>
+	protected void BeginDragFromSlot()
+	{
+		this.benchSlotTransform = null;
+		this.SetBenchSlot();
+
+		this.prePosision = this.transform.position;
+		this.preParent = this.transform.parent;
+
+		if (this.canvasGroup != null)
+		{
+			this.canvasGroup.blocksRaycasts = false;
+		}
+
+		this.parentTransform = this.transform.parent;
+	}
+
 	public virtual void SetBenchSlot()
 	{
 		int siblingIndex = this.transform.GetSiblingIndex();

@@ -140,18 +140,7 @@ namespace Training
 
 		private void InitBeginDrag(DraggableRawPlayerTr raw)
 		{
-			raw.benchSlotTransform = null;
-			raw.SetBenchSlot();
-
-			raw.prePosision = raw.transform.position;
-			raw.preParent = raw.transform.parent;
-
-			if (raw.canvasGroup != null)
-			{
-				raw.canvasGroup.blocksRaycasts = false;
-			}
-
-			raw.parentTransform = raw.transform.parent;
+			raw.BeginDragFromSlot();
 
 			raw.transform.SetParent(TrainingSceneScript.Instance.transform);
 		}
