@@ -71,15 +71,11 @@ public class RawSchoolScript : MonoBehaviour
     /// </summary>
     public void Init(InitialConfig.SchoolDialogConfig config, School school, TouchMode mode, string managerNameFirst, string managerNameLast)
     {
+        Init(school);
         schoolDialogConfig = config;
-        School = school;
         Mode = mode;
         this.managerNameFirst = managerNameFirst;
         this.managerNameLast = managerNameLast;
-        isSelected = false;
-        isDarken = false;
-        SetNameText(school.Name);
-        RefreshColor();
     }
 
     /// <summary>
