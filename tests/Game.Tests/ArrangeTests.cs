@@ -62,8 +62,8 @@ public class ArrangeTests
         Assert.Contains("Canvas/BenchContent" + Plate + Name(catcher), shown);
 
         // その後のセーブ: Player.csv の 36 列目が守備位置、37 列目が打順
-        Play.Run("call ArrangeSceneScript.BtnTrainingClick", "key LeftControl S",
-            "set Canvas/PaneFile/FileNameInputField テスト1", "call PaneFileScript.OnBtnOkClicked");
+        Play.Run("call ArrangeSceneScript.BtnTrainingClick");
+        Play.Save("テスト1");
         var saved = File.ReadAllLines(Application.streamingAssetsPath + "/Save/テスト1/Player.csv")
             .Select(l => l.Split(',')).ToDictionary(c => int.Parse(c[0]), c => (int.Parse(c[37]), int.Parse(c[36])));
         Assert.Equal((1, ninthPosition), saved[ninth.Id]);

@@ -7,9 +7,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// GameDictionalies（練習の生成、代表枠と地区）と GameCalculateUtil（リーダーとの相性）の決まり.
-    /// GameData（自校）を書き換えるので GameData を使う他のテストと並べて走らせない。
     /// </summary>
-    [Collection("GameData")]
     public class GameDictionaliesTests
     {
         [Fact]

@@ -152,14 +152,8 @@ public class GameSceneTests
     /// <summary>人気の学校 (部員 12 人、控え 3 人) で新しいゲームを始め、練習試合を申し込んで当日の GameScene を開く</summary>
     internal static string StartPracticeGame()
     {
-        Play.Boot();
-        Play.Run("call StartSceneScript.OnBtnInitialStart", "set Canvas/NameFirstText 山田", "set Canvas/NameLastText 太郎",
-            "call InitialSceneScript.OnBtnNext", "click Canvas/SchoolListContents/SchoolListCellObj(Clone)#2",
-            "call InitialSceneScript.OnBtnNext", "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
-            "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
-            "call InitialSceneScript.ManagerOnClick 1", "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
-            "call InitialSceneScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
-            "call ModalPanel.OnBtnNoClicked");
+        Play.NewGame(2);
+        Play.Run("call ModalPanel.OnBtnNoClicked");
         // 申し込める学校が見つかるまで (断られたら次の学校)
         for (int school = 0; !Play.Run("show").Contains("練習試合を申し込みますか？"); school++)
         {

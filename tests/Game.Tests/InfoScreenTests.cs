@@ -9,13 +9,6 @@ public class InfoScreenTests
 {
     private const string Ranks = "SABCDEFG";
 
-    /// <summary>新しいゲームの練習画面: チュートリアルを断り、サポートの台詞を閉じる</summary>
-    private static void StartGame()
-    {
-        Play.NewGame();
-        Play.Run("call ModalPanel.OnBtnNoClicked", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext");
-    }
-
     private static T Find<T>(string path) where T : Component => Host.FindPath(path).GetComponent<T>();
 
     /// <summary>ランク用のスプライト (配列 rankSprites の何番目か) がランクの順どおりか</summary>
@@ -27,7 +20,7 @@ public class InfoScreenTests
     [Fact]
     public void ManagerInfoShowsSkillsAsRanksAndCharacter()
     {
-        StartGame();
+        Play.NewGameWithoutTutorial();
         Manager manager = GameData.GetManager();
 
         string shown = Play.Run("call Main.OnBtnInfoClicked", "call PaneInfoScript.OnBtnManagerInfoClicked", "show");
@@ -43,7 +36,7 @@ public class InfoScreenTests
     [Fact]
     public void SchoolInfoShowsTheSchoolTheAceAndOpensHisDialog()
     {
-        StartGame();
+        Play.NewGameWithoutTutorial();
         School school = GameData.GetMySchool();
         Player ace = GameData.GetMyPlayers().First(p => p.NowPosition == 1);
 
@@ -68,7 +61,7 @@ public class InfoScreenTests
     [Fact]
     public void VersionIsShownInAMessageBox()
     {
-        StartGame();
+        Play.NewGameWithoutTutorial();
 
         string shown = Play.Run("call Main.OnBtnInfoClicked", "call PaneInfoScript.OnBtnVersionClicked", "show");
 
@@ -81,7 +74,7 @@ public class InfoScreenTests
     [Fact]
     public void TouchedPlateOpensThePlayerDialogAndItNamesTheViceCaptain()
     {
-        StartGame();
+        Play.NewGameWithoutTutorial();
         // 副主将がまだいない (新しいゲームは主将だけ) ので、2年生なら副主将に指名できる
         Assert.Null(GameData.GetSubCaptain());
         var plate = Object.FindObjectsOfType<Training.DraggableRawPlayerTr>()
@@ -130,7 +123,7 @@ public class InfoScreenTests
     [Fact]
     public void StudentListHasARowPerStudentAndGoesBack()
     {
-        StartGame();
+        Play.NewGameWithoutTutorial();
         Player first = GameData.GetMyActivePlayers()[0];
         PlayerRecord record = first.PlayerRecord;
         (record.BatterBox, record.CountBat, record.CountHit, record.Count4Ball, record.CountRuida, record.CountHomeRunTotal) = (12, 10, 3, 2, 5, 1);
@@ -150,7 +143,7 @@ public class InfoScreenTests
     [Fact]
     public void GraduatesAppearInTheAlumniListAndANewCaptainCanBeNamed()
     {
-        StartGame();
+        Play.NewGameWithoutTutorial();
         // 4月 (1年目) まで週を進めると、最初の2年生が3年生になる
         Play.Run("call AdvanceDates.OnUpButtonClick");
         for (int week = 0; week < 8 && (GameData.NowYear < 1 || GameData.NowWeek < 2); week++)
@@ -195,7 +188,7 @@ public class InfoScreenTests
     [Fact]
     public void SystemMenuOpensWithEscapeAndQuitsOnlyOnYes()
     {
-        StartGame();
+        Play.NewGameWithoutTutorial();
         GameObject paneSystem = Host.FindPath("Canvas/PaneSystem");
 
         Play.Run("key Escape");
@@ -218,7 +211,7 @@ public class InfoScreenTests
     [Fact]
     public void SystemMenuGoesBackToTheTitle()
     {
-        StartGame();
+        Play.NewGameWithoutTutorial();
 
         Play.Run("key Escape", "call PaneSystemScript.OnBtnStartClicked");
 

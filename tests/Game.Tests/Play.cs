@@ -18,6 +18,7 @@ public static class Play
         foreach (string dir in Directory.GetDirectories(sa + "/Save")) Directory.Delete(dir, true);
         File.WriteAllText(sa + "/Save/files.csv", "");
         foreach (string file in Directory.GetFiles(sa + "/Tmp").Where(f => !f.EndsWith("Config.json"))) File.Delete(file);
+        TournamentManager.TournamentTable.Clear();
         Random.InitState(1);
         return Host.Start();
     }
@@ -25,8 +26,8 @@ public static class Play
     /// <summary>コマンドを順に打ち、出力をつなげて返す</summary>
     public static string Run(params string[] commands) => string.Concat(commands.Select(Host.Run));
 
-    /// <summary>新しいゲーム: 山田 太郎、最初の県の最初の学校、監督の能力は初期値、サポートは柏崎メイ。TrainingScene まで</summary>
-    public static string NewGame()
+    /// <summary>新しいゲーム: 山田 太郎、最初の県の school 番目の学校、監督の能力は初期値、サポートは柏崎メイ。TrainingScene まで</summary>
+    public static string NewGame(int school = 0)
     {
         Boot();
         return Run(
@@ -34,6 +35,7 @@ public static class Play
             "set Canvas/NameFirstText 山田",
             "set Canvas/NameLastText 太郎",
             "call InitialSceneScript.OnBtnNext",
+            "click Canvas/SchoolListContents/SchoolListCellObj(Clone)#" + school,
             "call InitialSceneScript.OnBtnNext",
             "call InitialSceneScript.OnBtnNext",
             "call PaneEventMessageScript.OnBtnNext",
@@ -49,4 +51,15 @@ public static class Play
             "call PaneEventMessageScript.OnBtnNext",
             "call PaneEventMessageScript.OnBtnNext");
     }
+
+    /// <summary>新しいゲームの練習画面: チュートリアルを断り、サポートの台詞を閉じる</summary>
+    public static void NewGameWithoutTutorial()
+    {
+        NewGame();
+        Run("call ModalPanel.OnBtnNoClicked", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext");
+    }
+
+    /// <summary>Ctrl+S でセーブ画面を開き、名前を打って OK</summary>
+    public static string Save(string name) =>
+        Run("key LeftControl S", "set Canvas/PaneFile/FileNameInputField " + name, "call PaneFileScript.OnBtnOkClicked");
 }

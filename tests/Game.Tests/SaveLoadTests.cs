@@ -12,17 +12,6 @@ public class SaveLoadTests
 
     private static string[] SaveNames() => File.ReadAllLines(Sa + "/Save/files.csv").Select(l => l.Split(',')[0]).ToArray();
 
-    /// <summary>新しいゲームを作り、チュートリアルを断った練習画面まで</summary>
-    private static void NewGame()
-    {
-        Play.NewGame();
-        Play.Run("call ModalPanel.OnBtnNoClicked", "call PaneEventMessageScript.OnBtnNext");
-    }
-
-    /// <summary>Ctrl+S でセーブ画面を開き、名前を打って OK</summary>
-    private static string Save(string name) =>
-        Play.Run("key LeftControl S", "set Canvas/PaneFile/FileNameInputField " + name, "call PaneFileScript.OnBtnOkClicked");
-
     /// <summary>1週間進める (リーダーのいない練習場の確認に「はい」、結果を閉じ、助言を送る)</summary>
     private static void AdvanceWeek() =>
         Play.Run("call AdvanceDates.OnUpButtonClick", "call AdvanceDates.OnAdvanceDateButtonClick", "call ModalPanel.OnBtnYesClicked",
@@ -33,13 +22,13 @@ public class SaveLoadTests
     [Fact]
     public void SaveWritesTheGameAndAsksBeforeOverwriting()
     {
-        NewGame();
-        Save("テスト1");
+        Play.NewGameWithoutTutorial();
+        Play.Save("テスト1");
         Assert.True(File.Exists(Sa + "/Save/テスト1/Player.csv"));
         Assert.Equal(new[] { "テスト1" }, SaveNames());
 
         File.Delete(Sa + "/Save/テスト1/Advice.csv");
-        Assert.Contains("テスト1は既にあります。上書きしますか？", Save("テスト1") + Play.Run("show"));
+        Assert.Contains("テスト1は既にあります。上書きしますか？", Play.Save("テスト1") + Play.Run("show"));
         Play.Run("call ModalPanel.OnBtnYesClicked");
         Assert.True(File.Exists(Sa + "/Save/テスト1/Advice.csv"));
         Assert.Equal(new[] { "テスト1" }, SaveNames());
@@ -48,9 +37,9 @@ public class SaveLoadTests
     [Fact]
     public void LoadFromTheTitleRestoresTheSavedGame()
     {
-        NewGame();
+        Play.NewGameWithoutTutorial();
         string[] names = PlayerNames();
-        Save("テスト1");
+        Play.Save("テスト1");
         AdvanceWeek();
         Assert.Equal(7, GameData.NowTurn);
 
@@ -66,8 +55,8 @@ public class SaveLoadTests
     [Fact]
     public void LoadInGameRestartsTheTrainingScreen()
     {
-        NewGame();
-        Save("テスト1");
+        Play.NewGameWithoutTutorial();
+        Play.Save("テスト1");
         AdvanceWeek();
         string shown = Play.Run("key LeftControl L", "click Canvas/PaneFile/ContentsTransform/DataElement(Clone)/DataViewButton",
             "call PaneFileScript.OnBtnOkClicked", "show");
@@ -79,9 +68,9 @@ public class SaveLoadTests
     [Fact]
     public void DeleteRemovesTheFolderAndItsLine()
     {
-        NewGame();
-        Save("テスト1");
-        Save("テスト2");
+        Play.NewGameWithoutTutorial();
+        Play.Save("テスト1");
+        Play.Save("テスト2");
         Assert.Contains("テスト2を削除しますか？",
             Play.Run("key LeftControl L", "click Canvas/PaneFile/ContentsTransform/DataElement(Clone)#0/DataRemoveButton", "show"));
         string shown = Play.Run("call ModalPanel.OnBtnYesClicked", "show");
@@ -93,8 +82,8 @@ public class SaveLoadTests
     [Fact]
     public void ImportCopiesTheFolderChosenInThePicker()
     {
-        NewGame();
-        Save("テスト1");
+        Play.NewGameWithoutTutorial();
+        Play.Save("テスト1");
         string elsewhere = Path.Combine(Path.GetTempPath(), "i4-import-" + Guid.NewGuid().ToString("N"));
         SaveDao.CopyDirectory(Sa + "/Save/テスト1", elsewhere + "/テスト3");
         try
@@ -115,9 +104,9 @@ public class SaveLoadTests
     [Fact]
     public void TrainingLoadPutsBackTheSavedPlan()
     {
-        NewGame();
+        Play.NewGameWithoutTutorial();
         AdvanceWeek();
-        Save("テスト1");
+        Play.Save("テスト1");
         Assert.Contains("PaneTrainPlace6/SelectTraining: ダッシュ", Play.Run("set Canvas/PaneTrainPlace6/SelectTraining ダッシュ", "show"));
         string shown = Play.Run("call TrainingSceneScript.OnBtnLoadTraining",
             "click Canvas/PaneFile/ContentsTransform/DataElement(Clone)/DataViewButton", "call PaneFileScript.OnBtnOkClicked", "show");
@@ -131,7 +120,7 @@ public class SaveLoadTests
         string original = File.ReadAllText(configPath);
         try
         {
-            NewGame();
+            Play.NewGameWithoutTutorial();
             Play.Run("key LeftControl C", "set Canvas/PaneConfig/MusicVolumeInput 70", "set Canvas/PaneConfig/AdviceOnToggle false",
                 "call PaneConfigScript.OnBtnCloseClicked");
             // 起動し直す: 設定はメモリになく、Tmp/Config.json から読む
@@ -154,14 +143,14 @@ public class SaveLoadTests
         bool heart = ConfigData.IsShowHeartMatch;
         try
         {
-            NewGame();
+            Play.NewGameWithoutTutorial();
             Play.Run("call TrainingSceneScript.OnBtnHeartMatch");
             Assert.NotEqual(heart, ConfigData.IsShowHeartMatch);
             Assert.All(UnityEngine.Object.FindObjectsOfType<Training.DraggableRawPlayerTr>(),
                 p => Assert.Equal(ConfigData.IsShowHeartMatch, p.transform.Find("IconHeart").gameObject.activeSelf));
 
             Play.Run("set Canvas/Panel/DropNextRange 1週間");
-            Save("テスト1");
+            Play.Save("テスト1");
             Assert.StartsWith("1,", File.ReadAllText(Sa + "/Tmp/Screen.csv").TrimStart('\uFEFF'));
             // 起動し直してロードすると、進める期間は Tmp/Screen.csv から
             ConfigData.ScreenStatus.Clear();
@@ -184,7 +173,7 @@ public class SaveLoadTests
     [InlineData("テスト（１）", null)]
     public void SaveNameRule(string name, string refusal)
     {
-        NewGame();
+        Play.NewGameWithoutTutorial();
         string shown = Play.Run("key LeftControl S", "set Canvas/PaneFile/FileNameInputField \"" + name + "\"", "call PaneFileScript.OnBtnOkClicked", "show");
         if (refusal == null)
         {
@@ -205,9 +194,9 @@ public class SaveLoadTests
     [InlineData("Past", null)]
     public void TrainingLoadRule(string edit, string refusal)
     {
-        NewGame();
+        Play.NewGameWithoutTutorial();
         AdvanceWeek();
-        Save("テスト1");
+        Play.Save("テスト1");
         string dir = Sa + "/Save/改変";
         SaveDao.CopyDirectory(Sa + "/Save/テスト1", dir);
         File.AppendAllText(Sa + "/Save/files.csv", "改変,2000/01/01 00:00:00\n");

@@ -9,14 +9,6 @@ public class TournamentTests
 {
     private const string Bracket = "Canvas/WinLinesRound/Part01/RawSchool";
 
-    /// <summary>新しいゲーム（説明なし）。大会表は前のテストのものを持ち越さない（プログラムを起動し直したのと同じ）</summary>
-    private static void NewGame()
-    {
-        Play.NewGame();
-        TournamentManager.TournamentTable.Clear();
-        Play.Run("call ModalPanel.OnBtnNoClicked", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext");
-    }
-
     /// <summary>時間を進め、出てくる窓に答えていく（はい・OK、結果を閉じる、メッセージを送る）。TrainingScene を離れるか窓がなくなるまで</summary>
     private static string AdvanceWeek()
     {
@@ -37,7 +29,7 @@ public class TournamentTests
     /// <summary>6月第3週（春の練習試合は済んだことにして飛ばす）から一週間進めて、6月第4週の抽選の日まで</summary>
     private static string ToLotteryDay()
     {
-        NewGame();
+        Play.NewGameWithoutTutorial();
         GameData.NowTurn = 98;
         Play.Run("call AdvanceDates.OnUpButtonClick");
         return AdvanceWeek();
@@ -50,7 +42,7 @@ public class TournamentTests
     [Fact]
     public void PracticeGameIsBookedForTheWeekEndAndASecondRequestIsRefused()
     {
-        NewGame();
+        Play.NewGameWithoutTutorial();
         string list = Play.Run("call TrainingSceneScript.OnBtnRequestGame", "show");
         // 学校リストの最後の2校はいつでも受けてくれる
         string plate = list.Split('\n').Last(l => l.Contains("PaneSchoolList/ScrollView/Viewport/Content/RawSchool(Clone)"));
@@ -196,7 +188,7 @@ public class TournamentTests
     [Fact]
     public void APracticeGameIsRefusedByAFarMorePopularSchoolOrWhenNeitherSideHasAGround()
     {
-        NewGame();
+        Play.NewGameWithoutTutorial();
         Play.Run("call TrainingSceneScript.OnBtnRequestGame");
         var list = Object.FindObjectOfType<PaneSchoolListScript>();
         School mine = GameData.GetMySchool();
@@ -218,7 +210,7 @@ public class TournamentTests
     [Fact]
     public void DoOtherGamePlaysTheRoundsOtherGameAndSchedulesMyNextGameAgainstItsWinner()
     {
-        NewGame();
+        Play.NewGameWithoutTutorial();
         School mine = GameData.GetMySchool();
         TournamentManager.CreateTournamentLocal(mine.StateId, false);
         MyFirstGame.PointTop = 5;   // 自校の勝ち
@@ -238,7 +230,7 @@ public class TournamentTests
     [Fact]
     public void AfterMyLossTheRestOfTheTournamentIsPlayedToTheFinal()
     {
-        NewGame();
+        Play.NewGameWithoutTutorial();
         School mine = GameData.GetMySchool();
         TournamentManager.CreateTournamentLocal(mine.StateId, false);
         int maxRound = TournamentManager.GetMaxRound(mine.StateId, false);

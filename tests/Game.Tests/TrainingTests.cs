@@ -11,9 +11,8 @@ public class TrainingTests
     /// <summary>新しいゲームで説明を断り、練習画面で操作できるところまで。進める期間は1週間</summary>
     private static void NewGameWithoutTutorial()
     {
-        Play.NewGame();
-        Play.Run("call ModalPanel.OnBtnNoClicked", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext",
-            "call Training.AdvanceDates.OnUpButtonClick");
+        Play.NewGameWithoutTutorial();
+        Play.Run("call Training.AdvanceDates.OnUpButtonClick");
     }
 
     private static Player Captain => GameData.GetMyPlayers().Find(p => p.CaptainInt == 1);
