@@ -111,6 +111,8 @@ public class SaveLoadTests
         string shown = Play.Run("call TrainingSceneScript.OnBtnLoadTraining",
             "click Canvas/PaneFile/ContentsTransform/DataElement(Clone)/DataViewButton", "call PaneFileScript.OnBtnOkClicked", "show");
         Assert.Contains("PaneTrainPlace6/SelectTraining: ランニング", shown);
+        Assert.DoesNotContain("ロードエラー", shown);
+        Assert.DoesNotContain("HeaderText: 練習ロード", shown);
     }
 
     [Fact]
@@ -191,7 +193,6 @@ public class SaveLoadTests
     [InlineData("MoreFacilities", "設備の差がありすぎます。")]
     [InlineData("TurnZero", "データの取得に失敗しました。")]
     [InlineData("LaterTurn", "未来日のデータです。")]
-    [InlineData("Past", null)]
     public void TrainingLoadRule(string edit, string refusal)
     {
         Play.NewGameWithoutTutorial();
@@ -215,12 +216,6 @@ public class SaveLoadTests
 
         string shown = Play.Run("call TrainingSceneScript.OnBtnLoadTraining", "set Canvas/PaneFile/FileNameInputField 改変",
             "call PaneFileScript.OnBtnOkClicked", "show");
-        if (refusal == null)
-        {
-            Assert.DoesNotContain("ロードエラー", shown);
-            Assert.DoesNotContain("HeaderText: 練習ロード", shown);
-            return;
-        }
         Assert.Contains("ロードエラー", shown);
         Assert.Contains(refusal, shown);
     }
