@@ -85,7 +85,7 @@ public static class SceneTable
             // 進める期間の選択 (0:1日 1:1週間): 選ぶと OnDropNextRangeChanged
             Join(Widget<Dropdown>(root.transform, "Panel/DropNextRange").onValueChanged, root.GetComponent(FindType("TrainingSceneScript")), "OnDropNextRangeChanged");
             GroupOptions(root);
-            JoinManagerDropdowns(root);
+            JoinManagerDropdowns(root.transform.Find("PaneManager"), "PaneManagerScript");
         },
         ["StartScene"] = root =>
         {
@@ -103,8 +103,7 @@ public static class SceneTable
             Join(logo.onValueChanged, scene, "LogoInputOnValueChanged");
             Join(logo.onEndEdit, scene, "LogoInputOnEndEdit");
             Transform manager = root.transform.Find("ManagerDialogConfig");
-            Component config = manager.GetComponent(FindType("InitialConfig.ManagerDialogConfig"));
-            foreach (string drop in new[] { "DropBat", "DropBattery", "DropFielder", "DropRun" }) Join(Widget<Dropdown>(manager, drop).onValueChanged, config, "OnDropdownChanged");
+            Component config = JoinManagerDropdowns(manager, "InitialConfig.ManagerDialogConfig");
             Join(Widget<Dropdown>(manager, "CharacterDrop").onValueChanged, config, "CharacterChangeDrop");
         },
         ["TournamentScene"] = root =>
@@ -112,7 +111,7 @@ public static class SceneTable
             // 試合開始の窓、優勝のお祝い、監督情報、メッセージの窓は隠してあり、使うときに出す
             foreach (string pane in new[] { "GameStartDialogObj", "CongratulationsObj", "PaneManager", "PaneEventMessage" }) root.transform.Find(pane).gameObject.SetActive(false);
             GroupOptions(root);
-            JoinManagerDropdowns(root);
+            JoinManagerDropdowns(root.transform.Find("PaneManager"), "PaneManagerScript");
             // トーナメント表 (WinLineOfRound.winLineChangers、長さ 22): [0..3] 1回戦の4校、[4][5] 2回戦から出る2校と [6] 2回戦の勝ち上がり線
             // (Part02)、[7..] CreatePart が見本 PartCommon (2校) と PartLine (線) を複製して 3 回戦から入れる (6 + 3 * i + 1..3)、
             // [19] 決勝の線 WinLines2x (PartWinner)、[20] 優勝校 RawSchoolChamp (優勝が決まるまで隠してある)。
@@ -163,12 +162,15 @@ public static class SceneTable
         }
     }
 
-    /// <summary>監督情報の能力の選択 (年度末の配分): 選ぶと PaneManagerScript.OnDropdownChanged</summary>
-    private static void JoinManagerDropdowns(GameObject root)
+    /// <summary>
+    /// 監督の能力の選択 (監督情報 PaneManager の年度末の配分、InitialScene の ManagerDialogConfig): 選ぶと pane のスクリプト
+    /// script の OnDropdownChanged。そのスクリプトを返す
+    /// </summary>
+    private static Component JoinManagerDropdowns(Transform pane, string script)
     {
-        Transform pane = root.transform.Find("PaneManager");
-        Component manager = pane.GetComponent(FindType("PaneManagerScript"));
+        Component manager = pane.GetComponent(FindType(script));
         foreach (string drop in new[] { "DropBat", "DropBattery", "DropFielder", "DropRun" }) Join(Widget<Dropdown>(pane, drop).onValueChanged, manager, "OnDropdownChanged");
+        return manager;
     }
 
     private static T Widget<T>(Transform parent, string path) where T : Component => parent.Find(path).GetComponent<T>();
@@ -314,14 +316,8 @@ public static class SceneTable
             Debug.LogError("Scene '" + scene + "' is not in the scene table");
             return;
         }
-        var types = new List<Type>();
-        foreach (string name in scripts)
-        {
-            Type t = FindType(name);
-            if (t == null) Debug.LogError("Scene table: the game has no script " + name + " (" + scene + ")");
-            else types.Add(t);
-        }
-        GameObject root = SceneContent.MakeRoot("Canvas", types.ToArray());
+        Type[] types = scripts.Select(name => ScriptType(name, scene)).Where(t => t != null).ToArray();
+        GameObject root = SceneContent.MakeRoot("Canvas", types);
         ((RectTransform)root.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
         var objects = new List<(string Path, string[] Scripts)>();
         if (Objects.TryGetValue("*", out var all)) objects.AddRange(all);
@@ -332,12 +328,19 @@ public static class SceneTable
             GameObject go = root.transform.Find(rest).gameObject;
             foreach (string name in names)
             {
-                Type t = FindType(name);
-                if (t == null) Debug.LogError("Scene table: the game has no script " + name + " (" + scene + ")");
-                else if (go.GetComponents<Component>().All(c => !t.IsInstanceOfType(c))) go.AddComponent(t);
+                Type t = ScriptType(name, scene);
+                if (t != null && go.GetComponents<Component>().All(c => !t.IsInstanceOfType(c))) go.AddComponent(t);
             }
         }
         if (Setups.TryGetValue(scene, out var setup)) setup(root);
+    }
+
+    /// <summary>シーン表が名指すスクリプトの型。ゲームになければエラーを書いて null</summary>
+    private static Type ScriptType(string name, string scene)
+    {
+        Type t = FindType(name);
+        if (t == null) Debug.LogError("Scene table: the game has no script " + name + " (" + scene + ")");
+        return t;
     }
 
     public static Type[] GameTypes()

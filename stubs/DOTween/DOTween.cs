@@ -1,5 +1,5 @@
 // Stands in for DOTween (DG.Tweening). Nothing is animated: DOLocalMove places the transform at its target at once,
-// and sequences, eases and loops are only recorded.
+// and sequences, eases and loops are ignored.
 using UnityEngine;
 
 namespace DG.Tweening
@@ -12,18 +12,11 @@ namespace DG.Tweening
         InOutQuad,
     }
 
-    public abstract class Tween
-    {
-        internal Ease ease = Ease.OutQuad;
-        internal int loops = 1;
-    }
+    public abstract class Tween { }
 
     public class Tweener : Tween { }
 
-    public sealed class Sequence : Tween
-    {
-        internal readonly System.Collections.Generic.List<Tween> tweens = new System.Collections.Generic.List<Tween>();
-    }
+    public sealed class Sequence : Tween { }
 
     public static class DOTween
     {
@@ -32,23 +25,11 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static Sequence Append(this Sequence s, Tween t)
-        {
-            s.tweens.Add(t);
-            return s;
-        }
+        public static Sequence Append(this Sequence s, Tween t) => s;
 
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
-        {
-            t.ease = ease;
-            return t;
-        }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => t;
 
-        public static T SetLoops<T>(this T t, int loops) where T : Tween
-        {
-            t.loops = loops;
-            return t;
-        }
+        public static T SetLoops<T>(this T t, int loops) where T : Tween => t;
     }
 
     public static class ShortcutExtensions

@@ -61,7 +61,6 @@ public class FileSelector : MonoBehaviour
             selectorObject = new GameObject("FileSelector");
             selectorObject.AddComponent<FileSelector>();
         }
-        selectorObject.SetActive(true);
         selectorObject.GetComponent<FileSelector>().Open(startDirectory, callback, extension, mode, message, defaultFileName);
     }
 

@@ -56,11 +56,7 @@ namespace UnityEngine
         [SerializeField] internal Material materialValue;
 
         /// <summary>この Renderer だけの Material (初めて読んだときに作る)</summary>
-        public Material material
-        {
-            get => materialValue ?? (materialValue = new Material { name = "Material" });
-            set => materialValue = value;
-        }
+        public Material material => materialValue ?? (materialValue = new Material { name = "Material" });
     }
 
     public sealed class MeshRenderer : Renderer { }

@@ -2,7 +2,6 @@
 // Awake/OnEnable/Start/Update/OnDisable/OnDestroy are called by EngineLoop through reflection.
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -22,9 +21,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
     }
@@ -66,30 +63,12 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            MethodInfo m = null;
-            for (Type t = GetType(); t != null && m == null; t = t.BaseType)
-            {
-                foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (mi.Name == methodName && mi.GetParameters().Length == 0) { m = mi; break; }
-                }
-            }
-            if (m == null)
+            if (!EngineLoop.HasMessage(this, methodName))
             {
                 Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
                 return null;
             }
-            object result;
-            try
-            {
-                result = m.Invoke(this, null);
-            }
-            catch (TargetInvocationException e)
-            {
-                EngineLoop.ReportException(e.InnerException ?? e);
-                return null;
-            }
-            return result is IEnumerator routine ? StartCoroutine(routine) : null;
+            return EngineLoop.Send(this, methodName) is IEnumerator routine ? StartCoroutine(routine) : null;
         }
 
         public void StopCoroutine(Coroutine routine)

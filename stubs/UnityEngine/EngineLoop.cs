@@ -92,8 +92,6 @@ namespace UnityEngine
 
         // ---- pending work ----
 
-        public static int FrameCount => Time.frameCount;
-
         /// <summary>async void の実行中の数 (SynchronizationContext.OperationStarted/Completed)</summary>
         public static int AsyncVoidInFlight => Volatile.Read(ref asyncOperationsInFlight);
 
@@ -109,13 +107,11 @@ namespace UnityEngine
                 foreach (Coroutine c in coroutines) if (!c.done && !c.IsWaitingOnTime) return true;
                 foreach (MonoBehaviour b in behaviours)
                 {
-                    if (!b.started && b.awoken && !b.destroyed && b.isActiveAndEnabled && HasMessage(b, "Start")) return true;
+                    if (!b.started && b.awoken && b.isActiveAndEnabled && HasMessage(b, "Start")) return true;
                 }
                 return false;
             }
         }
-
-        public static bool HasPostedWork => !posted.IsEmpty;
 
         // ---- one frame ----
 
@@ -129,7 +125,7 @@ namespace UnityEngine
             // Start: 最初の Update の前に一度
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
-                if (b.started || !b.awoken || b.destroyed || !b.isActiveAndEnabled) continue;
+                if (b.started || !b.awoken || !b.isActiveAndEnabled) continue;
                 b.started = true;
                 object r = Send(b, "Start");
                 if (r is IEnumerator e && !b.destroyed && b.gameObject.activeInHierarchy) StartCoroutine(b, e);
@@ -137,7 +133,7 @@ namespace UnityEngine
 
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
-                if (!b.started || b.destroyed || !b.isActiveAndEnabled) continue;
+                if (!b.started || !b.isActiveAndEnabled) continue;
                 Send(b, "Update");
             }
 
@@ -233,11 +229,23 @@ namespace UnityEngine
             }
             c.awoken = true;
             if (c is MonoBehaviour) Send(c, "Awake");
-            if (c is Behaviour b && b.enabled && !b.enableCalled && !b.destroyed && b.go.activeInHierarchy)
-            {
-                b.enableCalled = true;
-                if (b is MonoBehaviour) Send(b, "OnEnable");
-            }
+            if (c is Behaviour b && !b.destroyed) CallOnEnable(b);
+        }
+
+        /// <summary>enabled で有効な物の上にあり、まだ OnEnable を呼んでいなければ呼ぶ</summary>
+        private static void CallOnEnable(Behaviour b)
+        {
+            if (!b.enabled || b.enableCalled || !b.go.activeInHierarchy) return;
+            b.enableCalled = true;
+            if (b is MonoBehaviour) Send(b, "OnEnable");
+        }
+
+        /// <summary>OnEnable を呼んだあとなら OnDisable を呼ぶ</summary>
+        private static void CallOnDisable(Behaviour b)
+        {
+            if (!b.enableCalled) return;
+            b.enableCalled = false;
+            if (b is MonoBehaviour) Send(b, "OnDisable");
         }
 
         internal static void HierarchyActiveChanged(GameObject go, bool nowActive)
@@ -246,18 +254,14 @@ namespace UnityEngine
             else DeactivateTree(go, true);
         }
 
-        private static void ActivateTree(GameObject go, bool top)
+        internal static void ActivateTree(GameObject go, bool top)
         {
             if (!top && !go.activeSelfFlag) return;
             foreach (Component c in go.components.ToArray())
             {
                 if (c.destroyed) continue;
                 if (!c.awoken) Awaken(c);
-                else if (c is Behaviour b && b.enabled && !b.enableCalled && go.activeInHierarchy)
-                {
-                    b.enableCalled = true;
-                    if (b is MonoBehaviour) Send(b, "OnEnable");
-                }
+                else if (c is Behaviour b) CallOnEnable(b);
             }
             foreach (Transform child in go.transform.children.ToArray()) ActivateTree(child.gameObject, false);
         }
@@ -268,11 +272,7 @@ namespace UnityEngine
             foreach (Component c in go.components.ToArray())
             {
                 if (c is MonoBehaviour mb) StopAllCoroutines(mb);
-                if (c is Behaviour b && b.enableCalled)
-                {
-                    b.enableCalled = false;
-                    if (b is MonoBehaviour) Send(b, "OnDisable");
-                }
+                if (c is Behaviour b) CallOnDisable(b);
             }
             foreach (Transform child in go.transform.children.ToArray()) DeactivateTree(child.gameObject, false);
         }
@@ -282,17 +282,9 @@ namespace UnityEngine
             if (b.destroyed || b.go == null) return;
             if (b.enabled)
             {
-                if (b.awoken && !b.enableCalled && b.go.activeInHierarchy)
-                {
-                    b.enableCalled = true;
-                    if (b is MonoBehaviour) Send(b, "OnEnable");
-                }
+                if (b.awoken) CallOnEnable(b);
             }
-            else if (b.enableCalled)
-            {
-                b.enableCalled = false;
-                if (b is MonoBehaviour) Send(b, "OnDisable");
-            }
+            else CallOnDisable(b);
         }
 
         internal static void Register(MonoBehaviour b) => behaviours.Add(b);
@@ -340,11 +332,7 @@ namespace UnityEngine
         {
             if (c.destroyed) return;
             if (c is MonoBehaviour mb) StopAllCoroutines(mb);
-            if (c is Behaviour b && b.enableCalled)
-            {
-                b.enableCalled = false;
-                if (b is MonoBehaviour) Send(b, "OnDisable");
-            }
+            if (c is Behaviour b) CallOnDisable(b);
             if (c.awoken && c is MonoBehaviour) Send(c, "OnDestroy");
             c.destroyed = true;
             if (c is MonoBehaviour m) behaviours.Remove(m);
@@ -421,7 +409,6 @@ namespace UnityEngine
             co.waitSeconds = -1f;
             co.waitUntil = null;
             co.waitFor = null;
-            co.waitOperation = null;
             co.nested = null;
             bool more;
             try
@@ -453,9 +440,6 @@ namespace UnityEngine
                 case Coroutine other:
                     co.waitFor = other;
                     break;
-                case AsyncOperation op:
-                    co.waitOperation = op;
-                    break;
                 case IEnumerator inner:
                     co.nested = StartCoroutine(co.owner, inner);
                     co.waitFor = co.nested;
@@ -472,7 +456,6 @@ namespace UnityEngine
                 if (co.lastStepFrame >= Time.frameCount) continue;
                 if (co.waitSeconds >= 0f && Time.time < co.waitSeconds) continue;
                 if (co.waitFor != null && !co.waitFor.done) continue;
-                if (co.waitOperation != null && !co.waitOperation.isDone) continue;
                 if (co.waitUntil != null)
                 {
                     bool ok;
@@ -548,7 +531,6 @@ namespace UnityEngine
         internal Func<bool> waitUntil;
         internal Coroutine waitFor;
         internal Coroutine nested;
-        internal AsyncOperation waitOperation;
 
         internal int frameSteps;
 

@@ -58,7 +58,7 @@ namespace UnityEngine.EventSystems
         Cancel = 16,
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -70,7 +70,7 @@ namespace UnityEngine.EventSystems
 
         private List<Entry> triggerList = new List<Entry>();
 
-        public List<Entry> triggers { get => triggerList; set => triggerList = value; }
+        public List<Entry> triggers => triggerList;
 
         private void Execute(EventTriggerType id, BaseEventData eventData)
         {
@@ -80,8 +80,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public virtual void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
-        public virtual void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
         public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
         public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
     }
@@ -107,7 +105,6 @@ namespace UnityEngine.EventSystems
                 }
                 return currentSystem;
             }
-            set => currentSystem = value;
         }
 
         public GameObject currentSelectedGameObject => Object.IsNull(selected) ? null : selected;

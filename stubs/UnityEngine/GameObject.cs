@@ -22,11 +22,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false, false) { }
 
-        public GameObject(string name, params Type[] components) : this(name, false, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         internal GameObject(string name, bool made, bool asset)
         {
             this.name = name;
@@ -54,17 +49,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>テンプレート (シーン外) の木に属するか</summary>
-        internal bool IsAsset
-        {
-            get
-            {
-                Transform t = rectTransform;
-                while (t.parent != null) t = t.parent;
-                return t.gameObject.asset;
-            }
-        }
-
         public void SetActive(bool value)
         {
             if (activeSelfFlag == value || destroyed) return;
@@ -78,11 +62,19 @@ namespace UnityEngine
 
         public Component GetComponent(Type type)
         {
+            Component found = FindComponent(type);
+            if (found != null) return found;
+            if (made && SceneContent.CanAddLeniently(this, type)) return AddComponent(type);
+            return null;
+        }
+
+        /// <summary>type の部品 (破棄されていないもの) を探す。寛容なオブジェクトでも足さない。</summary>
+        internal Component FindComponent(Type type)
+        {
             foreach (Component c in components)
             {
                 if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             }
-            if (made && SceneContent.CanAddLeniently(this, type)) return AddComponent(type);
             return null;
         }
 
@@ -144,12 +136,9 @@ namespace UnityEngine
                 }
                 return null;
             }
-            foreach (GameObject root in EngineLoop.Roots())
+            foreach (GameObject go in SceneContent.ActiveObjects())
             {
-                foreach (GameObject go in root.transform.Walk(false))
-                {
-                    if (go.name == name) return go;
-                }
+                if (go.name == name) return go;
             }
             return null;
         }

@@ -50,25 +50,17 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (IsNull(go)) return;
-            Transform root = go.transform;
-            while (root.parent != null) root = root.parent;
-            root.gameObject.dontDestroyOnLoad = true;
+            go.transform.root.gameObject.dontDestroyOnLoad = true;
         }
 
         public static T Instantiate<T>(T original) where T : Object
-            => SceneContent.Instantiate(original, null, false, null);
+            => SceneContent.Instantiate(original, null, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
-            => SceneContent.Instantiate(original, parent, false, null);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => SceneContent.Instantiate(original, parent, worldPositionStays, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => SceneContent.Instantiate(original, null, false, position);
+            => SceneContent.Instantiate(original, parent, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => SceneContent.Instantiate(original, parent, false, position);
+            => SceneContent.Instantiate(original, parent, position);
 
         public static T FindObjectOfType<T>() where T : Object
         {
@@ -85,15 +77,12 @@ namespace UnityEngine
 
         private static IEnumerable<T> FindAll<T>() where T : Object
         {
-            foreach (GameObject root in EngineLoop.Roots())
+            foreach (GameObject go in SceneContent.ActiveObjects())
             {
-                foreach (GameObject go in root.transform.Walk(false))
+                if (go is T g) { yield return g; continue; }
+                foreach (Component c in go.components.ToArray())
                 {
-                    if (go is T g) { yield return g; continue; }
-                    foreach (Component c in go.components.ToArray())
-                    {
-                        if (c is T t && !IsNull(c)) yield return t;
-                    }
+                    if (c is T t && !IsNull(c)) yield return t;
                 }
             }
         }

@@ -135,24 +135,16 @@ namespace UnityEngine
 
         public static string ToJson(object obj) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), Options);
 
-        public static string ToJson(object obj, bool prettyPrint) => ToJson(obj);
-
         public static T FromJson<T>(string json) => string.IsNullOrEmpty(json) ? default : JsonSerializer.Deserialize<T>(json, Options);
     }
 
     /// <summary>
     /// Resources フォルダの中身はないので、空の代わりを返す: プレハブは寛容なテンプレート (シーン外の GameObject)、
-    /// 画像・音・テクスチャは空のインスタンス。型の指定がないときは "Sounds/" → AudioClip、"Images/" → Sprite、ほかは GameObject。
+    /// 画像・音・テクスチャは空のインスタンス。型の指定がないときは GameObject。
     /// </summary>
     public static class Resources
     {
-        public static Object Load(string path)
-        {
-            Type type = typeof(GameObject);
-            if (path.StartsWith("Sounds/", StringComparison.Ordinal)) type = typeof(AudioClip);
-            else if (path.StartsWith("Images/", StringComparison.Ordinal)) type = typeof(Sprite);
-            return Load(path, type);
-        }
+        public static Object Load(string path) => Load(path, typeof(GameObject));
 
         public static Object Load(string path, Type systemTypeInstance) => SceneContent.LoadResource(path, systemTypeInstance);
 

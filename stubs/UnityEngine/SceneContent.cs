@@ -89,7 +89,6 @@ namespace UnityEngine
         public static GameObject MakeChild(Transform parent, string name)
         {
             var go = new GameObject(name, true, true);
-            go.asset = false;
             go.transform.parentTransform = parent;
             parent.children.Add(go.transform);
             return go;
@@ -127,7 +126,7 @@ namespace UnityEngine
             }
             foreach (RequireComponent rc in type.GetCustomAttributes<RequireComponent>(true))
             {
-                if (rc.m_Type0 != null && !HasExact(go, rc.m_Type0) && CanAdd(rc.m_Type0))
+                if (rc.m_Type0 != null && go.FindComponent(rc.m_Type0) == null && CanAdd(rc.m_Type0))
                     AddComponent(go, rc.m_Type0);
             }
             var c = (Component)Activator.CreateInstance(type, true);
@@ -150,12 +149,6 @@ namespace UnityEngine
                 EngineLoop.EndBuild();
             }
             return c;
-        }
-
-        private static bool HasExact(GameObject go, Type type)
-        {
-            foreach (Component c in go.components) if (!c.destroyed && type.IsInstanceOfType(c)) return true;
-            return false;
         }
 
         // ---- serialized fields ----
@@ -186,12 +179,11 @@ namespace UnityEngine
                 {
                     Type ft = f.FieldType;
                     object value = f.GetValue(c);
-                    string path = Lookup(FieldPaths, c.GetType(), f);
                     if (typeof(Object).IsAssignableFrom(ft))
                     {
                         if (Object.IsNull(value as Object))
                         {
-                            Object made = MakeFor(c, ft, path ?? Cap(f.Name));
+                            Object made = MakeFor(c, ft, Lookup(FieldPaths, c.GetType(), f) ?? Cap(f.Name));
                             if (!Object.IsNull(made)) f.SetValue(c, made);
                             GameObject madeObject = made as GameObject ?? (made as Component)?.gameObject;
                             if (madeObject != null && madeObject != c.gameObject && Lookup(InactiveFields, c.GetType(), f)) madeObject.activeSelfFlag = false;
@@ -209,6 +201,7 @@ namespace UnityEngine
                         }
                         if (typeof(Object).IsAssignableFrom(et))
                         {
+                            string path = Lookup(FieldPaths, c.GetType(), f);
                             for (int i = 0; i < arr.Length; i++)
                             {
                                 if (Object.IsNull(arr.GetValue(i) as Object)) arr.SetValue(MakeFor(c, et, ElementPath(path, f.Name, i)), i);
@@ -228,6 +221,7 @@ namespace UnityEngine
                             int n = Lookup(ArrayLengths, c.GetType(), f);
                             if (n > 0)
                             {
+                                string path = Lookup(FieldPaths, c.GetType(), f);
                                 for (int i = 0; i < n; i++)
                                     list.Add(typeof(Object).IsAssignableFrom(et) ? MakeFor(c, et, ElementPath(path, f.Name, i))
                                         : (et.IsValueType ? Activator.CreateInstance(et) : null));
@@ -278,10 +272,8 @@ namespace UnityEngine
                 // 祖先がすでにその型のスクリプトを持つなら、それを指す (無限の入れ子を避ける)
                 for (Transform a = owner.transform; a != null; a = a.parent)
                 {
-                    foreach (Component k in a.gameObject.components)
-                    {
-                        if (!k.destroyed && ft.IsInstanceOfType(k)) return k;
-                    }
+                    Component k = a.gameObject.FindComponent(ft);
+                    if (k != null) return k;
                 }
             }
             if (fillDepth > MaxDepth) return null;
@@ -296,21 +288,12 @@ namespace UnityEngine
             foreach (string part in name.Split('/'))
             {
                 if (part.Length == 0) continue;
-                Transform next = null;
-                foreach (Transform t in at.children)
-                {
-                    if (!t.destroyed && t.gameObject.name == part) { next = t; break; }
-                }
-                at = next ?? MakeChild(at, part).transform;
+                at = at.FindChild(part) ?? MakeChild(at, part).transform;
             }
             GameObject go = at.gameObject;
             if (ft == typeof(GameObject)) return go;
             if (typeof(Transform).IsAssignableFrom(ft)) return go.transform;
-            foreach (Component k in go.components)
-            {
-                if (!k.destroyed && ft.IsInstanceOfType(k)) return k;
-            }
-            return AddComponent(go, concrete);
+            return go.FindComponent(ft) ?? AddComponent(go, concrete);
         }
 
         /// <summary>空の資源 (Sprite, AudioClip, Texture2D ...)</summary>
@@ -353,19 +336,11 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static T Instantiate<T>(T original, Transform parent, bool worldPositionStays, Vector3? position) where T : Object
+        internal static T Instantiate<T>(T original, Transform parent, Vector3? position) where T : Object
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                // 資源はそのまま複製
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                foreach (FieldInfo f in AllFields(original.GetType())) f.SetValue(copy, f.GetValue(original));
-                copy.destroyed = false;
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
+            // ゲームが複製するのは GameObject と部品だけ (資源は複製しない)
+            GameObject source = original as GameObject ?? (original as Component).gameObject;
 
             var map = new Dictionary<Object, Object>();
             GameObject clone = CloneTree(source, map);
@@ -376,9 +351,8 @@ namespace UnityEngine
             }
 
             // 置き場所へ (このときにはじめてシーンに入る)
-            Vector3 world = source.transform.position;
             clone.asset = false;
-            if (parent != null && !Object.IsNull(parent))
+            if (parent != null)
             {
                 clone.transform.parentTransform = parent;
                 parent.children.Add(clone.transform);
@@ -388,21 +362,13 @@ namespace UnityEngine
                 EngineLoop.AddRoot(clone);
             }
             if (position.HasValue) clone.transform.position = position.Value;
-            else if (worldPositionStays) clone.transform.position = world;
 
             foreach (Object o in map.Values)
             {
                 if (o is MonoBehaviour mb) EngineLoop.Register(mb);
             }
-            AwakenTree(clone);
+            EngineLoop.ActivateTree(clone, true);
             return (T)map[original];
-        }
-
-        private static void AwakenTree(GameObject go)
-        {
-            if (!go.activeInHierarchy) return;
-            foreach (Component c in go.components.ToArray()) EngineLoop.Awaken(c);
-            foreach (Transform t in go.transform.children.ToArray()) AwakenTree(t.gameObject);
         }
 
         private static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
@@ -413,7 +379,6 @@ namespace UnityEngine
             var dt = (RectTransform)go.transform;
             dt.localPositionValue = st.localPositionValue;
             dt.localScaleValue = st.localScaleValue;
-            dt.localRotationValue = st.localRotationValue;
             dt.sizeDeltaValue = st.sizeDeltaValue;
             map[src] = go;
             map[st] = dt;
@@ -429,22 +394,10 @@ namespace UnityEngine
             {
                 if (child.destroyed) continue;
                 GameObject cc = CloneTree(child.gameObject, map);
-                cc.asset = false;
                 cc.transform.parentTransform = dt;
                 dt.children.Add(cc.transform);
             }
             return go;
-        }
-
-        private static IEnumerable<FieldInfo> AllFields(Type type)
-        {
-            for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!f.IsInitOnly) yield return f;
-                }
-            }
         }
 
         private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)

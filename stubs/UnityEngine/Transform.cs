@@ -2,18 +2,16 @@
 // Positions are plain 2D/3D offsets: position = parent's position + localPosition (no rotation or scaling in the sum).
 // anchoredPosition is the x/y of localPosition; rect is centred on the pivot and sized by sizeDelta.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
         internal Vector3 localPositionValue;
         internal Vector3 localScaleValue = Vector3.one;
-        internal Quaternion localRotationValue = Quaternion.identity;
 
         internal Transform() { }
 
@@ -93,7 +91,7 @@ namespace UnityEngine
             return t;
         }
 
-        private Transform FindChild(string name)
+        internal Transform FindChild(string name)
         {
             foreach (Transform c in children)
             {
@@ -141,8 +139,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         /// <summary>この木のオブジェクトを前順で (includeInactive でなければ有効なものだけ)</summary>
         internal IEnumerable<GameObject> Walk(bool includeInactive)

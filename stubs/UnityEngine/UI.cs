@@ -53,7 +53,6 @@ namespace UnityEngine.UI
                 if (Object.IsNull(imageValue) && gameObject != null && gameObject.made) imageValue = GetComponent<Image>();
                 return imageValue;
             }
-            set => imageValue = value;
         }
     }
 
@@ -63,7 +62,7 @@ namespace UnityEngine.UI
 
         private ButtonClickedEvent onClickEvent = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get => onClickEvent; set => onClickEvent = value; }
+        public ButtonClickedEvent onClick => onClickEvent;
     }
 
     public class Toggle : Selectable
@@ -108,11 +107,8 @@ namespace UnityEngine.UI
         {
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 
             public string text { get; set; }
-            public Sprite image { get; set; }
         }
 
         public class DropdownEvent : UnityEvent<int> { }
@@ -121,7 +117,7 @@ namespace UnityEngine.UI
         [SerializeField] internal int valueIndex;
         public DropdownEvent onValueChanged = new DropdownEvent();
 
-        public List<OptionData> options { get => optionList; set => optionList = value; }
+        public List<OptionData> options => optionList;
 
         /// <summary>Unity と同じく: 選択肢がないか同じ値なら何もしない。範囲に収めて onValueChanged を呼ぶ。</summary>
         public int value
@@ -139,8 +135,6 @@ namespace UnityEngine.UI
         {
             foreach (string s in options) optionList.Add(new OptionData(s));
         }
-
-        public void AddOptions(List<OptionData> options) => optionList.AddRange(options);
 
         public void ClearOptions()
         {
@@ -180,7 +174,6 @@ namespace UnityEngine.UI
                     placeholderValue = transform.Find("Placeholder").GetComponent<Text>();
                 return placeholderValue;
             }
-            set => placeholderValue = value;
         }
     }
 
