@@ -57,6 +57,8 @@ public class TournamentDao
 		int key = 1;
 
 		TournamentGame tmpNextGame = new TournamentGame();
+		var gamesById = new Dictionary<int, TournamentGame>();
+		var parentLinks = new List<KeyValuePair<TournamentGame, int>>();
 		foreach (var item in lines)
 		{
 			string[] values = item.Split(',');
@@ -76,7 +78,7 @@ public class TournamentDao
 			game.StateId = int.Parse(values[6]);
 			if (!String.IsNullOrEmpty(values[7]))
 			{
-				game.ParentGame = tmpNextGame;
+				parentLinks.Add(new KeyValuePair<TournamentGame, int>(game, int.Parse(values[7])));
 			}
 
 			tmpNextGame = game;
@@ -89,6 +91,15 @@ public class TournamentDao
 				game.IsSheed = false;
 			}
 			keyList.Add(game);
+			gamesById[game.Id] = game;
+		}
+		foreach (var link in parentLinks)
+		{
+			TournamentGame parent;
+			if (gamesById.TryGetValue(link.Value, out parent))
+			{
+				link.Key.ParentGame = parent;
+			}
 		}
 		if (keyList.Count > 0) {
 			Debug.Log("nowRound:" + key + "　をキーとして" + keyList.Count + "試合をセット");

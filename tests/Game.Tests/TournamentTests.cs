@@ -135,6 +135,12 @@ public class TournamentTests
         Assert.NotSame(GameData.GetMySchool(), MyFirstGame.Winner);
         Assert.Equal(1, GameData.GetManager().CountYearLoose);
         Assert.DoesNotContain(GameData.GameScheduleList, s => s.IsTournament);
+
+        // 表をセーブして読み直しても同じ (次の回戦の試合は元の試合を番号で指す)
+        var dao = new TournamentDao();
+        dao.SaveTournament("大会", TournamentManager.TournamentTable);
+        List<School> schools = TournamentManager.TournamentTable.Values.SelectMany(games => games).SelectMany(g => new[] { g.TeamTop, g.TeamBottom }).Distinct().ToList();
+        Assert.Equal(dao.CreateSaveData(TournamentManager.TournamentTable), dao.CreateSaveData(dao.LoadTournament("大会", schools)));
     }
 
     // ---- 規則 ----------------------------------------------------------------------------------
