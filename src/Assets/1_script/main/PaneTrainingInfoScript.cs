@@ -189,6 +189,7 @@ public class PaneTrainingInfoScript : MonoBehaviour, IDragHandler, IBeginDragHan
     {
         if (leader == null)
         {
+            _manager = null;
             rawPlate.Init("なし", "", false, false, 10);
             transform.Find("DspLeaderHumanity").GetComponent<Image>().color = Color.clear;
             transform.Find("LblLeaderSkill1").GetComponent<Text>().text = TrainingStrategy.LeaderSkillToString(train.LeaderSkillEnum);
