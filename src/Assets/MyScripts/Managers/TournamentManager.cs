@@ -496,6 +496,11 @@ public class TournamentManager
         {
             if(tournamentGame.TeamBottom.Id != GameData.GetMySchool().Id && tournamentGame.TeamTop.Id != GameData.GetMySchool().Id)
             {
+                if (tournamentGame.Winner != null)
+                {
+                    // 済んだ試合はやり直さず、その勝者を返す
+                    return tournamentGame.Winner;
+                }
                 if(tournamentGame.TeamUpper == null || tournamentGame.TeamLower == null)
                 {
                     tournamentGame.TeamUpper = tournamentGame.TeamTop;
@@ -608,6 +613,8 @@ public class TournamentManager
                 tournamentGame.PointBottom = game.PointBottom;
                 CheckChangePopular(tournamentGame.Winner, tournamentGame.Loser);
                 TournamentGame parentGame = new TournamentGame();
+                parentGame.Id = GetNextGameId();
+                parentGame.IsSheed = tournamentGame.IsSheed;
                 parentGame.StateId = tournamentGame.StateId;
                 //50%の確率でホームチームとアウェイチームを交換
                 if (Random.Range(0, 2) == 0)
@@ -647,6 +654,22 @@ public class TournamentManager
         {
             TournamentToSchedule(GameData.GameScheduleList, false, round);
         }
+    }
+
+    private static int GetNextGameId()
+    {
+        int maxId = 0;
+        foreach (var games in TournamentTable.Values)
+        {
+            foreach (var g in games)
+            {
+                if (g.Id > maxId)
+                {
+                    maxId = g.Id;
+                }
+            }
+        }
+        return maxId + 1;
     }
 
     /// <summary>
