@@ -912,7 +912,7 @@ public class BattingControler {
             return subpResult;
         } else {
             if (error != null) {
-                new BattingResult(BattingResult.Result.Error,
+                return new BattingResult(BattingResult.Result.Error,
                     BattingResult.PlayerToPosion(error),
                     batter,
                     error,
