@@ -1008,7 +1008,7 @@ public class GameData
             {
                 return i;
             }
-            if (GetMonth(i) == 4)
+            if (i != GameData.NowTurn && GetMonth(i) == 4 && GetMonth(i - 1) != 4)
             {
                 // 年度始まり
                 break;
