@@ -75,8 +75,10 @@ public class InfoScreenTests
     public void TouchedPlateOpensThePlayerDialogAndItNamesTheViceCaptain()
     {
         Play.NewGameWithoutTutorial();
-        // 副主将がまだいない (新しいゲームは主将だけ) ので、2年生なら副主将に指名できる
-        Assert.Null(GameData.GetSubCaptain());
+        // 新しいゲームの副主将は人望と学年が主将の次に高い生徒。副主将が抜けると、2年生なら副主将に指名できる
+        Player sub = GameData.GetSubCaptain();
+        Assert.Equal(GameData.GetMyPlayers().Where(p => p.CaptainInt != 1).Max(p => p.Humanity + p.GetGrade(1)), sub.Humanity + sub.GetGrade(1));
+        sub.CaptainInt = 0;
         var plate = Object.FindObjectsOfType<Training.DraggableRawPlayerTr>()
             .First(r => r.Player.GetGrade(GameData.NowYear) == 2 && r.Player.CaptainInt == 0);
         Player player = plate.Player;

@@ -846,6 +846,8 @@ public class InitialSceneScript : MonoBehaviour {
                     subCaptainPlayer = captainPlayer;
                 }
                 captainPlayer = player;
+            } else if (player != captainPlayer && (subCaptainPlayer == null || subCaptainPlayer.Humanity + subCaptainPlayer.GetGrade(1) < player.Humanity + player.GetGrade(1))) {
+                subCaptainPlayer = player;
             }
         }
         captainPlayer.CaptainInt = 1;
