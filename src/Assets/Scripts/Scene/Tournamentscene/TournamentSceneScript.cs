@@ -848,8 +848,8 @@ public class TournamentSceneScript : MonoBehaviour
             RawSchoolScript opRaw = null;
             if (currentRoundSchools.Length >= 2)
             {
-                myRaw = currentRoundSchools.FirstOrDefault(x => x != null && x.School.Id == game.Winner.Id);
-                opRaw = currentRoundSchools.FirstOrDefault(x => x != null && x.School.Id == game.Loser.Id);
+                myRaw = currentRoundSchools.FirstOrDefault(x => x != null && x.School != null && x.School.Id == game.Winner.Id);
+                opRaw = currentRoundSchools.FirstOrDefault(x => x != null && x.School != null && x.School.Id == game.Loser.Id);
             }
 
             if (myRaw != null && opRaw != null)
