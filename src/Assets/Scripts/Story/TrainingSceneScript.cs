@@ -86,7 +86,7 @@ public partial class TrainingSceneScript : MonoBehaviour {
             foreach (Player player in GameData.GetMyPlayers())
             {
                 player.Condition = UnityEngine.Random.Range(40,60);
-                player.ConditionVelocity = UnityEngine.Random.Range(-1, 0) + UnityEngine.Random.Range(0, 1);
+                player.ConditionVelocity = UnityEngine.Random.Range(-1, 1) + UnityEngine.Random.Range(0, 2);
             }
         }else
         {
