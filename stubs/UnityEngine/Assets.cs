@@ -7,6 +7,8 @@ namespace UnityEngine
 {
     public class Texture : Object { }
 
+    public enum TextureFormat { RGBA32 = 4 }
+
     public sealed class Texture2D : Texture
     {
         /// <summary>空のテクスチャの一辺 (GetRawTextureData の長さは (2*Size)^2 = 16384 バイト)</summary>
@@ -16,7 +18,7 @@ namespace UnityEngine
 
         public Texture2D() { }
 
-        public Texture2D(int width, int height)
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             data = new byte[Math.Max(1, width) * Math.Max(1, height) * 4];
         }

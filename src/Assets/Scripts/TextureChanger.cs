@@ -305,7 +305,7 @@ public class TextureChanger
 
     private Texture2D ToTexture(byte[] data, int size)
     {
-        Texture2D texture = new Texture2D(size, size);
+        Texture2D texture = new Texture2D(size, size, TextureFormat.RGBA32, false);
         texture.LoadRawTextureData(data);
         texture.Apply();
         return texture;
