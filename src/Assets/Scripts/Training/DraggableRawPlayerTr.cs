@@ -12,7 +12,7 @@ namespace Training
 	public class DraggableRawPlayerTr : AbstractRawPlayer, IDragHandler, IBeginDragHandler, IEndDragHandler, IPointerDownHandler, IPointerEnterHandler, IPointerUpHandler
 	{
 		//コスチュームをつけたRawPlayerよりも、それを同時に動かすRawPlayerはキャストのセグユニが見にくいので暫定調整
-		private readonly float POSITION_EG_POSITION_RELATIVE_RAWPLAYER = 150.7f * Screen.width / 1920;
+		private float POSITION_EG_POSITION_RELATIVE_RAWPLAYER { get { return 150.7f * Screen.width / 1920; } }
 
 		private List<DraggableRawPlayerTr> simulRawPlayers = new List<DraggableRawPlayerTr>();
 
