@@ -135,7 +135,7 @@ namespace GameScene
             var s = this.GetComponent<ScrollRect>();
             var firstLogPos = s.verticalNormalizedPosition;
             var endTime = Time.time + logScrollTime;
-            while (s.verticalNormalizedPosition >= 0 || Time.time <= endTime)
+            while (s.verticalNormalizedPosition >= 0 && Time.time <= endTime)
             {
                 var t = (logScrollTime - (endTime - Time.time)) / logScrollTime;
 
