@@ -3005,8 +3005,16 @@ public class GameControler
                 this.topOrders[pitcher.OrderInGame - 1] = pitcher;
             }
         }
-        this.otherPitcherIning = 0;
-        this.otherPitcherMakeRunner = 0;
+        if (isMyPlayer)
+        {
+            this.myPitcherIning = 0;
+            this.myPitcherMakeRunner = 0;
+        }
+        else
+        {
+            this.otherPitcherIning = 0;
+            this.otherPitcherMakeRunner = 0;
+        }
 
 
         if (!pitcher.IsRelieved)
