@@ -197,7 +197,7 @@ public class Player : Person {
     public int Strength { get { return strength; } set { strength = this.strengthLimit == 0 ? value : Mathf.Min(value, this.strengthLimit); } }
     public int RunSpeed { get { return runSpeed; } set { runSpeed = this.runSpeedLimit == 0 ? value : Mathf.Min(value, this.runSpeedLimit); } }
     public int Toughness { get { return toughness; } set { toughness = this.toughnessLimit == 0 ? value : Mathf.Max(Mathf.Min(value, this.toughnessLimit),20); } }
-    public int LegPow { get { return legPow; } set { legPow = Mathf.Min(value,strengthLimit); } }
+    public int LegPow { get { return legPow; } set { legPow = this.strengthLimit == 0 ? value : Mathf.Min(value, this.strengthLimit); } }
 
     public int ThrowPowWithRusty { get { return (this.throwPow * (100 - this.rusty) / 100); } }
     public int StrengthWithRusty { get { return (this.strength * (100 - this.rusty) / 100); } }
@@ -436,7 +436,10 @@ public class Player : Person {
     // Player は mutableなので
     public Player Clone()
     {
-        return (Player)this.MemberwiseClone();
+        Player clone = (Player)this.MemberwiseClone();
+        clone.specialSkillDic = new Dictionary<Skill, int>(this.specialSkillDic);
+        clone.trainingDic = new Dictionary<int, int>(this.trainingDic);
+        return clone;
     }
     #endregion
 
