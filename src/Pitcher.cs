@@ -527,7 +527,7 @@ public class Pitcher : Catcher
 		else
 		{
 			int i = 0;
-			foreach (var specialBall in SpecialBallList.Keys)
+			foreach (var specialBall in BallPattern[ballType])
 			{
 				if (i == selesctIndex)
 				{

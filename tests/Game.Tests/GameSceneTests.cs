@@ -1,5 +1,5 @@
 // 試合（GameScene）: 練習試合を申し込んで当日に試合をし、采配・選手交代・試合後の記録まで (ホストのコマンドで)。
-// 大会の試合の後始末。GameControler の試合終了の規則、BattingControler のバントとエンドラン
+// 大会の試合の後始末。GameControler の試合終了の規則、BattingControler のバントとエンドラン、投手の球種選び
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -147,6 +147,22 @@ public class GameSceneTests
         Assert.Contains(sacrifice, r => r.ResultKind == BattingResult.Result.Foul && r.Log == "バント失敗！");
     }
 
+    [Fact]
+    public void PitchIsChosenFromTheCountsPatternStraightIncluded()
+    {
+        Random.InitState(7);
+        var pitcher = (Pitcher)CreateTeam(new School(), 0)[0];
+        pitcher.SpecialBallList[new SpecialBall(SpecialBall.BallEnum.Slider, "スライダー", SpecialBall.Category.Slider, 3, 1)] = 3;
+        pitcher.SpecialBallList[new SpecialBall(SpecialBall.BallEnum.Curve, "カーブ", SpecialBall.Category.Breaking, 2, 1)] = 1;
+        pitcher.CreateBallPattern();
+
+        List<SpecialBall> balls = Enumerable.Range(0, 60).Select(_ => pitcher.GetSelectBall(Pitcher.BallType.CountBall)).ToList();
+
+        // カウント球はストレートとスライダー (精度 1 のカーブは使わない)、null もストレート
+        Assert.All(balls.Where(b => b != null), b => Assert.Contains(b, pitcher.BallPattern[Pitcher.BallType.CountBall]));
+        Assert.Contains(balls, b => b != null && b.SpecialBallEnum == SpecialBall.BallEnum.Strate);
+    }
+
     // ---- 練習試合 (TrainingScene で申し込み、その週末に GameScene) -------------------------------
 
     /// <summary>人気の学校 (部員 12 人、控え 3 人) で新しいゲームを始め、練習試合を申し込んで当日の GameScene を開く</summary>
@@ -269,6 +285,7 @@ public class GameSceneTests
         GameSchedule schedule = GameSceneScript.Instance.GetNowSchedule();
 
         // 「試合終了まで」: 1 秒後に勝敗の絵が出て、最後のスコアのまま 3 秒、それから練習画面に戻る
+        Random.InitState(4);
         string shown = Play.Run("call PaneOperationScript.OnBtnFinish", "wait 60", "show");
         Assert.StartsWith("scene: GameScene", shown);
         bool isWin = controler.IsFirstAttack ? controler.PointTop > controler.PointBottom : controler.PointBottom > controler.PointTop;
@@ -305,6 +322,7 @@ public class GameSceneTests
         GameData.IsStartingTournamentGame = true;
         SceneManager.LoadScene("TournamentScene");
         Play.Run("show");
+        Random.InitState(2);
 
         string shown = Play.Run("call TournamentSceneScript.OnBtnGameStartClicked", "call PaneOperationScript.OnBtnFinish", "wait 240", "show");
 
