@@ -127,7 +127,7 @@ public class PitchingBreakBall : TrainingStrategy
 		List<SpecialBall> list2 = new List<SpecialBall>();
 		foreach (SpecialBall specialBall in ((Pitcher)player3).SpecialBallList.Keys)
 		{
-			if (!player.SpecialBallList.ContainsKey(specialBall))
+			if (!player.SpecialBallList.ContainsKey(specialBall) && player.CountSpecialBallByCategory(specialBall.CategoryEnum) < 2)
 			{
 				list2.Add(specialBall);
 			}
