@@ -271,9 +271,9 @@ public partial class TrainingSceneScript : MonoBehaviour
 
             foreach (Player player in GameData.GetMyPlayers())
             {
-                if (player.TrainingDic.ContainsKey(1)) {
-                    if (player.TrainingDic[1] == 5) {
-                        player.TrainingDic[1] = 3;
+                foreach (int trainingDay in new List<int>(player.TrainingDic.Keys)) {
+                    if (player.TrainingDic[trainingDay] == 5) {
+                        player.TrainingDic[trainingDay] = 3;
                     }
                 }
             }
