@@ -82,7 +82,7 @@ namespace InitialConfig
 
         void IBeginDragHandler.OnBeginDrag(PointerEventData eventData)
         {
-            if (editShoolNameButton)
+            if (isEditSchoolName)
             {
                 return;
             }
@@ -92,7 +92,7 @@ namespace InitialConfig
 
         void IDragHandler.OnDrag(PointerEventData eventData)
         {
-            if (editShoolNameButton)
+            if (isEditSchoolName)
             {
                 return;
             }
