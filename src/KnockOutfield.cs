@@ -26,12 +26,12 @@ public class KnockOutfield : TrainingStrategy
 	{
 		Manager manager = base.GetManager(leader, player);
 		player.Motivation = player.Motivation - this.baseMotivateDrain + base.GetLeadCompatiEffect(manager, player);
-		int num = 0;
+		int itemBonus = 0;
 		if (GameData.GetMySchool().hasItem(5))
 		{
-			num = 15;
+			itemBonus = 15;
 		}
-		int target = base.GetTargetValue(player, player.SenceDefence, manager.SkillFielder) + num - player.SkillOutField * 2;
+		int target = base.GetTargetValue(player, player.SenceDefence, manager.SkillFielder) + itemBonus - player.SkillOutField * 2;
 		int target2 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX) * 8 / 10;
 		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillOutField) >= (float)target2)
 		{

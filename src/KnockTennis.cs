@@ -27,8 +27,8 @@ public class KnockTennis : TrainingStrategy
 		Manager manager = base.GetManager(leader, player);
 		player.Motivation = player.Motivation - this.baseMotivateDrain + base.GetLeadCompatiEffect(manager, player);
 		int target = base.GetTargetValue(player, player.SenceDefence, manager.SkillFielder) - player.SkillInField * 2;
-		int num = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillInField) >= (float)num)
+		int roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
+		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillInField) >= (float)roll)
 		{
 			player.SkillInField += base.GetUpWithMotivation(player);
 		}

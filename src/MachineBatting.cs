@@ -30,8 +30,8 @@ public class MachineBatting : TrainingStrategy
 		int target2 = target - player.SkillBat * 2;
 		int target3 = target - player.SkillLongHit * 2;
 		int target4 = target - player.SkillBant * 2;
-		int num = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target2 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillBat) >= (float)num)
+		int roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
+		if ((float)target2 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillBat) >= (float)roll)
 		{
 			if (player.GetBatterType() == Player.BatterType.MiddleHitter)
 			{
@@ -54,12 +54,12 @@ public class MachineBatting : TrainingStrategy
 		{
 			target4 = Mathf.FloorToInt((float)target4 * 0.7f);
 		}
-		num = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target4 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillBant) >= (float)num)
+		roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
+		if ((float)target4 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillBant) >= (float)roll)
 		{
 			player.SkillBant += base.GetUpWithMotivation(player);
 		}
-		if ((float)target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillLongHit) >= (float)num)
+		if ((float)target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillLongHit) >= (float)roll)
 		{
 			if (player.GetBatterType() == Player.BatterType.Slugger)
 			{

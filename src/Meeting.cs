@@ -24,8 +24,8 @@ public class Meeting : TrainingStrategy
 		Manager manager = base.GetManager(leader, player);
 		player.Motivation += base.GetLeadCompatiEffect(manager, player);
 		int target = base.GetTargetValue(player, 40, (manager.SkillBattery + manager.SkillRun) / 2) - player.Wisdom * 2;
-		int num = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) >= (float)num)
+		int roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
+		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) >= (float)roll)
 		{
 			player.Wisdom += base.GetUpWithMotivation(player);
 			if (UnityEngine.Random.Range(0, 3) == 0)
@@ -37,8 +37,8 @@ public class Meeting : TrainingStrategy
 		{
 			Catcher catcher = player as Catcher;
 			int target2 = base.GetTargetValue(player, 40, manager.SkillBattery / 2) - catcher.Lead * 2;
-			num = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-			if ((float)target2 * base.GetLeadCompatiProbabRate(manager, player) >= (float)num)
+			roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
+			if ((float)target2 * base.GetLeadCompatiProbabRate(manager, player) >= (float)roll)
 			{
 				catcher.Lead += Mathf.CeilToInt((float)base.GetUpWithMotivation(player) / 2f);
 			}

@@ -23,28 +23,28 @@ public class Mental : TrainingStrategy
 	{
 		Manager manager = base.GetManager(leader, player);
 		int target = 80;
-		int num = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) >= (float)num)
+		int roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
+		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) >= (float)roll)
 		{
 			int value = UnityEngine.Random.Range(1, 5);
 			Player.Skill skill = (Player.Skill)Enum.ToObject(typeof(Player.Skill), value);
-			string text = "";
+			string logText = "";
 			if (player.SpecialSkills.Count < 5 || player.SpecialSkills.ContainsKey(skill))
 			{
 				if (!player.SpecialSkills.ContainsKey(skill))
 				{
 					player.SpecialSkills[skill] = 1;
-					text = text + "「" + GameDictionalies.GetSkillStr(skill) + "に強くなった気がする」\n";
+					logText = logText + "「" + GameDictionalies.GetSkillStr(skill) + "に強くなった気がする」\n";
 				}
 				else if (player.SpecialSkills[skill] < 3)
 				{
 					player.SpecialSkills[skill] += 1;
-					text = text + "「" + GameDictionalies.GetSkillStr(skill) + "に強くなった気がする」\n";
+					logText = logText + "「" + GameDictionalies.GetSkillStr(skill) + "に強くなった気がする」\n";
 				}
 			}
-			if (text.Length > 0)
+			if (logText.Length > 0)
 			{
-				log.AddLog(player, text);
+				log.AddLog(player, logText);
 			}
 		}
 		player.Rusty += 2;

@@ -49,32 +49,32 @@ public class Pitching : TrainingStrategy
 		}
 		else
 		{
-			int num = 0;
+			int itemBonus = 0;
 			if (GameData.GetMySchool().hasItem(6))
 			{
-				num = 15;
+				itemBonus = 15;
 			}
-			int target3 = base.GetTargetValue(player, player.SencePitch, manager.SkillBattery) + num - pitcher.SkillPitching * 2;
+			int target3 = base.GetTargetValue(player, player.SencePitch, manager.SkillBattery) + itemBonus - pitcher.SkillPitching * 2;
 			int target4 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
 			if ((float)target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPitching) >= (float)target4)
 			{
 				pitcher.SkillPitching += base.GetUpWithMotivation(player);
 			}
-			int target5 = player.SencePitch + manager.SkillBattery + num - 30;
+			int target5 = player.SencePitch + manager.SkillBattery + itemBonus - 30;
 			target4 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
 			if ((float)target5 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPitching) >= (float)target4)
 			{
-				foreach (SpecialBall current in pitcher.SpecialBallList.Keys)
+				foreach (SpecialBall specialBall in pitcher.SpecialBallList.Keys)
 				{
-					if (3 - pitcher.SpecialBallList[current] >= UnityEngine.Random.Range(1, 21))
+					if (3 - pitcher.SpecialBallList[specialBall] >= UnityEngine.Random.Range(1, 21))
 					{
-						pitcher.SpecialBallList[current]++;
+						pitcher.SpecialBallList[specialBall]++;
 						break;
 					}
 				}
 			}
-			int num2 = UnityEngine.Random.Range(1, 200);
-			if (manager.SkillBattery > num2)
+			int armAngleRoll = UnityEngine.Random.Range(1, 200);
+			if (manager.SkillBattery > armAngleRoll)
 			{
 				pitcher.SetNowArmAngleEffect(pitcher.GetNowArmAngleEffect() + UnityEngine.Random.Range(1, 4), true);
 			}

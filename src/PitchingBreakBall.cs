@@ -48,12 +48,12 @@ public class PitchingBreakBall : TrainingStrategy
 		}
 		else
 		{
-			int num = 0;
+			int itemBonus = 0;
 			if (GameData.GetMySchool().hasItem(6))
 			{
-				num = 15;
+				itemBonus = 15;
 			}
-			int target3 = base.GetTargetValue(player, player.SencePitch, manager.SkillBattery) + num - 12;
+			int target3 = base.GetTargetValue(player, player.SencePitch, manager.SkillBattery) + itemBonus - 12;
 			int target4 = this.GetGrowTarget();
 			if ((float)target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPitching) >= (float)target4)
 			{
@@ -63,11 +63,11 @@ public class PitchingBreakBall : TrainingStrategy
 				}
 				else
 				{
-					foreach (SpecialBall current in pitcher.SpecialBallList.Keys)
+					foreach (SpecialBall specialBall in pitcher.SpecialBallList.Keys)
 					{
-						if (3 - pitcher.SpecialBallList[current] >= UnityEngine.Random.Range(1, 3))
+						if (3 - pitcher.SpecialBallList[specialBall] >= UnityEngine.Random.Range(1, 3))
 						{
-							pitcher.SpecialBallList[current]++;
+							pitcher.SpecialBallList[specialBall]++;
 							break;
 						}
 					}
@@ -83,75 +83,75 @@ public class PitchingBreakBall : TrainingStrategy
 		return UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
 	}
 
-	private bool HasLackBall(Pitcher p)
+	private bool HasLackBall(Pitcher pitcher)
 	{
-		bool flag = false;
-		int num = 0;
-		foreach (int num2 in p.SpecialBallList.Values)
+		bool hasLevelOneBall = false;
+		int missingLevels = 0;
+		foreach (int ballLevel in pitcher.SpecialBallList.Values)
 		{
-			num += 3 - num2;
-			if (num2 == 1)
+			missingLevels += 3 - ballLevel;
+			if (ballLevel == 1)
 			{
-				flag = true;
+				hasLevelOneBall = true;
 			}
 		}
-		return num >= 3 | flag;
+		return missingLevels >= 3 | hasLevelOneBall;
 	}
 
 	private void GetNewBall(Pitcher player, TrainingResultLog log)
 	{
-		List<Player> list = new List<Player>();
-		foreach (Player player2 in GameData.GetMyPlayers())
+		List<Player> teachers = new List<Player>();
+		foreach (Player teammate in GameData.GetMyPlayers())
 		{
-			if ((!player.TrainingDic.ContainsKey(1) || !player2.TrainingDic.ContainsKey(1) || player.TrainingDic[1] == player2.TrainingDic[1]) && ((Pitcher)player2).SpecialBallList.Count != 0)
+			if ((!player.TrainingDic.ContainsKey(1) || !teammate.TrainingDic.ContainsKey(1) || player.TrainingDic[1] == teammate.TrainingDic[1]) && ((Pitcher)teammate).SpecialBallList.Count != 0)
 			{
-				bool flag = false;
-				foreach (SpecialBall key in ((Pitcher)player2).SpecialBallList.Keys)
+				bool canTeach = false;
+				foreach (SpecialBall specialBall in ((Pitcher)teammate).SpecialBallList.Keys)
 				{
-					if (!player.SpecialBallList.ContainsKey(key) && player.CountSpecialBallByCategory(key.CategoryEnum) < 2)
+					if (!player.SpecialBallList.ContainsKey(specialBall) && player.CountSpecialBallByCategory(specialBall.CategoryEnum) < 2)
 					{
-						flag = true;
+						canTeach = true;
 					}
 				}
-				if (flag)
+				if (canTeach)
 				{
-					list.Add(player2);
+					teachers.Add(teammate);
 				}
 			}
 		}
-		if (list.Count == 0)
+		if (teachers.Count == 0)
 		{
 			return;
 		}
-		Player player3 = list[UnityEngine.Random.Range(0, list.Count)];
-		List<SpecialBall> list2 = new List<SpecialBall>();
-		foreach (SpecialBall specialBall in ((Pitcher)player3).SpecialBallList.Keys)
+		Player teacher = teachers[UnityEngine.Random.Range(0, teachers.Count)];
+		List<SpecialBall> learnableBalls = new List<SpecialBall>();
+		foreach (SpecialBall specialBall in ((Pitcher)teacher).SpecialBallList.Keys)
 		{
 			if (!player.SpecialBallList.ContainsKey(specialBall) && player.CountSpecialBallByCategory(specialBall.CategoryEnum) < 2)
 			{
-				list2.Add(specialBall);
+				learnableBalls.Add(specialBall);
 			}
 		}
-		if (list2.Count == 0)
+		if (learnableBalls.Count == 0)
 		{
 			return;
 		}
-		SpecialBall type = list2[UnityEngine.Random.Range(0, list2.Count)];
-		Manager m = Manager.CreateManager(player3 as Pitcher);
-		int num = 0;
-		if (player.ArmAngleEnum != (player3 as Pitcher).ArmAngleEnum)
+		SpecialBall newBall = learnableBalls[UnityEngine.Random.Range(0, learnableBalls.Count)];
+		Manager teacherManager = Manager.CreateManager(teacher as Pitcher);
+		int mismatch = 0;
+		if (player.ArmAngleEnum != (teacher as Pitcher).ArmAngleEnum)
 		{
-			num += Mathf.Abs((player3 as Pitcher).ArmAngleEnum.GetHashCode() - player.ArmAngleEnum.GetHashCode()) * 5 + 5;
+			mismatch += Mathf.Abs((teacher as Pitcher).ArmAngleEnum.GetHashCode() - player.ArmAngleEnum.GetHashCode()) * 5 + 5;
 		}
-		num -= this.GetLeadCompatiEffect(m, player) - 10;
-		string text = (player.EnterYear > player3.EnterYear) ? "さん" : "";
-		if ((float)Mathf.Abs(player.Height - player3.Height) + (float)Mathf.Abs(player.Width - player3.Width) * 10f + this.NewBallRev((float)num) > (float)UnityEngine.Random.Range(0, 60))
+		mismatch -= this.GetLeadCompatiEffect(teacherManager, player) - 10;
+		string honorific = (player.EnterYear > teacher.EnterYear) ? "さん" : "";
+		if ((float)Mathf.Abs(player.Height - teacher.Height) + (float)Mathf.Abs(player.Width - teacher.Width) * 10f + this.NewBallRev((float)mismatch) > (float)UnityEngine.Random.Range(0, 60))
 		{
-			log.AddLog(player, "「" + player3.NameFirst + text + "から" + type.Name + "を教わろうと思ったけど、自分には合わない投げ方みたい…」\n");
+			log.AddLog(player, "「" + teacher.NameFirst + honorific + "から" + newBall.Name + "を教わろうと思ったけど、自分には合わない投げ方みたい…」\n");
 			return;
 		}
-		player.SpecialBallList.Add(type, 1);
-		log.AddLog(player, "「" + player3.NameFirst + text + "から教わった" + type.Name + "…使えそうだ…！」\n");
+		player.SpecialBallList.Add(newBall, 1);
+		log.AddLog(player, "「" + teacher.NameFirst + honorific + "から教わった" + newBall.Name + "…使えそうだ…！」\n");
 		log.IsGetNewBall = true;
 	}
 
