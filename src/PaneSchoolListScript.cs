@@ -82,7 +82,7 @@ public class PaneSchoolListScript : MonoBehaviour , IDragHandler, IBeginDragHand
         }
         lastDspTurn = GameData.NowTurn;
 
-        int num = 0;
+        int schoolCount = 0;
         foreach (School school in listSchools)
         {
             GameObject school_ = Instantiate<GameObject>(Resources.Load("RawSchool") as GameObject, parentContent);
@@ -90,10 +90,10 @@ public class PaneSchoolListScript : MonoBehaviour , IDragHandler, IBeginDragHand
             rawScript.School = school;
             rawScript.Mode = RawSchoolScript.TouchMode.SelectRival;
 
-            Text text = school_.transform.Find("Text").GetComponent<Text>();
-            text.text = school.Name;
+            Text nameText = school_.transform.Find("Text").GetComponent<Text>();
+            nameText.text = school.Name;
             rawScript.ResizeText();
-            num++;
+            schoolCount++;
         }
     }
 
@@ -121,25 +121,25 @@ public class PaneSchoolListScript : MonoBehaviour , IDragHandler, IBeginDragHand
             int kakuritsu = schools.Count / 5;
 
             {
-                int num = 0;
+                int rivalIndex = 0;
                 foreach (School rival in schools)
                 {
                     if (isRequestGame && rival.Id == GameData.GetMySchool().Id)
                     {
-                        num++;
+                        rivalIndex++;
                         continue;
                     }
-                    else if (num == schools.Count - 2 || num == schools.Count - 1)
+                    else if (rivalIndex == schools.Count - 2 || rivalIndex == schools.Count - 1)
                     {
                         rival.IsProduceGround = true;
                         rival.ProduceGroundStatus = 2;
                         GameData.RequestedSchools.Add(rival);
-                        num++;
+                        rivalIndex++;
                     }
 
                     else if (isRequestGame && Random.Range(0, kakuritsu) > 0)
                     {
-                        num++;
+                        rivalIndex++;
                     }
                     else
                     {
@@ -154,7 +154,7 @@ public class PaneSchoolListScript : MonoBehaviour , IDragHandler, IBeginDragHand
                             rival.ProduceGroundStatus = -1;
                         }
                         GameData.RequestedSchools.Add(rival);
-                        num++;
+                        rivalIndex++;
                     }
                 }
             }
@@ -168,17 +168,17 @@ public class PaneSchoolListScript : MonoBehaviour , IDragHandler, IBeginDragHand
             Destroy(parent.GetChild(i).gameObject);
         }
 
-        int num2 = 0;
+        int schoolCount = 0;
         foreach (School rival in GameData.RequestedSchools)
         {
             GameObject school = Instantiate<GameObject>(Resources.Load("RawSchool") as GameObject, parent);
             var rawScript = school.GetComponent<RawSchoolScript>();
             rawScript.School = rival;
             rawScript.Mode = RawSchoolScript.TouchMode.SelectList;
-            Text text = school.transform.Find("Text").GetComponent<Text>();
-            text.text = rival.Name;
+            Text nameText = school.transform.Find("Text").GetComponent<Text>();
+            nameText.text = rival.Name;
             rawScript.ResizeText();
-            num2++;
+            schoolCount++;
         }
     }
 

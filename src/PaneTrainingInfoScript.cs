@@ -94,8 +94,8 @@ public class PaneTrainingInfoScript : MonoBehaviour, IDragHandler, IBeginDragHan
         string str = "ストレス：" + train.BaseMotivateDrain;
         if (train.BaseMotivateDrain < 0)
         {
-            int num = train.BaseMotivateDrain * -1;
-            str = "やる気UP：" + num;
+            int motivationUp = train.BaseMotivateDrain * -1;
+            str = "やる気UP：" + motivationUp;
         }
         transform.Find("PaneExplain").Find("DspExplain").GetComponent<Text>().text = str + "\n" + train.Explain;
 
@@ -194,9 +194,9 @@ public class PaneTrainingInfoScript : MonoBehaviour, IDragHandler, IBeginDragHan
             transform.Find("DspLeaderHumanity").GetComponent<Image>().color = Color.clear;
             transform.Find("LblLeaderSkill1").GetComponent<Text>().text = TrainingStrategy.LeaderSkillToString(train.LeaderSkillEnum);
             transform.Find("DspLeaderSkill1").GetComponent<Image>().enabled = false;
-            Text text = transform.Find("DspLeaderSkill1Text").GetComponent<Text>();
-            text.enabled = true;
-            text.text = "-";
+            Text leaderSkillText = transform.Find("DspLeaderSkill1Text").GetComponent<Text>();
+            leaderSkillText.enabled = true;
+            leaderSkillText.text = "-";
         }
         else
         {
@@ -211,44 +211,44 @@ public class PaneTrainingInfoScript : MonoBehaviour, IDragHandler, IBeginDragHan
                 _position = ((Player)leader).TrainingPosition;
             }
             rawPlate.Init(_manager.NameFirst, _manager.NameLast, false, false, _position);
-            int num = _manager.Humanity - 1 > 0 ? _manager.Humanity - 1 : 0;
+            int humanityIndex = _manager.Humanity - 1 > 0 ? _manager.Humanity - 1 : 0;
             Image humanity = transform.Find("DspLeaderHumanity").GetComponent<Image>();
-            humanity.sprite = humanNatureSprites[num];
+            humanity.sprite = humanNatureSprites[humanityIndex];
             humanity.color = Color.white;
 
             transform.Find("LblLeaderSkill1").GetComponent<Text>().text = TrainingStrategy.LeaderSkillToString(train.LeaderSkillEnum);
             Image image = transform.Find("DspLeaderSkill1").GetComponent<Image>();
-            Text text = transform.Find("DspLeaderSkill1Text").GetComponent<Text>();
+            Text leaderSkillText = transform.Find("DspLeaderSkill1Text").GetComponent<Text>();
             switch (train.LeaderSkillEnum)
             {
                 case TrainingStrategy.LeaderSkill.Battery:
                     image.sprite = GetSpriteForRank(Player.Ability40ToStr(_manager.SkillBattery));
                     image.enabled = true;
-                    text.enabled = false;
+                    leaderSkillText.enabled = false;
                     break;
                 case TrainingStrategy.LeaderSkill.Batting:
                     image.sprite = GetSpriteForRank(Player.Ability40ToStr(_manager.SkillBat));
                     image.enabled = true;
-                    text.enabled = false;
+                    leaderSkillText.enabled = false;
                     break;
                 case TrainingStrategy.LeaderSkill.Character:
-                    text.text = _manager.CharacterString();
-                    text.enabled = true;
+                    leaderSkillText.text = _manager.CharacterString();
+                    leaderSkillText.enabled = true;
                     image.enabled = false;
                     break;
                 case TrainingStrategy.LeaderSkill.Fielding:
                     image.sprite = GetSpriteForRank(Player.Ability40ToStr(_manager.SkillFielder));
                     image.enabled = true;
-                    text.enabled = false;
+                    leaderSkillText.enabled = false;
                     break;
                 case TrainingStrategy.LeaderSkill.Running:
                     image.sprite = GetSpriteForRank(Player.Ability40ToStr(_manager.SkillRun));
                     image.enabled = true;
-                    text.enabled = false;
+                    leaderSkillText.enabled = false;
                     break;
                 default:
-                    text.text = "";
-                    text.enabled = true;
+                    leaderSkillText.text = "";
+                    leaderSkillText.enabled = true;
                     image.enabled = false;
                     break;
             }

@@ -229,29 +229,29 @@ public class PaneEventMessageScript : MonoBehaviour
 	public void SetMessengers(Person[] persons)
 	{
 		this.messengers = persons;
-		List<string> list = new List<string>();
-		List<PaneEventMessageScript.ImageType> list2 = new List<PaneEventMessageScript.ImageType>();
-		List<PaneEventMessageScript.FaceType> list3 = new List<PaneEventMessageScript.FaceType>();
+		List<string> nameList = new List<string>();
+		List<PaneEventMessageScript.ImageType> imageTypeList = new List<PaneEventMessageScript.ImageType>();
+		List<PaneEventMessageScript.FaceType> faceTypeList = new List<PaneEventMessageScript.FaceType>();
 		foreach (Person person in persons)
 		{
-			list.Add(person.NameFull);
+			nameList.Add(person.NameFull);
 			if (person is Player)
 			{
-				list2.Add(PaneEventMessageScript.ImageType.Player);
+				imageTypeList.Add(PaneEventMessageScript.ImageType.Player);
 			}
 			else if (person is SupportManager)
 			{
-				list2.Add(PaneEventMessageScript.ImageType.Support);
+				imageTypeList.Add(PaneEventMessageScript.ImageType.Support);
 			}
 			else
 			{
-				list2.Add(PaneEventMessageScript.ImageType.None);
+				imageTypeList.Add(PaneEventMessageScript.ImageType.None);
 			}
-			list3.Add(PaneEventMessageScript.FaceType.Standard);
+			faceTypeList.Add(PaneEventMessageScript.FaceType.Standard);
 		}
-		this.messangerName = list.ToArray();
-		this.imageTypes = list2.ToArray();
-		this.faceTypes = list3.ToArray();
+		this.messangerName = nameList.ToArray();
+		this.imageTypes = imageTypeList.ToArray();
+		this.faceTypes = faceTypeList.ToArray();
 	}
 
 	public void SetFaceType(PaneEventMessageScript.FaceType faceType, int index = 0)

@@ -187,8 +187,8 @@ namespace Arrange
 
         private void InitRessOrder()
         {
-            int[] intArray = { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
-            int[] intArray2 = { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
+            int[] unusedOrderNumbers = { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
+            int[] unusedPositions = { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
 
             for (int i = 0; i < orderFields.Length; i++)
             {
@@ -196,30 +196,30 @@ namespace Arrange
                 {
                     continue;
                 }
-                for (int j = 0; j < intArray.Length; j++)
+                for (int j = 0; j < unusedOrderNumbers.Length; j++)
                 {
-                    if (intArray[j] == orderFields[i].GetOrderNumber())
+                    if (unusedOrderNumbers[j] == orderFields[i].GetOrderNumber())
                     {
-                        intArray[j] = 0;
+                        unusedOrderNumbers[j] = 0;
                         break;
                     }
                 }
-                for (int j = 0; j < intArray2.Length; j++)
+                for (int j = 0; j < unusedPositions.Length; j++)
                 {
-                    if (intArray2[j] == orderFields[i].GetNowPosition())
+                    if (unusedPositions[j] == orderFields[i].GetNowPosition())
                     {
-                        intArray2[j] = 0;
+                        unusedPositions[j] = 0;
                         break;
                     }
                 }
             }
-            intArray = intArray.Where((int value) => value != 0).ToArray();
-            intArray2 = intArray2.Where((int value) => value != 0).ToArray();
+            unusedOrderNumbers = unusedOrderNumbers.Where((int value) => value != 0).ToArray();
+            unusedPositions = unusedPositions.Where((int value) => value != 0).ToArray();
             OrderField[] uninitedFields = this.orderFields.Where((OrderField rof) => !rof.IsInited).ToArray();
             for (int i = 0; i < uninitedFields.Length; i++)
             {
-                uninitedFields[i].SetOrderNumber(intArray[i]);
-                uninitedFields[i].SetNowPosition(intArray2[i]);
+                uninitedFields[i].SetOrderNumber(unusedOrderNumbers[i]);
+                uninitedFields[i].SetNowPosition(unusedPositions[i]);
             }
             OrderField[] orders = this.orderFields.OrderBy(o => o.GetOrderNumber()).ToArray();
             for (int i = 0; i < orders.Length; i++)
@@ -232,51 +232,51 @@ namespace Arrange
 
         private GameObject CreatePlayerRaw(GameObject prePlayer, Player player)
         {
-            GameObject gameObject = Instantiate<GameObject>(prePlayer);
-            gameObject.GetComponent<DraggableRawPlayer>().SetPositionColor(player.TrainingPosition);
+            GameObject rawPlayerObject = Instantiate<GameObject>(prePlayer);
+            rawPlayerObject.GetComponent<DraggableRawPlayer>().SetPositionColor(player.TrainingPosition);
             if (player.NowPosition > 0)
             {
-                GameObject gameObject2 = Instantiate<GameObject>(prePlayer);
-                gameObject2.GetComponent<DraggableRawPlayer>().SetPositionColor(player.TrainingPosition);
-                DraggableRawPlayer component = gameObject.GetComponent<DraggableRawPlayer>();
-                DraggableRawPlayer component2 = gameObject2.GetComponent<DraggableRawPlayer>();
-                OrderField component3 = this.paneOrderContent.Find("OrderField" + player.NowOrder).GetComponent<OrderField>();
+                GameObject orderRawPlayerObject = Instantiate<GameObject>(prePlayer);
+                orderRawPlayerObject.GetComponent<DraggableRawPlayer>().SetPositionColor(player.TrainingPosition);
+                DraggableRawPlayer draggableField = rawPlayerObject.GetComponent<DraggableRawPlayer>();
+                DraggableRawPlayer draggableOrder = orderRawPlayerObject.GetComponent<DraggableRawPlayer>();
+                OrderField orderField = this.paneOrderContent.Find("OrderField" + player.NowOrder).GetComponent<OrderField>();
                 Transform parent = paneFieldContent.Find("PositionField" + player.NowPosition);
-                gameObject.transform.SetParent(parent, false);
-                gameObject.transform.localPosition = Vector2.zero;
-                gameObject2.transform.SetParent(component3.transform, false);
-                gameObject2.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-                component3.SetOrderNumber(player.NowOrder);
-                component3.SetNowPosition(player.NowPosition);
-                component.PreParentFieldCategory = FieldCategory.Position;
-                component2.PreParentFieldCategory = FieldCategory.Order;
-                component2.Player = player;
-                component.Player = player;
-                component.SetDisplayName(player.NameFullNamePlate);
-                component.SetColorDisplayName(player.IsInjury, player.IsSabotage);
-                component2.SetDisplayName(player.NameFullNamePlate);
-                component2.SetColorDisplayName(player.IsInjury, player.IsSabotage);
-                component3.IsInited = true;
+                rawPlayerObject.transform.SetParent(parent, false);
+                rawPlayerObject.transform.localPosition = Vector2.zero;
+                orderRawPlayerObject.transform.SetParent(orderField.transform, false);
+                orderRawPlayerObject.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+                orderField.SetOrderNumber(player.NowOrder);
+                orderField.SetNowPosition(player.NowPosition);
+                draggableField.PreParentFieldCategory = FieldCategory.Position;
+                draggableOrder.PreParentFieldCategory = FieldCategory.Order;
+                draggableOrder.Player = player;
+                draggableField.Player = player;
+                draggableField.SetDisplayName(player.NameFullNamePlate);
+                draggableField.SetColorDisplayName(player.IsInjury, player.IsSabotage);
+                draggableOrder.SetDisplayName(player.NameFullNamePlate);
+                draggableOrder.SetColorDisplayName(player.IsInjury, player.IsSabotage);
+                orderField.IsInited = true;
             }
             else if (player.NowPosition == 0)
             {
-                gameObject.transform.SetParent(benchContent, false);
-                DraggableRawPlayer component4 = gameObject.GetComponent<DraggableRawPlayer>();
-                component4.Player = player;
-                component4.PreParentFieldCategory = FieldCategory.Bench;
-                component4.SetDisplayName(player.NameFullNamePlate);
-                component4.SetColorDisplayName(player.IsInjury, player.IsSabotage);
+                rawPlayerObject.transform.SetParent(benchContent, false);
+                DraggableRawPlayer draggableBench = rawPlayerObject.GetComponent<DraggableRawPlayer>();
+                draggableBench.Player = player;
+                draggableBench.PreParentFieldCategory = FieldCategory.Bench;
+                draggableBench.SetDisplayName(player.NameFullNamePlate);
+                draggableBench.SetColorDisplayName(player.IsInjury, player.IsSabotage);
             }
             else
             {
-                gameObject.transform.SetParent(outerBenchContent, false);
-                DraggableRawPlayer component5 = gameObject.GetComponent<DraggableRawPlayer>();
-                component5.Player = player;
-                component5.PreParentFieldCategory = FieldCategory.Reserve;
-                component5.SetDisplayName(player.NameFullNamePlate);
-                component5.SetColorDisplayName(player.IsInjury, player.IsSabotage);
+                rawPlayerObject.transform.SetParent(outerBenchContent, false);
+                DraggableRawPlayer draggableReserve = rawPlayerObject.GetComponent<DraggableRawPlayer>();
+                draggableReserve.Player = player;
+                draggableReserve.PreParentFieldCategory = FieldCategory.Reserve;
+                draggableReserve.SetDisplayName(player.NameFullNamePlate);
+                draggableReserve.SetColorDisplayName(player.IsInjury, player.IsSabotage);
             }
-            return gameObject;
+            return rawPlayerObject;
         }
 
         private void ShowTutorialMessage7()
@@ -744,11 +744,11 @@ namespace Arrange
                 item.Player.NowPosition = 0;
                 item.SetPositionColor(item.Player.TrainingPosition);
             }
-            foreach (var item2 in outerBenchContent.GetComponentsInChildren<DraggableRawPlayer>())
+            foreach (var outerBenchItem in outerBenchContent.GetComponentsInChildren<DraggableRawPlayer>())
             {
-                item2.Player.NowOrder = -1;
-                item2.Player.NowPosition = -1;
-                item2.SetPositionColor(item2.Player.TrainingPosition);
+                outerBenchItem.Player.NowOrder = -1;
+                outerBenchItem.Player.NowPosition = -1;
+                outerBenchItem.SetPositionColor(outerBenchItem.Player.TrainingPosition);
             }
             this.SetFieldPositionsForOrders();
         }

@@ -508,22 +508,22 @@ public class PaneManagerScript : MonoBehaviour, IDragHandler, IBeginDragHandler
     /// </summary>
     private float GetFullWidthSpace(string str)
     {
-        float num = 0;
+        float space = 0;
 
         for (int i = 0; i < str.Length; i++)
         {
-            num += 1.0f;
+            space += 1.0f;
             if (StringUtil.IsFullWidthChar(str[i]))
             {
-                num += 1.0f;
+                space += 1.0f;
             }
             else
             {
-                num += 0.2f;
+                space += 0.2f;
             }
         }
 
-        return num / 2;
+        return space / 2;
     }
 
     /// <summary>

@@ -710,13 +710,13 @@ public partial class TrainingSceneScript : MonoBehaviour {
                 {
                     if (UnityEngine.Random.Range(0, 2) == 1)
                     {
-                        int num = ((changePlayer.GetBatterType().GetHashCode() == 3) ? 1 : (changePlayer.GetBatterType().GetHashCode() + 1));
-                        changePlayer.ChallangingBatterType = (Player.BatterType)Enum.ToObject(typeof(Player.BatterType), num);
+                        int nextBatterTypeId = ((changePlayer.GetBatterType().GetHashCode() == 3) ? 1 : (changePlayer.GetBatterType().GetHashCode() + 1));
+                        changePlayer.ChallangingBatterType = (Player.BatterType)Enum.ToObject(typeof(Player.BatterType), nextBatterTypeId);
                     }
                     else
                     {
-                        int num2 = ((changePlayer.GetBatterType().GetHashCode() == 1) ? 3 : (changePlayer.GetBatterType().GetHashCode() - 1));
-                        changePlayer.ChallangingBatterType = (Player.BatterType)Enum.ToObject(typeof(Player.BatterType), num2);
+                        int previousBatterTypeId = ((changePlayer.GetBatterType().GetHashCode() == 1) ? 3 : (changePlayer.GetBatterType().GetHashCode() - 1));
+                        changePlayer.ChallangingBatterType = (Player.BatterType)Enum.ToObject(typeof(Player.BatterType), previousBatterTypeId);
                     }
                 }
             }

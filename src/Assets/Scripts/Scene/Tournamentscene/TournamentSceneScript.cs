@@ -202,18 +202,18 @@ public class TournamentSceneScript : MonoBehaviour
             GameObject winLinePartPrefab = winLinesRound.transform.Find("PartCommon").gameObject;
             GameObject winLinePartBottomPrefab = winLinesRound.transform.Find("PartLine").gameObject;
 
-            GameObject obj = Instantiate(winLinePartPrefab, winLinesRound.transform);
-            var rawRect = obj.transform.GetComponent<RectTransform>();
+            GameObject winLinePartObj = Instantiate(winLinePartPrefab, winLinesRound.transform);
+            var rawRect = winLinePartObj.transform.GetComponent<RectTransform>();
             rawRect.localPosition = new Vector3(-440 - 440 * i, -160 - 80 * i, 0);
 
-            GameObject obj02 = Instantiate(winLinePartBottomPrefab, winLinesRound.transform);
-            var rawRect02 = obj02.transform.GetComponent<RectTransform>();
-            rawRect02.localPosition = new Vector3(-439 - 440 * i, -110 - 80 * i, 0);
+            GameObject winLinePartBottomObj = Instantiate(winLinePartBottomPrefab, winLinesRound.transform);
+            var rawRectBottom = winLinePartBottomObj.transform.GetComponent<RectTransform>();
+            rawRectBottom.localPosition = new Vector3(-439 - 440 * i, -110 - 80 * i, 0);
 
             int colorIndex = 6 + (3 * i);
-            var winLineChangerTop = (obj.transform.Find("RawSchoolTop")).GetComponent<Tournament.WinLineChanger>();
-            var winLineChangerBottom = (obj.transform.Find("RawSchoolBottom")).GetComponent<Tournament.WinLineChanger>();
-            var winLines1x = (obj02.transform.Find("WinLines1x")).GetComponent<Tournament.WinLineChanger>();
+            var winLineChangerTop = (winLinePartObj.transform.Find("RawSchoolTop")).GetComponent<Tournament.WinLineChanger>();
+            var winLineChangerBottom = (winLinePartObj.transform.Find("RawSchoolBottom")).GetComponent<Tournament.WinLineChanger>();
+            var winLines1x = (winLinePartBottomObj.transform.Find("WinLines1x")).GetComponent<Tournament.WinLineChanger>();
             winLineChangerTop.Round = i + 3;
             winLineChangerBottom.Round = i + 3;
             winLines1x.Round = i + 3;
@@ -225,7 +225,7 @@ public class TournamentSceneScript : MonoBehaviour
             winLinesRound.SetWinLineChenger(winLineChangerBottom, colorIndex + 2);
             winLinesRound.SetWinLineChenger(winLines1x, colorIndex + 3);
 
-            var partLine = obj02.transform.Find("WinLines1x").Find("WinLines1x_Line0");
+            var partLine = winLinePartBottomObj.transform.Find("WinLines1x").Find("WinLines1x_Line0");
             if (winLineChangerTop.Round < 4)
             {
                 partLine.localPosition = new Vector3(-30, -10, 0);
@@ -917,24 +917,24 @@ public class TournamentSceneScript : MonoBehaviour
     {
         Vector2 cPos = isNoRaw ? correctionPosition : correctionPositionRaw;
 
-        GameObject obj = Instantiate(pointObj, positionObj.position, Quaternion.identity, positionObj.transform);
-        obj.GetComponent<Text>().text = pointTop.ToString();
-        RectTransform pointRect = obj.GetComponent<RectTransform>();
+        GameObject pointTopObj = Instantiate(pointObj, positionObj.position, Quaternion.identity, positionObj.transform);
+        pointTopObj.GetComponent<Text>().text = pointTop.ToString();
+        RectTransform pointRect = pointTopObj.GetComponent<RectTransform>();
 
         pointRect.anchoredPosition = pointRect.anchoredPosition + (new Vector2(-170, 0) + cPos);
 
         pointRect.SetParent(parent);
         pointRect.SetAsLastSibling();
-        obj.SetActive(true);
+        pointTopObj.SetActive(true);
 
-        GameObject obj2 = Instantiate(pointObj, positionObj.position, Quaternion.identity, positionObj.transform);
-        obj2.GetComponent<Text>().text = pointBottom.ToString();
-        RectTransform pointRect2 = obj2.GetComponent<RectTransform>();
-        pointRect2.anchoredPosition = pointRect2.anchoredPosition + (new Vector2(-170, -64)+ cPos);
+        GameObject pointBottomObj = Instantiate(pointObj, positionObj.position, Quaternion.identity, positionObj.transform);
+        pointBottomObj.GetComponent<Text>().text = pointBottom.ToString();
+        RectTransform pointBottomRect = pointBottomObj.GetComponent<RectTransform>();
+        pointBottomRect.anchoredPosition = pointBottomRect.anchoredPosition + (new Vector2(-170, -64)+ cPos);
 
-        pointRect2.SetParent(parent);
-        pointRect2.SetAsLastSibling();
-        obj2.SetActive(true);
+        pointBottomRect.SetParent(parent);
+        pointBottomRect.SetAsLastSibling();
+        pointBottomObj.SetActive(true);
     }
 
     public void OnBackGroundClicked()

@@ -160,24 +160,24 @@ public partial class TrainingSceneScript : MonoBehaviour
         if (GameData.GetMySchool().WinterTrainingId > 0)
             learnRiseProb += 5;
 
-        foreach (Player player1 in GameData.GetMyPlayers())
+        foreach (Player player in GameData.GetMyPlayers())
         {
             int r1 = UnityEngine.Random.Range(0, 101) - 91 + learnRiseProb;
             int r3 = UnityEngine.Random.Range(0, 101) - 91 + learnRiseProb;
-            if (player1.Humanity + (player1.Motivation - 40) / 10 <= r1)
+            if (player.Humanity + (player.Motivation - 40) / 10 <= r1)
             {
                 // 監督人脈加算
                 int managerHumanity = GameData.GetManager().Humanity;
                 
-                foreach (Player player2 in GameData.GetMyPlayers())
+                foreach (Player otherPlayer in GameData.GetMyPlayers())
                 {
-                    if (player2.Humanity + (player2.Motivation - 40) / 10 + player1.Humanity + managerHumanity < r1 + r3 &&
-                        Math.Abs(player2.Character - player1.Character) == 2)//考え方がかなり異なる場合
+                    if (otherPlayer.Humanity + (otherPlayer.Motivation - 40) / 10 + player.Humanity + managerHumanity < r1 + r3 &&
+                        Math.Abs(otherPlayer.Character - player.Character) == 2)//考え方がかなり異なる場合
                     {
-                        eventPersonList.Add(player1);
-                        eventPersonList.Add(player2);
-                        player1.Motivation -= 5;
-                        player2.Motivation -= 5;
+                        eventPersonList.Add(player);
+                        eventPersonList.Add(otherPlayer);
+                        player.Motivation -= 5;
+                        otherPlayer.Motivation -= 5;
                         return eventPersonList;
                     }
                 }
@@ -223,34 +223,34 @@ public partial class TrainingSceneScript : MonoBehaviour
             }
         }
         //部員同士のトラブル
-        foreach (Player player1 in GameData.GetMyPlayers())
+        foreach (Player player in GameData.GetMyPlayers())
         {
             int r1 = UnityEngine.Random.Range(0, 10) + UnityEngine.Random.Range(0, 10) - 10;
             int r3 = UnityEngine.Random.Range(0, 10) + UnityEngine.Random.Range(0, 11) - 10;
 
-            if (player1.TrainingDic.ContainsKey(turn))
+            if (player.TrainingDic.ContainsKey(turn))
             {
-                int placeId1 = player1.TrainingDic[turn];
+                int placeId = player.TrainingDic[turn];
                 // 補正前人間性
-                if (player1.Humanity <= r1)
+                if (player.Humanity <= r1)
                 {
                     // 練習リーダーの人間性値で監督の代わりをする
-                    Person leader1 = GameData.TrainingLeaders[turn][placeId1];
+                    Person leader = GameData.TrainingLeaders[turn][placeId];
                     int leaderHum = 0;
-                    if (leader1 != null)
-                        leaderHum = leader1.Humanity;
+                    if (leader != null)
+                        leaderHum = leader.Humanity;
 
-                    foreach (Player player2 in GameData.GetMyPlayers())
+                    foreach (Player otherPlayer in GameData.GetMyPlayers())
                     {
-                        if (player2.TrainingDic.ContainsKey(turn) && player2.TrainingDic[turn] == placeId1)
+                        if (otherPlayer.TrainingDic.ContainsKey(turn) && otherPlayer.TrainingDic[turn] == placeId)
                         {
-                            if (player2.Humanity + player1.Humanity + leaderHum < r1 + r3 &&
-                                Math.Abs(player2.Character - player1.Character) == 2)//考え方がかなり異なる場合
+                            if (otherPlayer.Humanity + player.Humanity + leaderHum < r1 + r3 &&
+                                Math.Abs(otherPlayer.Character - player.Character) == 2)//考え方がかなり異なる場合
                             {
-                                eventPersonList.Add(player1);
-                                eventPersonList.Add(player2);
-                                player1.Motivation -= 5;
-                                player2.Motivation -= 5;
+                                eventPersonList.Add(player);
+                                eventPersonList.Add(otherPlayer);
+                                player.Motivation -= 5;
+                                otherPlayer.Motivation -= 5;
                                 return eventPersonList;
                             }
                         }
