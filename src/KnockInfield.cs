@@ -33,7 +33,7 @@ public class KnockInfield : TrainingStrategy
 		}
 		int target = base.GetTargetValue(player, player.SenceDefence, manager.SkillFielder) + itemBonus - player.SkillInField * 2;
 		int target2 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX) * 8 / 10;
-		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillInField) >= (float)target2)
+		if (target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillInField) >= target2)
 		{
 			player.SkillInField += base.GetUpWithMotivation(player);
 		}

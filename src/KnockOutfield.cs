@@ -33,7 +33,7 @@ public class KnockOutfield : TrainingStrategy
 		}
 		int target = base.GetTargetValue(player, player.SenceDefence, manager.SkillFielder) + itemBonus - player.SkillOutField * 2;
 		int target2 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX) * 8 / 10;
-		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillOutField) >= (float)target2)
+		if (target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillOutField) >= target2)
 		{
 			player.SkillOutField += base.GetUpWithMotivation(player);
 		}

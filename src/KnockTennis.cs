@@ -28,7 +28,7 @@ public class KnockTennis : TrainingStrategy
 		player.Motivation = player.Motivation - this.baseMotivateDrain + base.GetLeadCompatiEffect(manager, player);
 		int target = base.GetTargetValue(player, player.SenceDefence, manager.SkillFielder) - player.SkillInField * 2;
 		int roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillInField) >= (float)roll)
+		if (target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillInField) >= roll)
 		{
 			player.SkillInField += base.GetUpWithMotivation(player);
 		}

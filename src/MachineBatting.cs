@@ -31,15 +31,15 @@ public class MachineBatting : TrainingStrategy
 		int target3 = target - player.SkillLongHit * 2;
 		int target4 = target - player.SkillBant * 2;
 		int roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target2 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillBat) >= (float)roll)
+		if (target2 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillBat) >= roll)
 		{
 			if (player.GetBatterType() == Player.BatterType.MiddleHitter)
 			{
-				player.SkillBat += Mathf.FloorToInt((float)base.GetUpWithMotivation(player) * 1.6f);
+				player.SkillBat += Mathf.FloorToInt(base.GetUpWithMotivation(player) * 1.6f);
 			}
 			else if (player.GetBatterType() == Player.BatterType.Average)
 			{
-				player.SkillBat += Mathf.FloorToInt((float)base.GetUpWithMotivation(player) * 1.3f);
+				player.SkillBat += Mathf.FloorToInt(base.GetUpWithMotivation(player) * 1.3f);
 			}
 			else
 			{
@@ -48,26 +48,26 @@ public class MachineBatting : TrainingStrategy
 		}
 		if (player.GetBatterType() == Player.BatterType.Average)
 		{
-			target4 = Mathf.FloorToInt((float)target4 * 1.3f);
+			target4 = Mathf.FloorToInt(target4 * 1.3f);
 		}
 		else if (player.GetBatterType() == Player.BatterType.Slugger)
 		{
-			target4 = Mathf.FloorToInt((float)target4 * 0.7f);
+			target4 = Mathf.FloorToInt(target4 * 0.7f);
 		}
 		roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target4 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillBant) >= (float)roll)
+		if (target4 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillBant) >= roll)
 		{
 			player.SkillBant += base.GetUpWithMotivation(player);
 		}
-		if ((float)target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillLongHit) >= (float)roll)
+		if (target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillLongHit) >= roll)
 		{
 			if (player.GetBatterType() == Player.BatterType.Slugger)
 			{
-				player.SkillLongHit += Mathf.FloorToInt((float)base.GetUpWithMotivation(player) * 1.6f);
+				player.SkillLongHit += Mathf.FloorToInt(base.GetUpWithMotivation(player) * 1.6f);
 			}
 			else if (player.GetBatterType() == Player.BatterType.Average)
 			{
-				player.SkillLongHit += Mathf.FloorToInt((float)base.GetUpWithMotivation(player) * 0.5f);
+				player.SkillLongHit += Mathf.FloorToInt(base.GetUpWithMotivation(player) * 0.5f);
 			}
 			else
 			{

@@ -25,7 +25,7 @@ public class Meeting : TrainingStrategy
 		player.Motivation += base.GetLeadCompatiEffect(manager, player);
 		int target = base.GetTargetValue(player, 40, (manager.SkillBattery + manager.SkillRun) / 2) - player.Wisdom * 2;
 		int roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) >= (float)roll)
+		if (target * base.GetLeadCompatiProbabRate(manager, player) >= roll)
 		{
 			player.Wisdom += base.GetUpWithMotivation(player);
 			if (UnityEngine.Random.Range(0, 3) == 0)
@@ -38,9 +38,9 @@ public class Meeting : TrainingStrategy
 			Catcher catcher = player as Catcher;
 			int target2 = base.GetTargetValue(player, 40, manager.SkillBattery / 2) - catcher.Lead * 2;
 			roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-			if ((float)target2 * base.GetLeadCompatiProbabRate(manager, player) >= (float)roll)
+			if (target2 * base.GetLeadCompatiProbabRate(manager, player) >= roll)
 			{
-				catcher.Lead += Mathf.CeilToInt((float)base.GetUpWithMotivation(player) / 2f);
+				catcher.Lead += Mathf.CeilToInt(base.GetUpWithMotivation(player) / 2f);
 			}
 		}
 		base.CenterCondition(player);

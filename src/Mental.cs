@@ -24,7 +24,7 @@ public class Mental : TrainingStrategy
 		Manager manager = base.GetManager(leader, player);
 		int target = 80;
 		int roll = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) >= (float)roll)
+		if (target * base.GetLeadCompatiProbabRate(manager, player) >= roll)
 		{
 			int value = UnityEngine.Random.Range(1, 5);
 			Player.Skill skill = (Player.Skill)Enum.ToObject(typeof(Player.Skill), value);

@@ -27,7 +27,7 @@ public class Pepper : TrainingStrategy
 		player.Motivation += base.GetLeadCompatiEffect(manager, player);
 		int target = base.GetTargetValue(player, player.SenceBatting, manager.SkillBat) - player.SkillBat * 2;
 		int target2 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX * 100 / 115);
-		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillBat) >= (float)target2)
+		if (target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillBat) >= target2)
 		{
 			player.SkillBat += base.GetUpWithMotivation(player);
 		}

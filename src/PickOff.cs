@@ -34,7 +34,7 @@ public class PickOff : TrainingStrategy
 			}
 			int target = base.GetTargetValue(player, player.SenceRun, manager.SkillRun) - player.SkillRun * 2;
 			int target2 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-			if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillRun) >= (float)target2)
+			if (target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.SkillRun) >= target2)
 			{
 				player.SkillRun += base.GetUpWithMotivation(player);
 			}
@@ -45,7 +45,7 @@ public class PickOff : TrainingStrategy
 			Pitcher pitcher = (Pitcher)player;
 			int target3 = base.GetTargetValue(player, player.SencePitch, manager.SkillBattery) - pitcher.SkillPickOff * 2;
 			int target4 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-			if ((float)target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPickOff) >= (float)target4)
+			if (target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPickOff) >= target4)
 			{
 				pitcher.SkillPickOff += base.GetUpWithMotivation(player);
 			}
@@ -59,7 +59,7 @@ public class PickOff : TrainingStrategy
 			}
 			int target5 = base.GetTargetValue(player, player.SenceDefence, manager.SkillBattery) - player.TrainingPositionDefence * 2;
 			int target6 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-			if ((float)target5 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.TrainingPositionDefence) >= (float)target6)
+			if (target5 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(player.TrainingPositionDefence) >= target6)
 			{
 				player.TrainingPositionDefence += base.GetUpWithMotivation(player);
 			}

@@ -29,7 +29,7 @@ public class PickOff1st : TrainingStrategy
 		Pitcher pitcher = (Pitcher)player;
 		int target = base.GetTargetValue(player, player.SencePitch, manager.SkillBattery) - pitcher.SkillPickOff * 2;
 		int target2 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-		if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPickOff) >= (float)target2)
+		if (target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPickOff) >= target2)
 		{
 			pitcher.SkillPickOff += base.GetUpWithMotivation(player);
 		}

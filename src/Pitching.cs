@@ -41,7 +41,7 @@ public class Pitching : TrainingStrategy
 		{
 			int target = base.GetTargetValue(player, player.SenceDefence, manager.SkillBattery) - pitcher.SkillCacth * 2;
 			int target2 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-			if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillCacth) >= (float)target2)
+			if (target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillCacth) >= target2)
 			{
 				pitcher.SkillCacth += base.GetUpWithMotivation(player);
 			}
@@ -56,13 +56,13 @@ public class Pitching : TrainingStrategy
 			}
 			int target3 = base.GetTargetValue(player, player.SencePitch, manager.SkillBattery) + itemBonus - pitcher.SkillPitching * 2;
 			int target4 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-			if ((float)target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPitching) >= (float)target4)
+			if (target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPitching) >= target4)
 			{
 				pitcher.SkillPitching += base.GetUpWithMotivation(player);
 			}
 			int target5 = player.SencePitch + manager.SkillBattery + itemBonus - 30;
 			target4 = UnityEngine.Random.Range(1, TrainingStrategy.TARGET_BASE_MAX);
-			if ((float)target5 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPitching) >= (float)target4)
+			if (target5 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPitching) >= target4)
 			{
 				foreach (SpecialBall specialBall in pitcher.SpecialBallList.Keys)
 				{

@@ -36,7 +36,7 @@ public class PitchingBreakBall : TrainingStrategy
 		{
 			int target = base.GetTargetValue(player, player.SenceDefence, manager.SkillBattery) - pitcher.SkillCacth * 2;
 			int target2 = this.GetGrowTarget();
-			if ((float)target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillCacth) >= (float)target2)
+			if (target * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillCacth) >= target2)
 			{
 				pitcher.SkillCacth += base.GetUpWithMotivation(player);
 			}
@@ -55,7 +55,7 @@ public class PitchingBreakBall : TrainingStrategy
 			}
 			int target3 = base.GetTargetValue(player, player.SencePitch, manager.SkillBattery) + itemBonus - 12;
 			int target4 = this.GetGrowTarget();
-			if ((float)target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPitching) >= (float)target4)
+			if (target3 * base.GetLeadCompatiProbabRate(manager, player) * base.GetLevelProbabRate(pitcher.SkillPitching) >= target4)
 			{
 				if (UnityEngine.Random.Range(0, 8) > pitcher.SpecialBallList.Count + 3 && !this.HasLackBall(pitcher))
 				{
@@ -145,7 +145,7 @@ public class PitchingBreakBall : TrainingStrategy
 		}
 		mismatch -= this.GetLeadCompatiEffect(teacherManager, player) - 10;
 		string honorific = (player.EnterYear > teacher.EnterYear) ? "さん" : "";
-		if ((float)Mathf.Abs(player.Height - teacher.Height) + (float)Mathf.Abs(player.Width - teacher.Width) * 10f + this.NewBallRev((float)mismatch) > (float)UnityEngine.Random.Range(0, 60))
+		if (Mathf.Abs(player.Height - teacher.Height) + Mathf.Abs(player.Width - teacher.Width) * 10f + this.NewBallRev(mismatch) > UnityEngine.Random.Range(0, 60))
 		{
 			log.AddLog(player, "「" + teacher.NameFirst + honorific + "から" + newBall.Name + "を教わろうと思ったけど、自分には合わない投げ方みたい…」\n");
 			return;
