@@ -12,16 +12,16 @@ public class DataCreater
 
 	public static List<Manager> CreateManagerDatas(List<School> schools)
 	{
-		List<Manager> list = new List<Manager>();
+		List<Manager> managers = new List<Manager>();
 		NameDao nameDao = new NameDao();
 		string[] firstNames = nameDao.LoadAllFirstNames();
 		string[] lastNames = nameDao.LoadAllLastNames();
 		foreach (School school in schools)
 		{
-			Manager item = InitManager(school, firstNames, lastNames);
-			list.Add(item);
+			Manager manager = InitManager(school, firstNames, lastNames);
+			managers.Add(manager);
 		}
-		return list;
+		return managers;
 	}
 
 	private static Manager InitManager(School school, string[] firstNames, string[] lastNames)
@@ -32,17 +32,17 @@ public class DataCreater
 		manager.Idea = UnityEngine.Random.Range(0, 5) + UnityEngine.Random.Range(0, 5) + 2;
 		manager.NameFirst = firstNames[UnityEngine.Random.Range(0, firstNames.Length)];
 		manager.NameLast = lastNames[UnityEngine.Random.Range(0, lastNames.Length)];
-		int num = 0;
+		int expertType = 0;
 		if (school.Cooporate >= 6 && UnityEngine.Random.Range(0, 10) == 0)
 		{
-			num = 2;
+			expertType = 2;
 		}
 		else if (UnityEngine.Random.Range(0, 7) == 0)
 		{
-			num = 1;
+			expertType = 1;
 		}
 		manager.SchoolBelong = school;
-		if (num == 2)
+		if (expertType == 2)
 		{
 			manager.SkillBat = UnityEngine.Random.Range(0, 11) + 30;
 			manager.SkillBattery = UnityEngine.Random.Range(0, 11) + 30;
@@ -56,7 +56,7 @@ public class DataCreater
 			manager.SkillFielder = Math.Min(40, school.TmpFielder + UnityEngine.Random.Range(0, 7) - 3);
 			manager.SkillRun = Math.Min(40, school.TmpRun + UnityEngine.Random.Range(0, 7) - 3);
 		}
-		if (num == 1)
+		if (expertType == 1)
 		{
 			switch (UnityEngine.Random.Range(0, 4))
 			{
@@ -79,36 +79,36 @@ public class DataCreater
 
 	public static List<Player> InitAllPlayerList(List<Manager> managers, Dictionary<Pitcher.ArmAngle, List<SpecialBall>> specialBallGachaDictionary)
 	{
-		List<Player> list = new List<Player>();
+		List<Player> players = new List<Player>();
 		foreach (Manager manager in managers)
 		{
-			List<Player> collection = InitPlayerList(manager.SchoolBelong, true, manager, specialBallGachaDictionary, manager.SchoolBelong.Id * 100);
-			list.AddRange(collection);
+			List<Player> schoolPlayers = InitPlayerList(manager.SchoolBelong, true, manager, specialBallGachaDictionary, manager.SchoolBelong.Id * 100);
+			players.AddRange(schoolPlayers);
 		}
-		return list;
+		return players;
 	}
 
 	public static List<Player> InitPlayerList(School school, bool isRival, Manager manager, Dictionary<Pitcher.ArmAngle, List<SpecialBall>> specialBallGachaDictionary, int startId = 1, int enterYear = -1)
 	{
-		List<Player> list = new List<Player>();
+		List<Player> players = new List<Player>();
 		NameDao nameDao = new NameDao();
 		string[] firstNames = nameDao.LoadAllFirstNames();
 		string[] lastNames = nameDao.LoadAllLastNames();
-		int num = 7 + school.Popular;
+		int playerCount = 7 + school.Popular;
 		if (enterYear > 0)
 		{
-			num = 4 + school.Popular / 2;
+			playerCount = 4 + school.Popular / 2;
 		}
 		else if (isRival)
 		{
-			num = 12 + school.Popular * 3 / 2;
+			playerCount = 12 + school.Popular * 3 / 2;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < playerCount; i++)
 		{
-			list.Add(CreatePlayer(startId + i, school, enterYear, firstNames, lastNames, specialBallGachaDictionary));
+			players.Add(CreatePlayer(startId + i, school, enterYear, firstNames, lastNames, specialBallGachaDictionary));
 			if (enterYear <= 0)
 			{
-				if ((isRival && enterYear < 0 && i == num / 3 - 1) || (isRival && enterYear < 1 && i == num * 2 / 3 - 1) || (!isRival && enterYear < 0 && i == num / 2 - 1))
+				if ((isRival && enterYear < 0 && i == playerCount / 3 - 1) || (isRival && enterYear < 1 && i == playerCount * 2 / 3 - 1) || (!isRival && enterYear < 0 && i == playerCount / 2 - 1))
 				{
 					enterYear++;
 				}
@@ -116,68 +116,68 @@ public class DataCreater
 		}
 		if (enterYear <= 0 | isRival)
 		{
-			AddPositionData(list, specialBallGachaDictionary);
+			AddPositionData(players, specialBallGachaDictionary);
 		}
 		if (enterYear > 0 && !isRival)
 		{
-			AddNewStudentTrainingDatas(list);
+			AddNewStudentTrainingDatas(players);
 		}
 		if (enterYear <= 0 || isRival)
 		{
-			foreach (Player player in list)
+			foreach (Player player in players)
 			{
 				GrowInitial(player, manager, school, isRival);
 			}
 		}
 		if (isRival)
 		{
-			DecideAce(list);
+			DecideAce(players);
 		}
-		return list;
+		return players;
 	}
 
 	private static int GetMaxEnterYear()
 	{
-		int result = -1;
+		int maxEnterYear = -1;
 		foreach (Player myPlayer in GameData.GetMyPlayers())
 		{
-			if (myPlayer.EnterYear > result)
+			if (myPlayer.EnterYear > maxEnterYear)
 			{
-				result = myPlayer.EnterYear;
+				maxEnterYear = myPlayer.EnterYear;
 			}
 		}
-		return result;
+		return maxEnterYear;
 	}
 
 	private static int GetMinEnterYear()
 	{
-		int num = 99;
+		int minEnterYear = 99;
 		foreach (Player myPlayer in GameData.GetMyPlayers())
 		{
-			if (myPlayer.EnterYear < num)
+			if (myPlayer.EnterYear < minEnterYear)
 			{
-				num = myPlayer.EnterYear;
+				minEnterYear = myPlayer.EnterYear;
 			}
 		}
-		return num;
+		return minEnterYear;
 	}
 
 	private static int GetMaxId()
 	{
-		int num = -1;
+		int maxId = -1;
 		foreach (Player myPlayer in GameData.GetMyPlayers())
 		{
-			if (myPlayer.Id > num)
+			if (myPlayer.Id > maxId)
 			{
-				num = myPlayer.Id;
+				maxId = myPlayer.Id;
 			}
 		}
-		return num;
+		return maxId;
 	}
 
 	public static List<Player> CreatePlayers(School school, int max)
 	{
-		List<Player> list = new List<Player>();
+		List<Player> players = new List<Player>();
 		NameDao nameDao = new NameDao();
 		string[] firstNames = nameDao.LoadAllFirstNames();
 		string[] lastNames = nameDao.LoadAllLastNames();
@@ -189,9 +189,9 @@ public class DataCreater
 		{
 			Player player = CreatePlayer(maxId + 1 + i, school, enterYear, firstNames, lastNames, specialBallGachaDictionary);
 			player.Motivation = 20;
-			list.Add(player);
+			players.Add(player);
 		}
-		return list;
+		return players;
 	}
 
 	private static Player CreatePlayer(int id, School school, int enterYear, string[] firstNames, string[] lastNames, Dictionary<Pitcher.ArmAngle, List<SpecialBall>> specialBallGachaDictionary)
@@ -207,12 +207,12 @@ public class DataCreater
 		pitcher.Idea = UnityEngine.Random.Range(0, 5) + UnityEngine.Random.Range(0, 5) + 1;
 		pitcher.Height = Math.Max(155, Math.Min(188, 144 + UnityEngine.Random.Range(school.Cooporate, 23) + UnityEngine.Random.Range(school.Cooporate, 23)));
 		pitcher.Width = UnityEngine.Random.Range(0, 2) + UnityEngine.Random.Range(0, 2);
-		int num = school.Popular;
+		int popular = school.Popular;
 		if (school.PopularSummer > 0 && UnityEngine.Random.Range(0, 2) == 1)
 		{
-			num = school.PopularSummer;
+			popular = school.PopularSummer;
 		}
-		pitcher.Wisdom = UnityEngine.Random.Range(num, 20) + UnityEngine.Random.Range(0, num);
+		pitcher.Wisdom = UnityEngine.Random.Range(popular, 20) + UnityEngine.Random.Range(0, popular);
 		if (UnityEngine.Random.Range(0, 5) >= 4)
 		{
 			pitcher.ThrowHand = 1;
@@ -221,8 +221,8 @@ public class DataCreater
 		{
 			pitcher.ThrowHand = 0;
 		}
-		int num2 = UnityEngine.Random.Range(0, 5 + num);
-		if (num2 >= 8)
+		int roll = UnityEngine.Random.Range(0, 5 + popular);
+		if (roll >= 8)
 		{
 			if (UnityEngine.Random.Range(0, 5) == 2)
 			{
@@ -233,7 +233,7 @@ public class DataCreater
 				pitcher.BatHand = 1;
 			}
 		}
-		else if (num2 == 0)
+		else if (roll == 0)
 		{
 			pitcher.BatHand = 0;
 		}
@@ -241,12 +241,12 @@ public class DataCreater
 		{
 			pitcher.BatHand = pitcher.ThrowHand;
 		}
-		num2 = UnityEngine.Random.Range(0, 5);
-		if (num2 == 4)
+		roll = UnityEngine.Random.Range(0, 5);
+		if (roll == 4)
 		{
 			pitcher.SetBatterType(Player.BatterType.Slugger);
 		}
-		else if (num2 >= 2)
+		else if (roll >= 2)
 		{
 			pitcher.SetBatterType(Player.BatterType.MiddleHitter);
 		}
@@ -254,14 +254,14 @@ public class DataCreater
 		{
 			pitcher.SetBatterType(Player.BatterType.Average);
 		}
-		int num3 = 45 + school.Cooporate * 8 / 5;
+		int limitRollMax = 45 + school.Cooporate * 8 / 5;
 		if (UnityEngine.Random.Range(0, 5) == 0)
 		{
-			num3 = 61;
+			limitRollMax = 61;
 		}
-		pitcher.ThrowPowLimit = Math.Min(120, 40 + school.Cooporate * 2 + Math.Abs(UnityEngine.Random.Range(25, num3) + UnityEngine.Random.Range(25, num3) - (40 + school.Cooporate * 2)));
-		pitcher.StrengthLimit = Math.Min(120, 50 + school.Cooporate * 2 + Math.Abs(UnityEngine.Random.Range(25, num3) + UnityEngine.Random.Range(25, num3) + 10 + pitcher.Width * 8 - (50 + school.Cooporate * 2)));
-		pitcher.RunSpeedLimit = Math.Min(120, 30 + school.Cooporate * 2 + Math.Abs(UnityEngine.Random.Range(20, num3) + UnityEngine.Random.Range(20, num3) + 5 - pitcher.Width * 8 - (30 + school.Cooporate * 2)));
+		pitcher.ThrowPowLimit = Math.Min(120, 40 + school.Cooporate * 2 + Math.Abs(UnityEngine.Random.Range(25, limitRollMax) + UnityEngine.Random.Range(25, limitRollMax) - (40 + school.Cooporate * 2)));
+		pitcher.StrengthLimit = Math.Min(120, 50 + school.Cooporate * 2 + Math.Abs(UnityEngine.Random.Range(25, limitRollMax) + UnityEngine.Random.Range(25, limitRollMax) + 10 + pitcher.Width * 8 - (50 + school.Cooporate * 2)));
+		pitcher.RunSpeedLimit = Math.Min(120, 30 + school.Cooporate * 2 + Math.Abs(UnityEngine.Random.Range(20, limitRollMax) + UnityEngine.Random.Range(20, limitRollMax) + 5 - pitcher.Width * 8 - (30 + school.Cooporate * 2)));
 		pitcher.ToughnessLimit = Math.Min(120, 64 + Math.Abs(UnityEngine.Random.Range(30, 66) + UnityEngine.Random.Range(32, 66) - 64));
 		pitcher.Toughness = UnityEngine.Random.Range(Math.Max(pitcher.ToughnessLimit / 2, school.Cooporate * 7), pitcher.ToughnessLimit - 8);
 		pitcher.ThrowPow = UnityEngine.Random.Range(Math.Max(pitcher.ThrowPowLimit * 6 / 10, school.Cooporate * 6), pitcher.ThrowPowLimit - 8);
@@ -269,52 +269,52 @@ public class DataCreater
 		pitcher.LegPow = UnityEngine.Random.Range(Math.Max(pitcher.StrengthLimit / 2, school.Cooporate * 6), pitcher.StrengthLimit - 8);
 		pitcher.RunSpeed = UnityEngine.Random.Range(Math.Max(pitcher.RunSpeedLimit / 2, school.Cooporate * 4), pitcher.RunSpeedLimit - 8);
 		pitcher.NowEnergy = pitcher.Toughness;
-		int num4 = 11 + num;
+		int senceRollMax = 11 + popular;
 		if (UnityEngine.Random.Range(0, 5) == 0)
 		{
-			num4 = 21;
+			senceRollMax = 21;
 		}
-		pitcher.SenceBatting = 20 + Math.Abs(UnityEngine.Random.Range(num, num4) + UnityEngine.Random.Range(num * 3 / 2, num4) - 20);
-		pitcher.SenceDefence = 20 + Math.Abs(UnityEngine.Random.Range(num, num4) + UnityEngine.Random.Range(num * 3 / 2, num4) - 20);
-		pitcher.SencePitch = 20 + Math.Abs(UnityEngine.Random.Range(num, num4) + UnityEngine.Random.Range(num * 3 / 2, num4) - 20);
-		pitcher.SenceRun = 20 + Math.Abs(UnityEngine.Random.Range(num, num4) + UnityEngine.Random.Range(num * 3 / 2, num4) - 20);
-		int num5 = Math.Max(num * 2 - 8, 0);
-		int num6 = Math.Max(num * 12 / 5 + 8, 0);
+		pitcher.SenceBatting = 20 + Math.Abs(UnityEngine.Random.Range(popular, senceRollMax) + UnityEngine.Random.Range(popular * 3 / 2, senceRollMax) - 20);
+		pitcher.SenceDefence = 20 + Math.Abs(UnityEngine.Random.Range(popular, senceRollMax) + UnityEngine.Random.Range(popular * 3 / 2, senceRollMax) - 20);
+		pitcher.SencePitch = 20 + Math.Abs(UnityEngine.Random.Range(popular, senceRollMax) + UnityEngine.Random.Range(popular * 3 / 2, senceRollMax) - 20);
+		pitcher.SenceRun = 20 + Math.Abs(UnityEngine.Random.Range(popular, senceRollMax) + UnityEngine.Random.Range(popular * 3 / 2, senceRollMax) - 20);
+		int skillMin = Math.Max(popular * 2 - 8, 0);
+		int skillMaxRate = Math.Max(popular * 12 / 5 + 8, 0);
 		if (school.SchoolTypeEnum == School.SchoolType.PRIVATE)
 		{
-			num5 += school.Money;
-			num6 += school.Money * 2 / 3;
+			skillMin += school.Money;
+			skillMaxRate += school.Money * 2 / 3;
 		}
-		if (UnityEngine.Random.Range(0, 6) == 0 && num6 < 32)
+		if (UnityEngine.Random.Range(0, 6) == 0 && skillMaxRate < 32)
 		{
-			num6 = 32;
+			skillMaxRate = 32;
 		}
-		pitcher.SkillPitchDefence = UnityEngine.Random.Range(num5, pitcher.SenceDefence * num6 / 40 * 4 / 5);
-		pitcher.SkillCacth = UnityEngine.Random.Range(num5, pitcher.SenceDefence * num6 / 40 * 4 / 5);
-		pitcher.Skill1B = UnityEngine.Random.Range(num5, pitcher.SenceDefence * num6 / 40 * 4 / 5);
-		pitcher.Skill2B = UnityEngine.Random.Range(num5, pitcher.SenceDefence * num6 / 40 * 4 / 5);
-		pitcher.Skill3B = UnityEngine.Random.Range(num5, pitcher.SenceDefence * num6 / 40 * 4 / 5);
-		pitcher.SkillSS = UnityEngine.Random.Range(num5, pitcher.SenceDefence * num6 / 40 * 4 / 5);
-		pitcher.SkillInField = UnityEngine.Random.Range(num5, pitcher.SenceDefence * num6 / 40);
-		pitcher.SkillOutField = UnityEngine.Random.Range(num5, pitcher.SenceDefence * num6 / 40);
-		pitcher.SkillBat = UnityEngine.Random.Range(num5, pitcher.SenceBatting * num6 / 40);
-		pitcher.SkillBant = UnityEngine.Random.Range(num5, pitcher.SenceBatting * num6 / 40);
-		pitcher.SkillRun = UnityEngine.Random.Range(num5, pitcher.SenceRun * num6 / 40);
-		pitcher.SkillLongHit = UnityEngine.Random.Range(num5, pitcher.SenceBatting * num6 / 40);
-		pitcher.SkillPitching = UnityEngine.Random.Range(num5, pitcher.SencePitch * num6 / 40 * 4 / 5);
-		pitcher.SkillPickOff = UnityEngine.Random.Range(num5, pitcher.SencePitch * num6 / 40 * 4 / 5);
-		int num7 = UnityEngine.Random.Range(0, 10);
-		if (num7 == 9)
+		pitcher.SkillPitchDefence = UnityEngine.Random.Range(skillMin, pitcher.SenceDefence * skillMaxRate / 40 * 4 / 5);
+		pitcher.SkillCacth = UnityEngine.Random.Range(skillMin, pitcher.SenceDefence * skillMaxRate / 40 * 4 / 5);
+		pitcher.Skill1B = UnityEngine.Random.Range(skillMin, pitcher.SenceDefence * skillMaxRate / 40 * 4 / 5);
+		pitcher.Skill2B = UnityEngine.Random.Range(skillMin, pitcher.SenceDefence * skillMaxRate / 40 * 4 / 5);
+		pitcher.Skill3B = UnityEngine.Random.Range(skillMin, pitcher.SenceDefence * skillMaxRate / 40 * 4 / 5);
+		pitcher.SkillSS = UnityEngine.Random.Range(skillMin, pitcher.SenceDefence * skillMaxRate / 40 * 4 / 5);
+		pitcher.SkillInField = UnityEngine.Random.Range(skillMin, pitcher.SenceDefence * skillMaxRate / 40);
+		pitcher.SkillOutField = UnityEngine.Random.Range(skillMin, pitcher.SenceDefence * skillMaxRate / 40);
+		pitcher.SkillBat = UnityEngine.Random.Range(skillMin, pitcher.SenceBatting * skillMaxRate / 40);
+		pitcher.SkillBant = UnityEngine.Random.Range(skillMin, pitcher.SenceBatting * skillMaxRate / 40);
+		pitcher.SkillRun = UnityEngine.Random.Range(skillMin, pitcher.SenceRun * skillMaxRate / 40);
+		pitcher.SkillLongHit = UnityEngine.Random.Range(skillMin, pitcher.SenceBatting * skillMaxRate / 40);
+		pitcher.SkillPitching = UnityEngine.Random.Range(skillMin, pitcher.SencePitch * skillMaxRate / 40 * 4 / 5);
+		pitcher.SkillPickOff = UnityEngine.Random.Range(skillMin, pitcher.SencePitch * skillMaxRate / 40 * 4 / 5);
+		int armAngleRoll = UnityEngine.Random.Range(0, 10);
+		if (armAngleRoll == 9)
 		{
 			pitcher.ArmAngleEnum = Pitcher.ArmAngle.Under;
 			pitcher.ArmAngleEffectUnder = CreateArmAngleEffect(pitcher.ArmAngleEnum);
 		}
-		else if (num7 >= 7)
+		else if (armAngleRoll >= 7)
 		{
 			pitcher.ArmAngleEnum = Pitcher.ArmAngle.Side;
 			pitcher.ArmAngleEffectSide = CreateArmAngleEffect(pitcher.ArmAngleEnum);
 		}
-		else if (num7 >= 4)
+		else if (armAngleRoll >= 4)
 		{
 			pitcher.ArmAngleEnum = Pitcher.ArmAngle.Quarter3;
 			pitcher.ArmAngleEffect3Quarter = CreateArmAngleEffect(pitcher.ArmAngleEnum);
@@ -334,76 +334,76 @@ public class DataCreater
 			pitcher.FacePatternEyebrow = 8;
 		}
 		pitcher.FacePatternEye = UnityEngine.Random.Range(0, 15);
-		int num8 = UnityEngine.Random.Range(0, 15);
-		switch (num8)
+		int faceRoll = UnityEngine.Random.Range(0, 15);
+		switch (faceRoll)
 		{
 		case 3:
 		case 10:
 		case 13:
-			pitcher.FacePatternEye = num8;
+			pitcher.FacePatternEye = faceRoll;
 			break;
 		}
 		pitcher.FacePatternMouth = UnityEngine.Random.Range(0, 10);
-		num8 = UnityEngine.Random.Range(0, 9);
-		if (num8 == 0 || num8 == 5)
+		faceRoll = UnityEngine.Random.Range(0, 9);
+		if (faceRoll == 0 || faceRoll == 5)
 		{
-			pitcher.FacePatternMouth = num8;
+			pitcher.FacePatternMouth = faceRoll;
 		}
 		pitcher.FacePatternNose = UnityEngine.Random.Range(0, 10);
-		num8 = UnityEngine.Random.Range(0, 9);
-		if (num8 == 6)
+		faceRoll = UnityEngine.Random.Range(0, 9);
+		if (faceRoll == 6)
 		{
 			pitcher.FacePatternNose = 6;
 		}
-		else if (num8 == 9)
+		else if (faceRoll == 9)
 		{
 			pitcher.FacePatternNose = 9;
 		}
 		pitcher.FacePatternOutline = UnityEngine.Random.Range(0, 11);
 		pitcher.FacePatternSkin = UnityEngine.Random.Range(0, 8);
-		num8 = UnityEngine.Random.Range(0, 4);
-		if (num8 == 0)
+		faceRoll = UnityEngine.Random.Range(0, 4);
+		if (faceRoll == 0)
 		{
-			pitcher.FacePatternSkin = num8;
+			pitcher.FacePatternSkin = faceRoll;
 		}
 		pitcher.Condition = 50;
 		pitcher.Motivation = UnityEngine.Random.Range(0, 101);
 		pitcher.SpecialSkills = new Dictionary<Player.Skill, int>();
-		int num9 = UnityEngine.Random.Range(0, 3) + UnityEngine.Random.Range(0, 3);
-		num9 = Math.Max(num9 - 2, 0);
-		for (int i = 0; i < num9; i++)
+		int specialSkillCount = UnityEngine.Random.Range(0, 3) + UnityEngine.Random.Range(0, 3);
+		specialSkillCount = Math.Max(specialSkillCount - 2, 0);
+		for (int i = 0; i < specialSkillCount; i++)
 		{
-			int num10 = UnityEngine.Random.Range(-2, 2) + UnityEngine.Random.Range(-1, 3);
-			if (num10 == 0)
+			int skillValue = UnityEngine.Random.Range(-2, 2) + UnityEngine.Random.Range(-1, 3);
+			if (skillValue == 0)
 			{
 				continue;
 			}
-			int num11 = UnityEngine.Random.Range(0, Enum.GetNames(typeof(Player.Skill)).Length);
-			string value = Enum.GetNames(typeof(Player.Skill))[num11];
-			Player.Skill skill = (Player.Skill)Enum.Parse(typeof(Player.Skill), value);
+			int skillIndex = UnityEngine.Random.Range(0, Enum.GetNames(typeof(Player.Skill)).Length);
+			string skillName = Enum.GetNames(typeof(Player.Skill))[skillIndex];
+			Player.Skill skill = (Player.Skill)Enum.Parse(typeof(Player.Skill), skillName);
 			if (pitcher.SpecialSkills.ContainsKey(skill) && pitcher.SpecialSkills[skill] > 0)
 			{
 				continue;
 			}
-			if (skill == Player.Skill.Spin && num10 > 0 && pitcher.SpecialSkills.ContainsKey(Player.Skill.Grounder) && pitcher.SpecialSkills[Player.Skill.Grounder] > 0)
+			if (skill == Player.Skill.Spin && skillValue > 0 && pitcher.SpecialSkills.ContainsKey(Player.Skill.Grounder) && pitcher.SpecialSkills[Player.Skill.Grounder] > 0)
 			{
 				continue;
 			}
-			if (skill == Player.Skill.Grounder && num10 > 0 && pitcher.SpecialSkills.ContainsKey(Player.Skill.Spin) && pitcher.SpecialSkills[Player.Skill.Spin] > 0)
+			if (skill == Player.Skill.Grounder && skillValue > 0 && pitcher.SpecialSkills.ContainsKey(Player.Skill.Spin) && pitcher.SpecialSkills[Player.Skill.Spin] > 0)
 			{
 				continue;
 			}
 			if (pitcher.SpecialSkills.ContainsKey(skill))
 			{
-				pitcher.SpecialSkills[skill] = num10;
+				pitcher.SpecialSkills[skill] = skillValue;
 			}
 			else
 			{
-				pitcher.SpecialSkills.Add(skill, num10);
+				pitcher.SpecialSkills.Add(skill, skillValue);
 			}
 		}
-		int num12 = UnityEngine.Random.Range(1, 10);
-		pitcher.TrainingPosition = num12;
+		int trainingPosition = UnityEngine.Random.Range(1, 10);
+		pitcher.TrainingPosition = trainingPosition;
 		InitSpecialBall(pitcher, specialBallGachaDictionary[pitcher.ArmAngleEnum]);
 		pitcher.PlayerRecord.ScoutPointStartedYear = GameData.NowYear;
 		return pitcher;
@@ -411,28 +411,28 @@ public class DataCreater
 
 	private static int GetPitchingSkillEffect(Pitcher pitcher)
 	{
-		int num = 0;
+		int effect = 0;
 		if (pitcher.GetSpecialSkillValue(Player.Skill.Grounder) > 0)
 		{
-			num += pitcher.GetSpecialSkillValue(Player.Skill.Grounder) * 3;
+			effect += pitcher.GetSpecialSkillValue(Player.Skill.Grounder) * 3;
 		}
 		if (pitcher.GetSpecialSkillValue(Player.Skill.HideBall) > 0)
 		{
-			num += pitcher.GetSpecialSkillValue(Player.Skill.HideBall) * 2;
+			effect += pitcher.GetSpecialSkillValue(Player.Skill.HideBall) * 2;
 		}
 		if (pitcher.GetSpecialSkillValue(Player.Skill.Spin) > 0)
 		{
-			num += pitcher.GetSpecialSkillValue(Player.Skill.Spin) * 4;
+			effect += pitcher.GetSpecialSkillValue(Player.Skill.Spin) * 4;
 		}
-		return num;
+		return effect;
 	}
 
 	public static void AddPositionData(List<Player> players, Dictionary<Pitcher.ArmAngle, List<SpecialBall>> specialBallGachaDictionary = null)
 	{
-		List<int> list = new List<int> { 2, 3, 4, 5, 6, 7, 8, 9, 1 };
-		List<int> list2 = new List<int> { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
-		List<Pitcher> list3 = new List<Pitcher>();
-		List<Pitcher> list4 = new List<Pitcher>();
+		List<int> openPositions = new List<int> { 2, 3, 4, 5, 6, 7, 8, 9, 1 };
+		List<int> openOrders = new List<int> { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
+		List<Pitcher> candidates = new List<Pitcher>();
+		List<Pitcher> pitchers = new List<Pitcher>();
 		foreach (Player player in players)
 		{
 			if (!player.IsStudent(GameData.NowYear))
@@ -442,219 +442,219 @@ public class DataCreater
 			Pitcher pitcher = (Pitcher)player;
 			if (pitcher.TrainingPosition == 1)
 			{
-				list4.Add(pitcher);
+				pitchers.Add(pitcher);
 				continue;
 			}
 			if (pitcher.SencePitch * 2 + pitcher.ThrowPow < 86)
 			{
 				continue;
 			}
-			int num = pitcher.SencePitch * 2 + pitcher.ThrowPow + GetPitchingSkillEffect(pitcher);
+			int pitchScore = pitcher.SencePitch * 2 + pitcher.ThrowPow + GetPitchingSkillEffect(pitcher);
 			if (pitcher.SchoolBelong.Id == GameData.GetMySchool().Id)
 			{
-				num = pitcher.Control * 2 + pitcher.ThrowPow;
+				pitchScore = pitcher.Control * 2 + pitcher.ThrowPow;
 			}
-			bool flag = false;
-			for (int i = 0; i < list3.Count; i++)
+			bool inserted = false;
+			for (int i = 0; i < candidates.Count; i++)
 			{
-				Pitcher pitcher2 = list3[i];
-				int num2 = pitcher2.SencePitch * 2 + pitcher2.ThrowPow + GetPitchingSkillEffect(pitcher2);
+				Pitcher candidate = candidates[i];
+				int candidateScore = candidate.SencePitch * 2 + candidate.ThrowPow + GetPitchingSkillEffect(candidate);
 				if (pitcher.SchoolBelong.Id == GameData.GetMySchool().Id)
 				{
-					num2 = pitcher2.Control * 2 + pitcher2.ThrowPow;
+					candidateScore = candidate.Control * 2 + candidate.ThrowPow;
 				}
-				if (num > num2)
+				if (pitchScore > candidateScore)
 				{
-					list3.Insert(i, pitcher);
-					flag = true;
+					candidates.Insert(i, pitcher);
+					inserted = true;
 					break;
 				}
 			}
-			if (list3.Count < 2 && !flag)
+			if (candidates.Count < 2 && !inserted)
 			{
-				list3.Add(pitcher);
+				candidates.Add(pitcher);
 			}
-			if (list3.Count > 2)
+			if (candidates.Count > 2)
 			{
-				list3.RemoveAt(2);
+				candidates.RemoveAt(2);
 			}
 		}
-		foreach (Pitcher item in list3)
+		foreach (Pitcher candidate in candidates)
 		{
-			if (list4.Count > players.Count / 3 && item.SchoolBelong.Id != GameData.GetMySchool().Id)
+			if (pitchers.Count > players.Count / 3 && candidate.SchoolBelong.Id != GameData.GetMySchool().Id)
 			{
 				break;
 			}
-			item.TrainingPosition = 1;
-			list4.Add(item);
+			candidate.TrainingPosition = 1;
+			pitchers.Add(candidate);
 		}
 		if (specialBallGachaDictionary != null)
 		{
-			foreach (Pitcher player2 in players)
+			foreach (Pitcher pitcher in players)
 			{
-				if (player2.TrainingPosition == 1)
+				if (pitcher.TrainingPosition == 1)
 				{
-					AddSpecialBall(player2, specialBallGachaDictionary[player2.ArmAngleEnum]);
+					AddSpecialBall(pitcher, specialBallGachaDictionary[pitcher.ArmAngleEnum]);
 				}
 			}
 		}
-		foreach (Player item2 in players)
+		foreach (Player player in players)
 		{
-			if (!item2.IsStudent(GameData.NowYear))
+			if (!player.IsStudent(GameData.NowYear))
 			{
-				item2.NowPosition = 0;
-				item2.NowOrder = 0;
+				player.NowPosition = 0;
+				player.NowOrder = 0;
 			}
-			if (item2.NowPosition > 0 && item2.NowOrder > 0)
+			if (player.NowPosition > 0 && player.NowOrder > 0)
 			{
-				list.Remove(item2.NowPosition);
-				list2.Remove(item2.NowOrder);
+				openPositions.Remove(player.NowPosition);
+				openOrders.Remove(player.NowOrder);
 			}
 			else
 			{
-				if (item2.NowPosition <= 0 && item2.NowOrder <= 0)
+				if (player.NowPosition <= 0 && player.NowOrder <= 0)
 				{
 					continue;
 				}
-				item2.NowPosition = 0;
-				item2.NowOrder = 0;
+				player.NowPosition = 0;
+				player.NowOrder = 0;
 			}
 		}
-		int num3 = 0;
-		int num4 = ((GameData.NowMonth < 4 || GameData.NowMonth >= 9) ? 2 : 3);
-		foreach (Player item3 in players)
+		int assignedCount = 0;
+		int seniorGrade = ((GameData.NowMonth < 4 || GameData.NowMonth >= 9) ? 2 : 3);
+		foreach (Player player in players)
 		{
-			if (num3 >= 4)
+			if (assignedCount >= 4)
 			{
 				break;
 			}
-			if (item3.IsStudent(GameData.NowYear) && item3.GetGrade(GameData.NowYear) == num4 && list.Count > 0 && list2.Count > 0)
+			if (player.IsStudent(GameData.NowYear) && player.GetGrade(GameData.NowYear) == seniorGrade && openPositions.Count > 0 && openOrders.Count > 0)
 			{
-				if (item3.TrainingPosition == 1 && list.Contains(1))
+				if (player.TrainingPosition == 1 && openPositions.Contains(1))
 				{
-					item3.NowPosition = 1;
-					list.Remove(item3.NowPosition);
-					num3++;
+					player.NowPosition = 1;
+					openPositions.Remove(player.NowPosition);
+					assignedCount++;
 				}
-				else if (item3.NowPosition <= 0)
+				else if (player.NowPosition <= 0)
 				{
-					item3.NowPosition = list[0];
-					list.Remove(item3.NowPosition);
-					num3++;
+					player.NowPosition = openPositions[0];
+					openPositions.Remove(player.NowPosition);
+					assignedCount++;
 				}
-				if (item3.NowPosition > 0 && item3.NowOrder <= 0)
+				if (player.NowPosition > 0 && player.NowOrder <= 0)
 				{
-					if (item3.NowPosition <= 2 && list2.Count > 2 && UnityEngine.Random.Range(0, 7) > 0)
+					if (player.NowPosition <= 2 && openOrders.Count > 2 && UnityEngine.Random.Range(0, 7) > 0)
 					{
-						item3.NowOrder = list2[UnityEngine.Random.Range(2, list2.Count)];
+						player.NowOrder = openOrders[UnityEngine.Random.Range(2, openOrders.Count)];
 					}
 					else
 					{
-						item3.NowOrder = list2[UnityEngine.Random.Range(0, list2.Count)];
+						player.NowOrder = openOrders[UnityEngine.Random.Range(0, openOrders.Count)];
 					}
-					list2.Remove(item3.NowOrder);
+					openOrders.Remove(player.NowOrder);
 				}
 			}
 		}
-		foreach (Player item4 in players)
+		foreach (Player player in players)
 		{
-			if (item4.IsStudent(GameData.NowYear) && list.Count > 0 && list2.Count > 0)
+			if (player.IsStudent(GameData.NowYear) && openPositions.Count > 0 && openOrders.Count > 0)
 			{
-				if (item4.TrainingPosition == 1 && list.Contains(1))
+				if (player.TrainingPosition == 1 && openPositions.Contains(1))
 				{
-					item4.NowPosition = 1;
-					list.Remove(item4.NowPosition);
+					player.NowPosition = 1;
+					openPositions.Remove(player.NowPosition);
 				}
-				else if (item4.NowPosition <= 0)
+				else if (player.NowPosition <= 0)
 				{
-					item4.NowPosition = list[0];
-					list.Remove(item4.NowPosition);
+					player.NowPosition = openPositions[0];
+					openPositions.Remove(player.NowPosition);
 				}
-				if (item4.NowPosition > 0 && item4.NowOrder <= 0)
+				if (player.NowPosition > 0 && player.NowOrder <= 0)
 				{
-					item4.NowOrder = list2[UnityEngine.Random.Range(0, list2.Count)];
-					list2.Remove(item4.NowOrder);
+					player.NowOrder = openOrders[UnityEngine.Random.Range(0, openOrders.Count)];
+					openOrders.Remove(player.NowOrder);
 				}
 			}
 		}
-		int num5 = 0;
-		foreach (Player item5 in players)
+		int memberCount = 0;
+		foreach (Player player in players)
 		{
-			if (num5 >= 18 && item5.NowPosition == 0)
+			if (memberCount >= 18 && player.NowPosition == 0)
 			{
-				item5.NowPosition = -1;
+				player.NowPosition = -1;
 			}
-			if (item5.NowPosition >= 0)
+			if (player.NowPosition >= 0)
 			{
-				num5++;
+				memberCount++;
 			}
 		}
 	}
 
 	public static void DecideKeyBatter(List<Player> players, int order)
 	{
-		Player player = null;
-		Player player2 = null;
-		foreach (Player player3 in players)
+		Player keyBatter = null;
+		Player currentKeyBatter = null;
+		foreach (Player player in players)
 		{
-			if (player3.IsStudent(GameData.NowYear) && player3.NowOrder == order)
+			if (player.IsStudent(GameData.NowYear) && player.NowOrder == order)
 			{
-				player2 = player3;
-				player = player3;
+				currentKeyBatter = player;
+				keyBatter = player;
 			}
 		}
-		foreach (Player player4 in players)
+		foreach (Player player in players)
 		{
-			if (!player4.IsStudent(GameData.NowYear))
+			if (!player.IsStudent(GameData.NowYear))
 			{
 				continue;
 			}
-			if (player == null)
+			if (keyBatter == null)
 			{
-				player = player4;
+				keyBatter = player;
 			}
 			else if (order == 1)
 			{
-				if (player.RunSpeed + player.SkillRunTotal + player.GetMeet() < player4.RunSpeed + player4.SkillRunTotal + player4.GetMeet())
+				if (keyBatter.RunSpeed + keyBatter.SkillRunTotal + keyBatter.GetMeet() < player.RunSpeed + player.SkillRunTotal + player.GetMeet())
 				{
-					player = player4;
+					keyBatter = player;
 				}
 			}
-			else if (player.GetMeet() + player.GetLongHit() < player4.GetMeet() + player4.GetLongHit())
+			else if (keyBatter.GetMeet() + keyBatter.GetLongHit() < player.GetMeet() + player.GetLongHit())
 			{
-				player = player4;
+				keyBatter = player;
 			}
 		}
-		if (player == null)
+		if (keyBatter == null)
 		{
 			return;
 		}
-		if (player2 == null && player.NowPosition > 0)
+		if (currentKeyBatter == null && keyBatter.NowPosition > 0)
 		{
-			player.NowOrder = order;
+			keyBatter.NowOrder = order;
 		}
 		else
 		{
-			if (player2 == null || player.Id == player2.Id || !((player2.NowPosition != 1 && player2.NowPosition != 2) || player.NowPosition != 0))
+			if (currentKeyBatter == null || keyBatter.Id == currentKeyBatter.Id || !((currentKeyBatter.NowPosition != 1 && currentKeyBatter.NowPosition != 2) || keyBatter.NowPosition != 0))
 			{
 				return;
 			}
-			if (player.NowPosition == 0)
+			if (keyBatter.NowPosition == 0)
 			{
-				int nowPosition = player.NowPosition;
-				player.NowPosition = player2.NowPosition;
-				player2.NowPosition = nowPosition;
+				int nowPosition = keyBatter.NowPosition;
+				keyBatter.NowPosition = currentKeyBatter.NowPosition;
+				currentKeyBatter.NowPosition = nowPosition;
 			}
-			int nowOrder = player.NowOrder;
-			player.NowOrder = player2.NowOrder;
-			player2.NowOrder = nowOrder;
+			int nowOrder = keyBatter.NowOrder;
+			keyBatter.NowOrder = currentKeyBatter.NowOrder;
+			currentKeyBatter.NowOrder = nowOrder;
 		}
 	}
 
 	public static Pitcher DecideAce(List<Player> players)
 	{
-		Pitcher pitcher = null;
-		Pitcher pitcher2 = null;
+		Pitcher ace = null;
+		Pitcher currentAce = null;
 		foreach (Player player in players)
 		{
 			if ((player.NowPosition > 0 && player.NowOrder <= 0) || (player.NowOrder > 0 && player.NowPosition <= 0))
@@ -664,68 +664,68 @@ public class DataCreater
 			}
 			if (player.IsStudent(GameData.NowYear) && player.NowPosition == 1)
 			{
-				pitcher2 = (Pitcher)player;
-				pitcher = (Pitcher)player;
+				currentAce = (Pitcher)player;
+				ace = (Pitcher)player;
 			}
 		}
-		int num = 0;
-		if (pitcher2 == null)
+		int freeOrder = 0;
+		if (currentAce == null)
 		{
-			for (int num2 = 9; num2 >= 1; num2--)
+			for (int order = 9; order >= 1; order--)
 			{
-				bool flag = false;
-				foreach (Player player2 in players)
+				bool orderTaken = false;
+				foreach (Player player in players)
 				{
-					if (player2.IsStudent(GameData.NowYear) && player2.NowOrder == num2)
+					if (player.IsStudent(GameData.NowYear) && player.NowOrder == order)
 					{
-						flag = true;
+						orderTaken = true;
 					}
 				}
-				if (!flag)
+				if (!orderTaken)
 				{
-					num = num2;
+					freeOrder = order;
 				}
 			}
 		}
-		foreach (Player player3 in players)
+		foreach (Player player in players)
 		{
-			if (player3.IsStudent(GameData.NowYear))
+			if (player.IsStudent(GameData.NowYear))
 			{
-				if (pitcher == null)
+				if (ace == null)
 				{
-					pitcher = (Pitcher)player3;
+					ace = (Pitcher)player;
 				}
-				else if (player3.TrainingPosition == 1)
+				else if (player.TrainingPosition == 1)
 				{
-					Pitcher pitcher3 = (Pitcher)player3;
-					if (pitcher.GetBallSpeed() - pitcher.GetNowArmAngleEffect() + pitcher.Control + pitcher.SpecialBallTotal + pitcher.SkillPickOff / 2 + GetPitchingSkillEffect(pitcher) < pitcher3.GetBallSpeed() - pitcher3.GetNowArmAngleEffect() + pitcher3.Control + pitcher3.SpecialBallTotal + pitcher3.SkillPickOff / 2 + GetPitchingSkillEffect(pitcher3))
+					Pitcher pitcher = (Pitcher)player;
+					if (ace.GetBallSpeed() - ace.GetNowArmAngleEffect() + ace.Control + ace.SpecialBallTotal + ace.SkillPickOff / 2 + GetPitchingSkillEffect(ace) < pitcher.GetBallSpeed() - pitcher.GetNowArmAngleEffect() + pitcher.Control + pitcher.SpecialBallTotal + pitcher.SkillPickOff / 2 + GetPitchingSkillEffect(pitcher))
 					{
-						pitcher = pitcher3;
+						ace = pitcher;
 					}
 				}
 			}
 		}
-		if (pitcher != null)
+		if (ace != null)
 		{
-			if (pitcher2 == null)
+			if (currentAce == null)
 			{
-				if (num > 0)
+				if (freeOrder > 0)
 				{
-					pitcher.NowPosition = 1;
-					pitcher.NowOrder = num;
+					ace.NowPosition = 1;
+					ace.NowOrder = freeOrder;
 				}
 			}
-			else if (pitcher.Id != pitcher2.Id)
+			else if (ace.Id != currentAce.Id)
 			{
-				int nowPosition = pitcher.NowPosition;
-				int nowOrder = pitcher.NowOrder;
-				pitcher.NowPosition = 1;
-				pitcher.NowOrder = pitcher2.NowOrder;
-				pitcher2.NowPosition = nowPosition;
-				pitcher2.NowOrder = nowOrder;
+				int nowPosition = ace.NowPosition;
+				int nowOrder = ace.NowOrder;
+				ace.NowPosition = 1;
+				ace.NowOrder = currentAce.NowOrder;
+				currentAce.NowPosition = nowPosition;
+				currentAce.NowOrder = nowOrder;
 			}
 		}
-		return pitcher;
+		return ace;
 	}
 
 	private static void InitSpecialBall(Player player, List<SpecialBall> gachaList)
@@ -735,8 +735,8 @@ public class DataCreater
 		if (pitcher.TrainingPosition == 1)
 		{
 			int index = UnityEngine.Random.Range(0, gachaList.Count);
-			int num = Math.Max(UnityEngine.Random.Range(1, 4) + UnityEngine.Random.Range(1, 4) - 3, 1);
-			pitcher.SpecialBallList.Add(gachaList[index], num);
+			int magnification = Math.Max(UnityEngine.Random.Range(1, 4) + UnityEngine.Random.Range(1, 4) - 3, 1);
+			pitcher.SpecialBallList.Add(gachaList[index], magnification);
 			index = UnityEngine.Random.Range(0, gachaList.Count);
 			if (pitcher.SpecialBallList.ContainsKey(gachaList[index]))
 			{
@@ -746,8 +746,8 @@ public class DataCreater
 		}
 		else if (UnityEngine.Random.Range(0, 2) == 1)
 		{
-			int index2 = UnityEngine.Random.Range(0, gachaList.Count);
-			pitcher.SpecialBallList.Add(gachaList[index2], UnityEngine.Random.Range(1, 4));
+			int index = UnityEngine.Random.Range(0, gachaList.Count);
+			pitcher.SpecialBallList.Add(gachaList[index], UnityEngine.Random.Range(1, 4));
 		}
 	}
 
@@ -774,18 +774,18 @@ public class DataCreater
 			return;
 		}
 		Pitcher pitcher = (Pitcher)player;
-		float num = Mathf.Min((float)(school.TmpBat + school.Money) / 50f, 1f);
-		float num2 = Mathf.Min((float)(school.TmpFielder + school.Money) / 50f, 1f);
-		float num3 = Mathf.Min((float)(school.TmpBattery + school.Money) / 50f, 1f);
-		float num4 = Mathf.Min((float)(school.TmpRun + school.Money) / 50f, 1f);
-		int num5 = Math.Min(pitcher.GetGrade(GameData.NowYear) + 1, 3);
-		float num6 = Mathf.Max(0f, (float)num5 / 2.3f - 0.4f);
-		pitcher.RunSpeed += Mathf.FloorToInt(num6 * 15f);
-		pitcher.ThrowPow += Mathf.FloorToInt(num6 * 15f);
-		pitcher.Strength += Mathf.FloorToInt(num6 * 15f);
-		pitcher.Toughness += Mathf.FloorToInt(num6 * 15f);
-		pitcher.LegPow += Mathf.FloorToInt(num6 * 15f);
-		pitcher.Wisdom += Mathf.FloorToInt(num6 * 10f);
+		float batRate = Mathf.Min((school.TmpBat + school.Money) / 50f, 1f);
+		float fielderRate = Mathf.Min((school.TmpFielder + school.Money) / 50f, 1f);
+		float batteryRate = Mathf.Min((school.TmpBattery + school.Money) / 50f, 1f);
+		float runRate = Mathf.Min((school.TmpRun + school.Money) / 50f, 1f);
+		int gradeLevel = Math.Min(pitcher.GetGrade(GameData.NowYear) + 1, 3);
+		float growRate = Mathf.Max(0f, gradeLevel / 2.3f - 0.4f);
+		pitcher.RunSpeed += Mathf.FloorToInt(growRate * 15f);
+		pitcher.ThrowPow += Mathf.FloorToInt(growRate * 15f);
+		pitcher.Strength += Mathf.FloorToInt(growRate * 15f);
+		pitcher.Toughness += Mathf.FloorToInt(growRate * 15f);
+		pitcher.LegPow += Mathf.FloorToInt(growRate * 15f);
+		pitcher.Wisdom += Mathf.FloorToInt(growRate * 10f);
 		if (pitcher.NowPosition > 1)
 		{
 			pitcher.TrainingPosition = pitcher.NowPosition;
@@ -793,40 +793,40 @@ public class DataCreater
 		switch (pitcher.TrainingPosition)
 		{
 		case 1:
-			pitcher.SkillPitchDefence += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.SkillPitchDefence) * num6 * num2);
-			pitcher.SkillPitching += Mathf.RoundToInt((float)(pitcher.SencePitch - pitcher.SkillPitching) * num6 * num3);
-			pitcher.SkillPickOff += Mathf.RoundToInt((float)(pitcher.SencePitch - pitcher.SkillPickOff) * num6 * num3);
-			pitcher.ThrowPow += Mathf.RoundToInt((float)(pitcher.ThrowPowLimit - pitcher.ThrowPow) * num6 * 0.6f);
-			pitcher.LegPow += Mathf.RoundToInt((float)(pitcher.StrengthLimit - pitcher.LegPow) * num6 * 0.6f);
+			pitcher.SkillPitchDefence += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.SkillPitchDefence) * growRate * fielderRate);
+			pitcher.SkillPitching += Mathf.RoundToInt((pitcher.SencePitch - pitcher.SkillPitching) * growRate * batteryRate);
+			pitcher.SkillPickOff += Mathf.RoundToInt((pitcher.SencePitch - pitcher.SkillPickOff) * growRate * batteryRate);
+			pitcher.ThrowPow += Mathf.RoundToInt((pitcher.ThrowPowLimit - pitcher.ThrowPow) * growRate * 0.6f);
+			pitcher.LegPow += Mathf.RoundToInt((pitcher.StrengthLimit - pitcher.LegPow) * growRate * 0.6f);
 			break;
 		case 2:
-			pitcher.SkillCacth += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.SkillCacth) * num6 * num3);
-			pitcher.Lead = UnityEngine.Random.Range(5, 15) + UnityEngine.Random.Range(5, 15) + (int)((float)(num5 * 5) * num3);
-			pitcher.ThrowPow += Mathf.RoundToInt((float)(pitcher.ThrowPowLimit - pitcher.ThrowPow) * num6 * 0.5f);
-			pitcher.SkillInField += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.SkillInField) * num6 * num2);
+			pitcher.SkillCacth += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.SkillCacth) * growRate * batteryRate);
+			pitcher.Lead = UnityEngine.Random.Range(5, 15) + UnityEngine.Random.Range(5, 15) + (int)(gradeLevel * 5 * batteryRate);
+			pitcher.ThrowPow += Mathf.RoundToInt((pitcher.ThrowPowLimit - pitcher.ThrowPow) * growRate * 0.5f);
+			pitcher.SkillInField += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.SkillInField) * growRate * fielderRate);
 			break;
 		case 3:
-			pitcher.Skill1B += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.Skill1B) * num6 * num2);
-			pitcher.Strength = Math.Min(120, Mathf.RoundToInt((float)pitcher.Strength + (10f + (float)school.Money) * num6));
-			pitcher.SkillInField += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.SkillInField) * num6 * num2);
+			pitcher.Skill1B += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.Skill1B) * growRate * fielderRate);
+			pitcher.Strength = Math.Min(120, Mathf.RoundToInt(pitcher.Strength + (10f + school.Money) * growRate));
+			pitcher.SkillInField += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.SkillInField) * growRate * fielderRate);
 			break;
 		case 4:
-			pitcher.Skill2B += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.Skill2B) * num6 * num2);
-			pitcher.SkillBant += Mathf.RoundToInt((float)(pitcher.SenceBatting - pitcher.SkillBant) * num6 * num);
-			pitcher.SkillInField += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.SkillInField) * num6 * num2);
+			pitcher.Skill2B += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.Skill2B) * growRate * fielderRate);
+			pitcher.SkillBant += Mathf.RoundToInt((pitcher.SenceBatting - pitcher.SkillBant) * growRate * batRate);
+			pitcher.SkillInField += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.SkillInField) * growRate * fielderRate);
 			break;
 		case 5:
-			pitcher.Skill3B += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.Skill3B) * num6 * num2);
-			pitcher.SkillInField += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.SkillInField) * num6 * num2);
+			pitcher.Skill3B += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.Skill3B) * growRate * fielderRate);
+			pitcher.SkillInField += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.SkillInField) * growRate * fielderRate);
 			break;
 		case 6:
-			pitcher.SkillSS += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.SkillSS) * num6 * num2);
-			pitcher.ThrowPow += Mathf.RoundToInt((float)(pitcher.ThrowPowLimit - pitcher.ThrowPow) * num6 * 0.5f);
-			pitcher.SkillInField += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.SkillInField) * num6 * num2);
+			pitcher.SkillSS += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.SkillSS) * growRate * fielderRate);
+			pitcher.ThrowPow += Mathf.RoundToInt((pitcher.ThrowPowLimit - pitcher.ThrowPow) * growRate * 0.5f);
+			pitcher.SkillInField += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.SkillInField) * growRate * fielderRate);
 			break;
 		default:
-			pitcher.SkillOutField += Mathf.RoundToInt((float)(pitcher.SenceDefence - pitcher.SkillOutField) * num6 * num2);
-			pitcher.ThrowPow += Mathf.RoundToInt((float)(pitcher.ThrowPowLimit - pitcher.ThrowPow) * num6 * 0.5f);
+			pitcher.SkillOutField += Mathf.RoundToInt((pitcher.SenceDefence - pitcher.SkillOutField) * growRate * fielderRate);
+			pitcher.ThrowPow += Mathf.RoundToInt((pitcher.ThrowPowLimit - pitcher.ThrowPow) * growRate * 0.5f);
 			break;
 		}
 		if (pitcher.TrainingPosition != 1)
@@ -834,62 +834,62 @@ public class DataCreater
 			switch (pitcher.GetBatterType())
 			{
 			case Player.BatterType.MiddleHitter:
-				pitcher.SkillBat += Mathf.RoundToInt((float)(pitcher.SenceBatting - pitcher.SkillBat) * num6 * num);
-				pitcher.SkillLongHit += Mathf.RoundToInt((float)(pitcher.SenceBatting - pitcher.SkillLongHit) * num6 / 2f * num);
-				pitcher.SkillRun += Mathf.RoundToInt((float)(pitcher.SenceRun - pitcher.SkillRun) * num6 * 0.3f * num4);
-				pitcher.Strength += Mathf.RoundToInt((float)(pitcher.StrengthLimit - pitcher.Strength) * num6 * 0.4f);
+				pitcher.SkillBat += Mathf.RoundToInt((pitcher.SenceBatting - pitcher.SkillBat) * growRate * batRate);
+				pitcher.SkillLongHit += Mathf.RoundToInt((pitcher.SenceBatting - pitcher.SkillLongHit) * growRate / 2f * batRate);
+				pitcher.SkillRun += Mathf.RoundToInt((pitcher.SenceRun - pitcher.SkillRun) * growRate * 0.3f * runRate);
+				pitcher.Strength += Mathf.RoundToInt((pitcher.StrengthLimit - pitcher.Strength) * growRate * 0.4f);
 				break;
 			case Player.BatterType.Slugger:
-				pitcher.SkillBat += Mathf.RoundToInt((float)(pitcher.SenceBatting - pitcher.SkillBat) * num6 / 2f * num);
-				pitcher.SkillLongHit += Mathf.RoundToInt((float)(pitcher.SenceBatting - pitcher.SkillLongHit) * num6 * num);
-				pitcher.SkillRun += Mathf.RoundToInt((float)(pitcher.SenceRun - pitcher.SkillRun) * num6 * 0.15f * num4);
-				pitcher.Strength += Mathf.RoundToInt((float)(pitcher.StrengthLimit - pitcher.Strength) * num6 * 0.6f);
+				pitcher.SkillBat += Mathf.RoundToInt((pitcher.SenceBatting - pitcher.SkillBat) * growRate / 2f * batRate);
+				pitcher.SkillLongHit += Mathf.RoundToInt((pitcher.SenceBatting - pitcher.SkillLongHit) * growRate * batRate);
+				pitcher.SkillRun += Mathf.RoundToInt((pitcher.SenceRun - pitcher.SkillRun) * growRate * 0.15f * runRate);
+				pitcher.Strength += Mathf.RoundToInt((pitcher.StrengthLimit - pitcher.Strength) * growRate * 0.6f);
 				break;
 			default:
-				pitcher.SkillBat += Mathf.RoundToInt((float)(pitcher.SenceBatting - pitcher.SkillBat) * num6 * num);
-				pitcher.SkillLongHit += Mathf.RoundToInt((float)(pitcher.SenceBatting - pitcher.SkillLongHit) * num6 * 0.25f * num);
-				pitcher.SkillRun += Mathf.RoundToInt((float)(pitcher.SenceRun - pitcher.SkillRun) * num6 * 0.6f * num4);
-				pitcher.Strength += Mathf.RoundToInt((float)(pitcher.StrengthLimit - pitcher.Strength) * num6 * 0.2f);
+				pitcher.SkillBat += Mathf.RoundToInt((pitcher.SenceBatting - pitcher.SkillBat) * growRate * batRate);
+				pitcher.SkillLongHit += Mathf.RoundToInt((pitcher.SenceBatting - pitcher.SkillLongHit) * growRate * 0.25f * batRate);
+				pitcher.SkillRun += Mathf.RoundToInt((pitcher.SenceRun - pitcher.SkillRun) * growRate * 0.6f * runRate);
+				pitcher.Strength += Mathf.RoundToInt((pitcher.StrengthLimit - pitcher.Strength) * growRate * 0.2f);
 				break;
 			}
 		}
 		else
 		{
-			pitcher.SkillBat += Mathf.RoundToInt((float)(pitcher.SenceBatting - pitcher.SkillBat) * num6 / 2f * num);
-			pitcher.SkillLongHit += Mathf.RoundToInt((float)(pitcher.SenceBatting - pitcher.SkillLongHit) * num6 / 2f * num);
+			pitcher.SkillBat += Mathf.RoundToInt((pitcher.SenceBatting - pitcher.SkillBat) * growRate / 2f * batRate);
+			pitcher.SkillLongHit += Mathf.RoundToInt((pitcher.SenceBatting - pitcher.SkillLongHit) * growRate / 2f * batRate);
 		}
 		pitcher.NowEnergy = pitcher.Toughness;
 	}
 
 	private static int CalcGrowPhisical(float growRate, float managerRate, int baseLine, int nowLine, int limit)
 	{
-		int num = Math.Min(Mathf.RoundToInt((float)baseLine + (112f - (float)baseLine) * (managerRate * growRate)), limit);
-		return Math.Max(nowLine, Math.Min(limit, num + Mathf.RoundToInt((float)(limit - num) * growRate * 0.3f) + 6));
+		int grown = Math.Min(Mathf.RoundToInt(baseLine + (112f - baseLine) * (managerRate * growRate)), limit);
+		return Math.Max(nowLine, Math.Min(limit, grown + Mathf.RoundToInt((limit - grown) * growRate * 0.3f) + 6));
 	}
 
 	private static int CalcGrowSkill(float growRate, float managerRate, int baseLine, int nowLine, int limit)
 	{
-		int num = Math.Min(Mathf.RoundToInt((float)baseLine + (35f - (float)baseLine) * (managerRate * growRate)), limit);
-		return Math.Max(nowLine, Math.Min(limit, num + Mathf.RoundToInt((float)(limit - num) * growRate * 0.3f) + 3));
+		int grown = Math.Min(Mathf.RoundToInt(baseLine + (35f - baseLine) * (managerRate * growRate)), limit);
+		return Math.Max(nowLine, Math.Min(limit, grown + Mathf.RoundToInt((limit - grown) * growRate * 0.3f) + 3));
 	}
 
 	public static void GrowOtherPlayer(Player player, Manager manager, School school)
 	{
 		Pitcher pitcher = (Pitcher)player;
-		float num = Mathf.Max(Mathf.Min((float)(manager.SkillBat + school.Money - 20) / 30f, 1f), 0f);
-		float num2 = Mathf.Max(Mathf.Min((float)(manager.SkillFielder + school.Money - 20) / 30f, 1f), 0f);
-		float num3 = Mathf.Max(Mathf.Min((float)(manager.SkillBattery + school.Money - 20) / 30f, 1f), 0f);
-		float num4 = Mathf.Max(Mathf.Min((float)(manager.SkillRun + school.Money - 20) / 30f, 1f), 0f);
+		float batRate = Mathf.Max(Mathf.Min((manager.SkillBat + school.Money - 20) / 30f, 1f), 0f);
+		float fielderRate = Mathf.Max(Mathf.Min((manager.SkillFielder + school.Money - 20) / 30f, 1f), 0f);
+		float batteryRate = Mathf.Max(Mathf.Min((manager.SkillBattery + school.Money - 20) / 30f, 1f), 0f);
+		float runRate = Mathf.Max(Mathf.Min((manager.SkillRun + school.Money - 20) / 30f, 1f), 0f);
 		if (pitcher.NowPosition > 0 && pitcher.TrainingPosition != 1)
 		{
 			pitcher.TrainingPosition = pitcher.NowPosition;
 		}
-		int num5 = school.Cooporate + school.Money;
-		int num6 = Math.Min(pitcher.GetGrade(GameData.NowYear), 3);
-		float num7 = (float)num6 * 0.22f - 0.13f;
+		int schoolLevel = school.Cooporate + school.Money;
+		int grade = Math.Min(pitcher.GetGrade(GameData.NowYear), 3);
+		float growRate = grade * 0.22f - 0.13f;
 		if (GameData.NowMonth == 6)
 		{
-			num7 = (float)num6 * 0.22f - 0.02f;
+			growRate = grade * 0.22f - 0.02f;
 			if (UnityEngine.Random.Range(0, 6) == 0)
 			{
 				pitcher.Height = Math.Min(196, pitcher.Height + UnityEngine.Random.Range(1, 7));
@@ -897,73 +897,73 @@ public class DataCreater
 		}
 		else if (GameData.NowMonth == 7 || GameData.NowMonth == 8)
 		{
-			num7 = (float)num6 * 0.2f + 0.4f;
+			growRate = grade * 0.2f + 0.4f;
 		}
 		else if (GameData.NowMonth >= 9)
 		{
-			num7 = (float)num6 * 0.2f + 0.2f;
+			growRate = grade * 0.2f + 0.2f;
 		}
 		else if (GameData.NowMonth == 2 || GameData.NowMonth == 3)
 		{
-			num7 = (float)num6 * 0.2f + 0.43f;
+			growRate = grade * 0.2f + 0.43f;
 		}
 		else if (GameData.NowMonth == 10 || GameData.NowMonth == 11)
 		{
-			num7 = (float)num6 * 0.2f + 0.31f;
+			growRate = grade * 0.2f + 0.31f;
 		}
-		float num8 = (float)manager.Humanity / 20f + (float)school.Money / 20f;
-		pitcher.RunSpeed = CalcGrowPhisical(num7, num4, num5 * 2 + 20, pitcher.RunSpeed, pitcher.RunSpeedLimit);
-		pitcher.ThrowPow = CalcGrowPhisical(num7, num3, num5 * 2 + 20, pitcher.ThrowPow, pitcher.ThrowPowLimit);
-		pitcher.Strength = CalcGrowPhisical(num7, num8, num5 * 2 + 20, pitcher.Strength, pitcher.StrengthLimit);
-		pitcher.LegPow = CalcGrowPhisical(num7, num8, num5 * 2 + 20, pitcher.LegPow, pitcher.StrengthLimit);
-		pitcher.Toughness = CalcGrowPhisical(num7, num8, num5 * 2 + 40, pitcher.Toughness, pitcher.ToughnessLimit);
-		pitcher.Wisdom = CalcGrowSkill(num7, num4, num5, pitcher.Wisdom, school.Money * 2 + 20);
-		pitcher.SkillRun = CalcGrowSkill(num7, num4, num5, pitcher.SkillRun, pitcher.SenceRun);
-		pitcher.SkillBant = CalcGrowSkill(num7, num4, num5, pitcher.SkillBant, 40);
-		pitcher.SkillBat = CalcGrowSkill(num7 * 1.1f, num, num5, pitcher.SkillBat, pitcher.SenceBatting);
-		pitcher.SkillLongHit = CalcGrowSkill(num7 * 1.1f, num, num5, pitcher.SkillLongHit, pitcher.SenceBatting);
+		float humanityRate = manager.Humanity / 20f + school.Money / 20f;
+		pitcher.RunSpeed = CalcGrowPhisical(growRate, runRate, schoolLevel * 2 + 20, pitcher.RunSpeed, pitcher.RunSpeedLimit);
+		pitcher.ThrowPow = CalcGrowPhisical(growRate, batteryRate, schoolLevel * 2 + 20, pitcher.ThrowPow, pitcher.ThrowPowLimit);
+		pitcher.Strength = CalcGrowPhisical(growRate, humanityRate, schoolLevel * 2 + 20, pitcher.Strength, pitcher.StrengthLimit);
+		pitcher.LegPow = CalcGrowPhisical(growRate, humanityRate, schoolLevel * 2 + 20, pitcher.LegPow, pitcher.StrengthLimit);
+		pitcher.Toughness = CalcGrowPhisical(growRate, humanityRate, schoolLevel * 2 + 40, pitcher.Toughness, pitcher.ToughnessLimit);
+		pitcher.Wisdom = CalcGrowSkill(growRate, runRate, schoolLevel, pitcher.Wisdom, school.Money * 2 + 20);
+		pitcher.SkillRun = CalcGrowSkill(growRate, runRate, schoolLevel, pitcher.SkillRun, pitcher.SenceRun);
+		pitcher.SkillBant = CalcGrowSkill(growRate, runRate, schoolLevel, pitcher.SkillBant, 40);
+		pitcher.SkillBat = CalcGrowSkill(growRate * 1.1f, batRate, schoolLevel, pitcher.SkillBat, pitcher.SenceBatting);
+		pitcher.SkillLongHit = CalcGrowSkill(growRate * 1.1f, batRate, schoolLevel, pitcher.SkillLongHit, pitcher.SenceBatting);
 		if (pitcher.TrainingPosition == 1 && pitcher.SpecialBallList.Count > 0)
 		{
-			int num9 = 2 + Mathf.RoundToInt(7f * num7 * num3);
+			int ballPoints = 2 + Mathf.RoundToInt(7f * growRate * batteryRate);
 			List<SpecialBall> balls = new List<SpecialBall>();
-			foreach (SpecialBall key in pitcher.SpecialBallList.Keys)
+			foreach (SpecialBall ball in pitcher.SpecialBallList.Keys)
 			{
-				balls.Add(key);
+				balls.Add(ball);
 			}
-			foreach (SpecialBall item in balls)
+			foreach (SpecialBall ball in balls)
 			{
-				if (pitcher.SpecialBallList[item] < num9)
+				if (pitcher.SpecialBallList[ball] < ballPoints)
 				{
-					pitcher.SpecialBallList[item] = Math.Min(pitcher.SpecialBallList[item] + num9, 3);
-					num9 -= pitcher.SpecialBallList[item];
+					pitcher.SpecialBallList[ball] = Math.Min(pitcher.SpecialBallList[ball] + ballPoints, 3);
+					ballPoints -= pitcher.SpecialBallList[ball];
 				}
-				if (num9 <= 0)
+				if (ballPoints <= 0)
 				{
 					break;
 				}
 			}
 		}
-		pitcher.SkillInField = CalcGrowSkill(num7, num2, num5, pitcher.SkillInField, pitcher.SenceDefence);
-		pitcher.SkillPitchDefence = CalcGrowSkill(num7, num2, num5, pitcher.SkillPitchDefence, pitcher.SenceDefence);
-		pitcher.SkillCacth = CalcGrowSkill(num7, num2, num5, pitcher.SkillCacth, pitcher.SenceDefence);
-		pitcher.Skill1B = CalcGrowSkill(num7, num2, num5, pitcher.Skill1B, pitcher.SenceDefence);
-		pitcher.Skill2B = CalcGrowSkill(num7, num2, num5, pitcher.Skill2B, pitcher.SenceDefence);
-		pitcher.Skill3B = CalcGrowSkill(num7, num2, num5, pitcher.Skill3B, pitcher.SenceDefence);
-		pitcher.SkillSS = CalcGrowSkill(num7, num2, num5, pitcher.SkillSS, pitcher.SenceDefence);
-		pitcher.SkillOutField = CalcGrowSkill(num7, num2, num5, pitcher.SkillOutField, pitcher.SenceDefence);
+		pitcher.SkillInField = CalcGrowSkill(growRate, fielderRate, schoolLevel, pitcher.SkillInField, pitcher.SenceDefence);
+		pitcher.SkillPitchDefence = CalcGrowSkill(growRate, fielderRate, schoolLevel, pitcher.SkillPitchDefence, pitcher.SenceDefence);
+		pitcher.SkillCacth = CalcGrowSkill(growRate, fielderRate, schoolLevel, pitcher.SkillCacth, pitcher.SenceDefence);
+		pitcher.Skill1B = CalcGrowSkill(growRate, fielderRate, schoolLevel, pitcher.Skill1B, pitcher.SenceDefence);
+		pitcher.Skill2B = CalcGrowSkill(growRate, fielderRate, schoolLevel, pitcher.Skill2B, pitcher.SenceDefence);
+		pitcher.Skill3B = CalcGrowSkill(growRate, fielderRate, schoolLevel, pitcher.Skill3B, pitcher.SenceDefence);
+		pitcher.SkillSS = CalcGrowSkill(growRate, fielderRate, schoolLevel, pitcher.SkillSS, pitcher.SenceDefence);
+		pitcher.SkillOutField = CalcGrowSkill(growRate, fielderRate, schoolLevel, pitcher.SkillOutField, pitcher.SenceDefence);
 		switch (pitcher.TrainingPosition)
 		{
 		case 1:
-			pitcher.SkillPitching = CalcGrowSkill(num7 * 0.8f, num3, num5, pitcher.SkillPitching, pitcher.SencePitch);
-			pitcher.SkillPickOff = CalcGrowSkill(num7 * 0.8f, num3, num5, pitcher.SkillPickOff, pitcher.SencePitch);
+			pitcher.SkillPitching = CalcGrowSkill(growRate * 0.8f, batteryRate, schoolLevel, pitcher.SkillPitching, pitcher.SencePitch);
+			pitcher.SkillPickOff = CalcGrowSkill(growRate * 0.8f, batteryRate, schoolLevel, pitcher.SkillPickOff, pitcher.SencePitch);
 			pitcher.SkillBat = pitcher.SkillBat * 9 / 10;
 			pitcher.ThrowPow = Math.Min(pitcher.ThrowPowLimit, pitcher.ThrowPow * 6 / 5);
 			pitcher.LegPow = Math.Min(pitcher.StrengthLimit, pitcher.LegPow * 6 / 5);
 			pitcher.Toughness = Math.Min(pitcher.ToughnessLimit, pitcher.Toughness * 5 / 4);
-			pitcher.GrowArmAngle(num7 * num3, limited: true);
+			pitcher.GrowArmAngle(growRate * batteryRate, limited: true);
 			break;
 		case 2:
-			pitcher.Lead = CalcGrowSkill(num7, num3, num5, pitcher.Lead, school.Money + 30);
+			pitcher.Lead = CalcGrowSkill(growRate, batteryRate, schoolLevel, pitcher.Lead, school.Money + 30);
 			pitcher.ThrowPow = Math.Min(pitcher.ThrowPowLimit, pitcher.ThrowPow * 11 / 10);
 			pitcher.SkillCacth = Math.Min(pitcher.SenceDefence, pitcher.SkillCacth * 11 / 10);
 			break;
@@ -1016,133 +1016,133 @@ public class DataCreater
 
 	public static Dictionary<Pitcher.ArmAngle, List<SpecialBall>> CreateSpecialBallGacha()
 	{
-		Dictionary<Pitcher.ArmAngle, List<SpecialBall>> dictionary = new Dictionary<Pitcher.ArmAngle, List<SpecialBall>>();
-		List<SpecialBall> value = CreateSpecialBallGacha(Pitcher.ArmAngle.Over);
-		List<SpecialBall> value2 = CreateSpecialBallGacha(Pitcher.ArmAngle.Quarter3);
-		List<SpecialBall> value3 = CreateSpecialBallGacha(Pitcher.ArmAngle.Side);
-		List<SpecialBall> value4 = CreateSpecialBallGacha(Pitcher.ArmAngle.Under);
-		dictionary.Add(Pitcher.ArmAngle.Over, value);
-		dictionary.Add(Pitcher.ArmAngle.Quarter3, value2);
-		dictionary.Add(Pitcher.ArmAngle.Side, value3);
-		dictionary.Add(Pitcher.ArmAngle.Under, value4);
-		return dictionary;
+		Dictionary<Pitcher.ArmAngle, List<SpecialBall>> specialBallGachaDictionary = new Dictionary<Pitcher.ArmAngle, List<SpecialBall>>();
+		List<SpecialBall> overGachaList = CreateSpecialBallGacha(Pitcher.ArmAngle.Over);
+		List<SpecialBall> quarter3GachaList = CreateSpecialBallGacha(Pitcher.ArmAngle.Quarter3);
+		List<SpecialBall> sideGachaList = CreateSpecialBallGacha(Pitcher.ArmAngle.Side);
+		List<SpecialBall> underGachaList = CreateSpecialBallGacha(Pitcher.ArmAngle.Under);
+		specialBallGachaDictionary.Add(Pitcher.ArmAngle.Over, overGachaList);
+		specialBallGachaDictionary.Add(Pitcher.ArmAngle.Quarter3, quarter3GachaList);
+		specialBallGachaDictionary.Add(Pitcher.ArmAngle.Side, sideGachaList);
+		specialBallGachaDictionary.Add(Pitcher.ArmAngle.Under, underGachaList);
+		return specialBallGachaDictionary;
 	}
 
 	public static List<SpecialBall> CreateSpecialBallGacha(Pitcher.ArmAngle armAngle)
 	{
-		List<SpecialBall> list = new List<SpecialBall>();
+		List<SpecialBall> gachaList = new List<SpecialBall>();
 		Dictionary<int, SpecialBall> allSpecialBalls = GameData.GetAllSpecialBalls();
-		foreach (SpecialBall value in allSpecialBalls.Values)
+		foreach (SpecialBall ball in allSpecialBalls.Values)
 		{
 			switch (armAngle)
 			{
 			case Pitcher.ArmAngle.Over:
-				if (value.SpecialBallEnum == SpecialBall.BallEnum.Sinker)
+				if (ball.SpecialBallEnum == SpecialBall.BallEnum.Sinker)
 				{
 					continue;
 				}
 				break;
 			case Pitcher.ArmAngle.Side:
-				if (value.SpecialBallEnum == SpecialBall.BallEnum.VSlider || value.SpecialBallEnum == SpecialBall.BallEnum.Fork || value.SpecialBallEnum == SpecialBall.BallEnum.Split)
+				if (ball.SpecialBallEnum == SpecialBall.BallEnum.VSlider || ball.SpecialBallEnum == SpecialBall.BallEnum.Fork || ball.SpecialBallEnum == SpecialBall.BallEnum.Split)
 				{
 					continue;
 				}
-				if (value.SpecialBallEnum == SpecialBall.BallEnum.ForkSpecial)
+				if (ball.SpecialBallEnum == SpecialBall.BallEnum.ForkSpecial)
 				{
 					continue;
 				}
 				break;
 			case Pitcher.ArmAngle.Under:
-				if (value.SpecialBallEnum == SpecialBall.BallEnum.VSlider || value.SpecialBallEnum == SpecialBall.BallEnum.Fork || value.SpecialBallEnum == SpecialBall.BallEnum.Split || value.SpecialBallEnum == SpecialBall.BallEnum.ForkSpecial)
+				if (ball.SpecialBallEnum == SpecialBall.BallEnum.VSlider || ball.SpecialBallEnum == SpecialBall.BallEnum.Fork || ball.SpecialBallEnum == SpecialBall.BallEnum.Split || ball.SpecialBallEnum == SpecialBall.BallEnum.ForkSpecial)
 				{
 					continue;
 				}
-				if (value.SpecialBallEnum == SpecialBall.BallEnum.KnuckleCurve)
+				if (ball.SpecialBallEnum == SpecialBall.BallEnum.KnuckleCurve)
 				{
 					continue;
 				}
 				break;
 			}
-			int num = value.Rarity;
-			if (armAngle == Pitcher.ArmAngle.Side && value.SpecialBallEnum == SpecialBall.BallEnum.Slider)
+			int rarity = ball.Rarity;
+			if (armAngle == Pitcher.ArmAngle.Side && ball.SpecialBallEnum == SpecialBall.BallEnum.Slider)
 			{
-				num = num * 3 / 2;
+				rarity = rarity * 3 / 2;
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < rarity; i++)
 			{
-				list.Add(value);
+				gachaList.Add(ball);
 			}
 		}
-		return list;
+		return gachaList;
 	}
 
 	public static void CreateTrainingDatas()
 	{
-		Player player = GameData.GetMyPlayers().Find((Player x) => x.CaptainInt == 1);
-		Player player2 = GameData.GetMyPlayers().Find((Player x) => x.CaptainInt == 2);
+		Player captain = GameData.GetMyPlayers().Find((Player x) => x.CaptainInt == 1);
+		Player subCaptain = GameData.GetMyPlayers().Find((Player x) => x.CaptainInt == 2);
 		for (int i = 1; i <= 7; i++)
 		{
-			Dictionary<int, TrainingStrategy> dictionary = new Dictionary<int, TrainingStrategy>();
-			Dictionary<int, Person> dictionary2 = new Dictionary<int, Person>();
+			Dictionary<int, TrainingStrategy> plans = new Dictionary<int, TrainingStrategy>();
+			Dictionary<int, Person> leaders = new Dictionary<int, Person>();
 			for (int j = 1; j <= TrainingSceneScript.MAX_PLACES; j++)
 			{
-				dictionary[j] = null;
-				dictionary2[j] = null;
+				plans[j] = null;
+				leaders[j] = null;
 			}
-			int num = 4;
+			int pepperPlace = 4;
 			if (GameData.GetMySchool().hasItem(1))
 			{
-				num = 1;
+				pepperPlace = 1;
 			}
 			else if (GameData.GetMySchool().hasItem(2))
 			{
-				num = 2;
+				pepperPlace = 2;
 			}
 			else if (GameData.GetMySchool().hasItem(3))
 			{
-				num = 3;
+				pepperPlace = 3;
 			}
-			dictionary[num] = GameDictionalies.GetTrainingStrategy(TrainingStrategy.TrainingPlan.Pepper);
-			dictionary[6] = GameDictionalies.GetTrainingStrategy(TrainingStrategy.TrainingPlan.Running);
-			bool flag = false;
+			plans[pepperPlace] = GameDictionalies.GetTrainingStrategy(TrainingStrategy.TrainingPlan.Pepper);
+			plans[6] = GameDictionalies.GetTrainingStrategy(TrainingStrategy.TrainingPlan.Running);
+			bool firstRunnerAssigned = false;
 			foreach (Player myPlayer in GameData.GetMyPlayers())
 			{
-				if (player2 != null && myPlayer.Id == player2.Id)
+				if (subCaptain != null && myPlayer.Id == subCaptain.Id)
 				{
 					myPlayer.TrainingDic.Add(i, 6);
 				}
-				else if (player2 == null && player != null && myPlayer.Id == player.Id)
+				else if (subCaptain == null && captain != null && myPlayer.Id == captain.Id)
 				{
 					myPlayer.TrainingDic.Add(i, 6);
 				}
-				else if (!flag)
+				else if (!firstRunnerAssigned)
 				{
-					flag = true;
+					firstRunnerAssigned = true;
 					myPlayer.TrainingDic.Add(i, 6);
 				}
 				else if (myPlayer.TrainingPosition <= 2)
 				{
-					myPlayer.TrainingDic.Add(i, num);
+					myPlayer.TrainingDic.Add(i, pepperPlace);
 				}
 				else if (myPlayer.Toughness >= 80)
 				{
-					myPlayer.TrainingDic.Add(i, num);
+					myPlayer.TrainingDic.Add(i, pepperPlace);
 				}
 				else
 				{
 					myPlayer.TrainingDic.Add(i, 6);
 				}
 			}
-			if (player2 != null)
+			if (subCaptain != null)
 			{
-				dictionary2[6] = player2;
+				leaders[6] = subCaptain;
 			}
-			else if (player != null)
+			else if (captain != null)
 			{
-				dictionary2[6] = player;
+				leaders[6] = captain;
 			}
-			GameData.TrainingPlans[i] = dictionary;
-			GameData.TrainingLeaders[i] = dictionary2;
+			GameData.TrainingPlans[i] = plans;
+			GameData.TrainingLeaders[i] = leaders;
 		}
 	}
 
@@ -1150,10 +1150,10 @@ public class DataCreater
 	{
 		for (int i = 1; i <= 7; i++)
 		{
-			Dictionary<int, TrainingStrategy> dictionary = GameData.TrainingPlans[i];
-			if (dictionary[6] == null)
+			Dictionary<int, TrainingStrategy> plans = GameData.TrainingPlans[i];
+			if (plans[6] == null)
 			{
-				dictionary[6] = GameDictionalies.GetTrainingStrategy(TrainingStrategy.TrainingPlan.Running);
+				plans[6] = GameDictionalies.GetTrainingStrategy(TrainingStrategy.TrainingPlan.Running);
 			}
 			foreach (Player player in playerList)
 			{
@@ -1172,7 +1172,7 @@ public class DataCreater
 		{
 			return;
 		}
-		if ((float)(GameData.GetMySchool().Popular - 8) > (float)UnityEngine.Random.Range(0, 6))
+		if ((float)(GameData.GetMySchool().Popular - 8) > UnityEngine.Random.Range(0, 6))
 		{
 			manager.SchoolBelong.CounteredRivalId = GameData.GetMySchool().Id;
 			if (manager.Idea <= UnityEngine.Random.Range(0, 15) - 5)
@@ -1180,18 +1180,18 @@ public class DataCreater
 				return;
 			}
 		}
-		int num = ((manager.SchoolBelong.StateId != GameData.GetMySchool().StateId) ? 2 : 1);
+		int maxTeamSkills = ((manager.SchoolBelong.StateId != GameData.GetMySchool().StateId) ? 2 : 1);
 		if (manager.SchoolBelong.Cooporate >= 9)
 		{
-			num = 2;
+			maxTeamSkills = 2;
 		}
-		if (manager.SchoolBelong.TeamSkills.Count >= num)
+		if (manager.SchoolBelong.TeamSkills.Count >= maxTeamSkills)
 		{
 			return;
 		}
-		int num2 = UnityEngine.Random.Range(1, 6);
+		int roll = UnityEngine.Random.Range(1, 6);
 		TeamSkill teamSkill = TeamSkill.None;
-		switch (num2)
+		switch (roll)
 		{
 		case 1:
 			teamSkill = TeamSkill.CounterLeftArm;
@@ -1232,20 +1232,20 @@ public class DataCreater
 				continue;
 			}
 			school.Uniform = new Uniform();
-			int num = UnityEngine.Random.Range(0, 10);
-			if (num == 3)
+			int roll = UnityEngine.Random.Range(0, 10);
+			if (roll == 3)
 			{
-				num = 1;
+				roll = 1;
 			}
-			else if (num > 3)
+			else if (roll > 3)
 			{
-				num = 0;
+				roll = 0;
 			}
-			school.Uniform.BaseDesign = (Uniform.Design)Enum.ToObject(typeof(Uniform.Design), num);
+			school.Uniform.BaseDesign = (Uniform.Design)Enum.ToObject(typeof(Uniform.Design), roll);
 			school.Uniform.Color1 = RandomColor();
 			school.Uniform.Color2 = RandomColor();
-			num = UnityEngine.Random.Range(0, 6);
-			switch (num)
+			roll = UnityEngine.Random.Range(0, 6);
+			switch (roll)
 			{
 			case 0:
 				school.Uniform.ColorBase = Color.white;
@@ -1263,87 +1263,87 @@ public class DataCreater
 				school.Uniform.ColorBase = Color.white;
 				break;
 			}
-			num = UnityEngine.Random.Range(0, 3);
-			school.Uniform.ColorBrim = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), num);
-			num = UnityEngine.Random.Range(0, 3);
-			school.Uniform.ColorCap = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), num);
-			num = UnityEngine.Random.Range(0, 3);
-			school.Uniform.ColorLogo = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), num);
-			num = UnityEngine.Random.Range(0, 3);
-			school.Uniform.ColorPattern = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), num);
-			num = UnityEngine.Random.Range(0, 3);
-			school.Uniform.ColorSox = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), num);
-			num = UnityEngine.Random.Range(0, 3);
-			school.Uniform.ColorUnder = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), num);
+			roll = UnityEngine.Random.Range(0, 3);
+			school.Uniform.ColorBrim = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), roll);
+			roll = UnityEngine.Random.Range(0, 3);
+			school.Uniform.ColorCap = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), roll);
+			roll = UnityEngine.Random.Range(0, 3);
+			school.Uniform.ColorLogo = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), roll);
+			roll = UnityEngine.Random.Range(0, 3);
+			school.Uniform.ColorPattern = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), roll);
+			roll = UnityEngine.Random.Range(0, 3);
+			school.Uniform.ColorSox = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), roll);
+			roll = UnityEngine.Random.Range(0, 3);
+			school.Uniform.ColorUnder = (Uniform.ColorOption)Enum.ToObject(typeof(Uniform.ColorOption), roll);
 			school.Uniform.Logo = school.Name;
 		}
 	}
 
 	private static Color RandomColor()
 	{
-		int num = UnityEngine.Random.Range(0, 7);
-		float num2 = 0f;
-		switch (num)
+		int redRoll = UnityEngine.Random.Range(0, 7);
+		float red = 0f;
+		switch (redRoll)
 		{
 		case 0:
 		case 1:
-			num2 = 0f;
+			red = 0f;
 			break;
 		case 2:
-			num2 = 40f;
+			red = 40f;
 			break;
 		case 3:
-			num2 = 120f;
+			red = 120f;
 			break;
 		case 4:
-			num2 = 160f;
+			red = 160f;
 			break;
 		default:
-			num2 = 255f;
+			red = 255f;
 			break;
 		}
-		int num3 = UnityEngine.Random.Range(0, 6);
-		float num4 = 0f;
-		switch (num3)
+		int greenRoll = UnityEngine.Random.Range(0, 6);
+		float green = 0f;
+		switch (greenRoll)
 		{
 		case 0:
 		case 1:
-			num4 = 0f;
+			green = 0f;
 			break;
 		case 2:
-			num4 = 40f;
+			green = 40f;
 			break;
 		case 3:
-			num4 = 80f;
+			green = 80f;
 			break;
 		default:
-			num4 = ((num != 6) ? 180f : 0f);
+			green = ((redRoll != 6) ? 180f : 0f);
 			break;
 		}
-		int num5 = UnityEngine.Random.Range(0, 8);
-		float num6 = 30f;
-		switch (num5)
+		int blueRoll = UnityEngine.Random.Range(0, 8);
+		float blue = 30f;
+		switch (blueRoll)
 		{
 		case 0:
 		case 1:
-			num6 = 30f;
+			blue = 30f;
 			break;
 		case 2:
-			num6 = 60f;
+			blue = 60f;
 			break;
 		case 3:
-			num6 = 100f;
+			blue = 100f;
 			break;
 		case 4:
-			num6 = 160f;
+			blue = 160f;
 			break;
 		case 5:
-			num6 = 210f;
+			blue = 210f;
 			break;
 		default:
-			num6 = ((num != 6 && num3 != 5) ? 240f : 0f);
+			blue = ((redRoll != 6 && greenRoll != 5) ? 240f : 0f);
 			break;
 		}
-		return new Color(num2 / 255f, num4 / 255f, num6 / 255f);
+		return new Color(red / 255f, green / 255f, blue / 255f);
 	}
 }
