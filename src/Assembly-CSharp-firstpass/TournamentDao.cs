@@ -56,7 +56,6 @@ public class TournamentDao
 		var keyList = new List<TournamentGame>();
 		int key = 1;
 
-		TournamentGame tmpNextGame = new TournamentGame();
 		var gamesById = new Dictionary<int, TournamentGame>();
 		var parentLinks = new List<KeyValuePair<TournamentGame, int>>();
 		foreach (var item in lines)
@@ -81,7 +80,6 @@ public class TournamentDao
 				parentLinks.Add(new KeyValuePair<TournamentGame, int>(game, int.Parse(values[7])));
 			}
 
-			tmpNextGame = game;
 			if (values[8] == "1")
 			{
 				game.IsSheed = true;
