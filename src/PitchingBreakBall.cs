@@ -108,7 +108,7 @@ public class PitchingBreakBall : TrainingStrategy
 				bool canTeach = false;
 				foreach (SpecialBall specialBall in ((Pitcher)teammate).SpecialBallList.Keys)
 				{
-					if (!player.SpecialBallList.ContainsKey(specialBall) && player.CountSpecialBallByCategory(specialBall.CategoryEnum) < 2)
+					if (this.CanLearn(player, specialBall))
 					{
 						canTeach = true;
 					}
@@ -127,7 +127,7 @@ public class PitchingBreakBall : TrainingStrategy
 		List<SpecialBall> learnableBalls = new List<SpecialBall>();
 		foreach (SpecialBall specialBall in ((Pitcher)teacher).SpecialBallList.Keys)
 		{
-			if (!player.SpecialBallList.ContainsKey(specialBall) && player.CountSpecialBallByCategory(specialBall.CategoryEnum) < 2)
+			if (this.CanLearn(player, specialBall))
 			{
 				learnableBalls.Add(specialBall);
 			}
@@ -153,6 +153,12 @@ public class PitchingBreakBall : TrainingStrategy
 		player.SpecialBallList.Add(newBall, 1);
 		log.AddLog(player, "「" + teacher.NameFirst + honorific + "から教わった" + newBall.Name + "…使えそうだ…！」\n");
 		log.IsGetNewBall = true;
+	}
+
+	/// <summary>まだ持っていない球種で、その系統が 2 つ未満なら覚えられる</summary>
+	private bool CanLearn(Pitcher player, SpecialBall specialBall)
+	{
+		return !player.SpecialBallList.ContainsKey(specialBall) && player.CountSpecialBallByCategory(specialBall.CategoryEnum) < 2;
 	}
 
 	protected virtual float NewBallRev(float rev)
