@@ -72,6 +72,9 @@ public class SpecialSkillTraining : TrainingStrategy {
 				if (addSkill.Length > 0) {
 					log.AddLog(player, addSkill);
 				}
+				player.NowEnergy -= baseEnergyDrain;
+				CenterCondition(player);
+				AfterTraining(player, leader, log);
 				return;
 			}
 			// 変化球もしくは決め球を覚えるかもしれない
@@ -97,5 +100,8 @@ public class SpecialSkillTraining : TrainingStrategy {
 				}
 			}
 		}
+		player.NowEnergy -= baseEnergyDrain;
+		CenterCondition(player);
+		AfterTraining(player, leader, log);
 	}
 }

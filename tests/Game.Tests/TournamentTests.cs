@@ -111,6 +111,22 @@ public class TournamentTests
     }
 
     [Fact]
+    public void SkillTrainingTiresTheStudentsAndItsResultNamesTheTraining()
+    {
+        ToLotteryDay();
+        AdvanceWeek();
+        // 「新球やスキル獲得」
+        Play.Run("set Canvas/PaneEventMessage/Panel/PaneToggle/Toggle2 true", "call PaneEventMessageScript.OnBtnNext", "call PaneEventMessageScript.OnBtnNext");
+        Assert.Equal(3, GameData.GetMySchool().SpecialTrainingId);
+        Assert.All(GameData.GetMyPlayers(), p => Assert.Equal(p.ToughnessWithRusty, p.NowEnergy));
+
+        string log = AdvanceWeek();
+        Assert.Contains("Canvas/PaneResult/TitleText: 特訓の結果", log);
+        Assert.Contains("（特訓）\\n「", log);
+        Assert.All(GameData.GetMyPlayers(), p => Assert.True(p.NowEnergy < p.ToughnessWithRusty, p.NameFull));
+    }
+
+    [Fact]
     public void OnTheGameDayTheMatchDialogStartsTheGameAndTheOtherGameOfTheRoundGetsItsScore()
     {
         ToLotteryDay();
