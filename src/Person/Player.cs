@@ -439,6 +439,7 @@ public class Player : Person {
         Player clone = (Player)this.MemberwiseClone();
         clone.specialSkillDic = new Dictionary<Skill, int>(this.specialSkillDic);
         clone.trainingDic = new Dictionary<int, int>(this.trainingDic);
+        clone.playerRecord = this.playerRecord?.Clone();
         return clone;
     }
     #endregion

@@ -120,6 +120,11 @@ public class PlayerRecord
         isPerfect = false;
     }
 
+    public PlayerRecord Clone()
+    {
+        return (PlayerRecord)this.MemberwiseClone();
+    }
+
 
 
     public enum FuturePath

@@ -202,4 +202,17 @@ public class TrainingTests
         Assert.Equal("バント +3／外野守備 -1\n", log.Log[changed]);
         Assert.False(log.Log.ContainsKey(unchanged));
     }
+
+    [Fact]
+    public void TheCopyBeforeTrainingKeepsItsOwnSkillsTrainingsAndRecord()
+    {
+        var player = new Pitcher();
+        player.PlayerRecord.CountHit = 1;
+        Player copy = player.Clone();
+
+        copy.SpecialSkills[Player.Skill.Pinch] = 1;
+        copy.TrainingDic[1] = 3;
+        copy.PlayerRecord.CountHit = 2;
+        Assert.Equal((0, 0, 1), (player.SpecialSkills.Count, player.TrainingDic.Count, player.PlayerRecord.CountHit));
+    }
 }
